@@ -1,0 +1,390 @@
+using System.Numerics;
+using TankBattles.Shared.Combat;
+
+namespace TankBattles.Shared.Content
+{
+    /// <summary>
+    /// Встроенные модели техники.
+    /// </summary>
+    public static partial class VehicleModels
+    {
+        /// <summary>Лобовой блок башни: скругленный лоб, крыша, борта, корма и днище.</summary>
+        private static ArmorBodyDef TigerB73()
+        {
+            return new ArmorBodyDef
+            {
+                Name = "Turret front",
+                Kind = ArmorKind.Primary,
+                Frame = ArmorFrame.Turret,
+                Linked = ModuleKind.None,
+                Points = new Vector3[]
+                {
+                    new Vector3(-0.69f,0.144f,1.0327f),
+                    new Vector3(0.69f,0.144f,1.0327f),
+                    new Vector3(-0.69f,0.154563f,1.112934f),
+                    new Vector3(0.69f,0.154563f,1.112934f),
+                    new Vector3(-0.69f,0.185532f,1.1877f),
+                    new Vector3(0.69f,0.185532f,1.1877f),
+                    new Vector3(-0.69f,0.234797f,1.251903f),
+                    new Vector3(0.69f,0.234797f,1.251903f),
+                    new Vector3(-0.69f,0.299f,1.301168f),
+                    new Vector3(0.69f,0.299f,1.301168f),
+                    new Vector3(-0.69f,0.373766f,1.332137f),
+                    new Vector3(0.69f,0.373766f,1.332137f),
+                    new Vector3(-0.69f,0.454f,1.3427f),
+                    new Vector3(0.69f,0.454f,1.3427f),
+                    new Vector3(-0.69f,0.534234f,1.332137f),
+                    new Vector3(0.69f,0.534234f,1.332137f),
+                    new Vector3(-0.69f,0.609f,1.301168f),
+                    new Vector3(0.69f,0.609f,1.301168f),
+                    new Vector3(-0.69f,0.673203f,1.251903f),
+                    new Vector3(0.69f,0.673203f,1.251903f),
+                    new Vector3(-0.69f,0.722468f,1.1877f),
+                    new Vector3(0.69f,0.722468f,1.1877f),
+                    new Vector3(-0.69f,0.753437f,1.112934f),
+                    new Vector3(0.69f,0.753437f,1.112934f),
+                    new Vector3(-0.69f,0.764f,1.0327f),
+                    new Vector3(0.69f,0.764f,1.0327f),
+                    new Vector3(-0.69f,0.144f,0.8747f),
+                    new Vector3(-0.69f,0.764f,0.8747f),
+                    new Vector3(0.69f,0.144f,0.8747f),
+                    new Vector3(0.69f,0.764f,0.8747f),
+                },
+                Plates = new ArmorPlateDef[]
+                {
+                    new ArmorPlateDef("Лоб башни", 82f, new Vector3(0f,0.793352f,0.608763f), 1.296199f),
+                    new ArmorPlateDef("Крыша башни", 28f, new Vector3(0f,1f,0f), 0.764f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(-1f,0f,-0f), 0.69f),
+                    new ArmorPlateDef("Корма башни", 82f, new Vector3(-0f,0f,-1f), -0.8747f),
+                    new ArmorPlateDef("Лоб башни", 82f, new Vector3(0f,-0.382683f,0.92388f), 1.0877f),
+                    new ArmorPlateDef("Днище башни (по эталону)", 65f, new Vector3(0f,-0.92388f,0.382684f), 0.283104f),
+                    new ArmorPlateDef("Лоб башни", 82f, new Vector3(0f,0.130527f,0.991445f), 1.390472f),
+                    new ArmorPlateDef("Лоб башни", 82f, new Vector3(0f,0.382683f,0.92388f), 1.435177f),
+                    new ArmorPlateDef("Крыша башни (по эталону)", 65f, new Vector3(0f,0.92388f,0.382684f), 1.121987f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(1f,0f,-0f), 0.69f),
+                    new ArmorPlateDef("Днище башни (по эталону)", 65f, new Vector3(0f,-0.991445f,0.130525f), -0.007975f),
+                    new ArmorPlateDef("Крыша башни (по эталону)", 65f, new Vector3(0f,0.991445f,0.130525f), 0.892257f),
+                    new ArmorPlateDef("Днище башни", 28f, new Vector3(0f,-1f,-0f), -0.144f),
+                    new ArmorPlateDef("Лоб башни", 82f, new Vector3(0f,-0.608762f,0.793353f), 0.850265f),
+                    new ArmorPlateDef("Лоб башни", 82f, new Vector3(0f,-0.793352f,0.608763f), 0.575835f),
+                    new ArmorPlateDef("Лоб башни", 82f, new Vector3(0f,-0.130527f,0.991445f), 1.271954f),
+                    new ArmorPlateDef("Лоб башни", 82f, new Vector3(0f,0.608762f,0.793353f), 1.403021f),
+                },
+            };
+        }
+
+        /// <summary>Командирская башенка: шестнадцатигранная стенка, дно и крыша.</summary>
+        private static ArmorBodyDef TigerB74()
+        {
+            return new ArmorBodyDef
+            {
+                Name = "Cupola",
+                Kind = ArmorKind.Primary,
+                Frame = ArmorFrame.Turret,
+                Linked = ModuleKind.None,
+                Points = new Vector3[]
+                {
+                    new Vector3(0.17f,0.861f,-0.3163f),
+                    new Vector3(0.17f,1.149f,-0.3163f),
+                    new Vector3(0.141074f,0.861f,-0.17088f),
+                    new Vector3(0.141074f,1.149f,-0.17088f),
+                    new Vector3(0.058701f,0.861f,-0.047599f),
+                    new Vector3(0.058701f,1.149f,-0.047599f),
+                    new Vector3(-0.06458f,0.861f,0.034774f),
+                    new Vector3(-0.06458f,1.149f,0.034774f),
+                    new Vector3(-0.21f,0.861f,0.0637f),
+                    new Vector3(-0.21f,1.149f,0.0637f),
+                    new Vector3(-0.35542f,0.861f,0.034774f),
+                    new Vector3(-0.35542f,1.149f,0.034774f),
+                    new Vector3(-0.478701f,0.861f,-0.047599f),
+                    new Vector3(-0.478701f,1.149f,-0.047599f),
+                    new Vector3(-0.561074f,0.861f,-0.17088f),
+                    new Vector3(-0.561074f,1.149f,-0.17088f),
+                    new Vector3(-0.59f,0.861f,-0.3163f),
+                    new Vector3(-0.59f,1.149f,-0.3163f),
+                    new Vector3(-0.561074f,0.861f,-0.46172f),
+                    new Vector3(-0.561074f,1.149f,-0.46172f),
+                    new Vector3(-0.478701f,0.861f,-0.585001f),
+                    new Vector3(-0.478701f,1.149f,-0.585001f),
+                    new Vector3(-0.35542f,0.861f,-0.667374f),
+                    new Vector3(-0.35542f,1.149f,-0.667374f),
+                    new Vector3(-0.21f,0.861f,-0.6963f),
+                    new Vector3(-0.21f,1.149f,-0.6963f),
+                    new Vector3(-0.06458f,0.861f,-0.667374f),
+                    new Vector3(-0.06458f,1.149f,-0.667374f),
+                    new Vector3(0.058701f,0.861f,-0.585001f),
+                    new Vector3(0.058701f,1.149f,-0.585001f),
+                    new Vector3(0.141074f,0.861f,-0.46172f),
+                    new Vector3(0.141074f,1.149f,-0.46172f),
+                },
+                Plates = new ArmorPlateDef[]
+                {
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(0.55557f,0f,-0.83147f), 0.519023f),
+                    new ArmorPlateDef("Командирская башенка", 82f, new Vector3(-0f,-1f,0f), -0.861f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(-0.55557f,0f,-0.83147f), 0.752362f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(-0.55557f,0f,0.83147f), 0.226374f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(0.55557f,0f,0.83147f), -0.006965f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(-0.83147f,0f,-0.55557f), 0.723034f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(-0.19509f,0f,-0.980785f), 0.72389f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(-0.980785f,0f,0.19509f), 0.516956f),
+                    new ArmorPlateDef("Крыша башенки", 28f, new Vector3(0f,1f,0f), 1.149f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(-0.980785f,0f,-0.19509f), 0.64037f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(0.980785f,0f,0.19509f), 0.105026f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(-0.83147f,0f,0.55557f), 0.37158f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(0.19509f,0f,-0.980785f), 0.641952f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(-0.19509f,0f,0.980785f), 0.103445f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(0.980785f,0f,-0.19509f), 0.228441f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(0.83147f,0f,0.55557f), 0.022363f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(0.83147f,0f,-0.55557f), 0.373817f),
+                    new ArmorPlateDef("Командирская башенка", 65f, new Vector3(0.19509f,0f,0.980785f), 0.021507f),
+                },
+            };
+        }
+
+        /// <summary>Маска орудия: экранная броня, связанная с орудием.</summary>
+        private static ArmorBodyDef TigerB75()
+        {
+            return new ArmorBodyDef
+            {
+                Name = "Mantlet",
+                Kind = ArmorKind.Spaced,
+                Frame = ArmorFrame.Gun,
+                Linked = ModuleKind.Gun,
+                Points = new Vector3[]
+                {
+                    new Vector3(-0.76f,-0.318604f,0.103521f),
+                    new Vector3(0.76f,-0.318604f,0.103521f),
+                    new Vector3(-0.76f,-0.289139f,0.169185f),
+                    new Vector3(0.76f,-0.289139f,0.169185f),
+                    new Vector3(-0.76f,-0.246329f,0.22704f),
+                    new Vector3(0.76f,-0.246329f,0.22704f),
+                    new Vector3(-0.76f,-0.192148f,0.274416f),
+                    new Vector3(0.76f,-0.192148f,0.274416f),
+                    new Vector3(-0.738857f,-0.129099f,0.309125f),
+                    new Vector3(0.738857f,-0.129099f,0.309125f),
+                    new Vector3(-0.717714f,-0.060091f,0.329567f),
+                    new Vector3(0.717714f,-0.060091f,0.329567f),
+                    new Vector3(-0.703429f,0.011691f,0.334796f),
+                    new Vector3(0.703429f,0.011691f,0.334796f),
+                    new Vector3(-0.724571f,0.082933f,0.324572f),
+                    new Vector3(0.724571f,0.082933f,0.324572f),
+                    new Vector3(-0.745714f,0.150348f,0.299367f),
+                    new Vector3(0.745714f,0.150348f,0.299367f),
+                    new Vector3(-0.76f,0.210822f,0.260344f),
+                    new Vector3(0.76f,0.210822f,0.260344f),
+                    new Vector3(-0.76f,0.261566f,0.209304f),
+                    new Vector3(0.76f,0.261566f,0.209304f),
+                    new Vector3(-0.76f,0.300236f,0.148604f),
+                    new Vector3(0.76f,0.300236f,0.148604f),
+                    new Vector3(-0.76f,0.325049f,0.081044f),
+                    new Vector3(0.76f,0.325049f,0.081044f),
+                    new Vector3(-0.76f,0.325049f,0.0497f),
+                    new Vector3(-0.76f,-0.318604f,0.0497f),
+                    new Vector3(0.76f,0.325049f,0.0497f),
+                    new Vector3(0.76f,-0.318604f,0.0497f),
+                },
+                Plates = new ArmorPlateDef[]
+                {
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(-1f,0f,0f), 0.76f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,-0.482262f,0.876027f), 0.333062f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,0.542197f,0.840252f), 0.333062f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,-1f,-0f), 0.318604f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,-0.072658f,0.997357f), 0.333062f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,1f,0f), 0.325049f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(1f,0f,0f), 0.76f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,0.350207f,0.936672f), 0.333062f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,0.938693f,0.344754f), 0.333062f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(-0f,0f,-1f), -0.0497f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,-0.912358f,0.409393f), 0.333062f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(-0.932516f,0.012603f,0.36091f), 0.80533f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(-0.851909f,-0.002617f,0.523684f), 0.791661f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,-0.658252f,0.752797f), 0.333062f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,0.843391f,0.5373f), 0.333061f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(-0.760859f,0.00399f,0.648905f), 0.762244f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(-0.682775f,-0.007222f,0.730593f), 0.731251f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,0.142053f,0.989859f), 0.333062f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0.851909f,-0.002617f,0.523684f), 0.791661f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0.932516f,0.012603f,0.36091f), 0.80533f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(-0.399934f,0.012829f,0.916454f), 0.5883f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,0.709162f,0.705046f), 0.333062f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0.760859f,0.00399f,0.648905f), 0.762244f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,-0.284016f,0.95882f), 0.333062f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0.682775f,-0.007222f,0.730593f), 0.731251f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0.399934f,0.012829f,0.916454f), 0.5883f),
+                    new ArmorPlateDef("Маска орудия", 100f, new Vector3(0f,-0.803857f,0.594823f), 0.333062f),
+                },
+            };
+        }
+
+        /// <summary>Коробка башни: лоб, борта, корма, крыша, днище и два люка.</summary>
+        private static ArmorBodyDef TigerB76()
+        {
+            return new ArmorBodyDef
+            {
+                Name = "Turret",
+                Kind = ArmorKind.Primary,
+                Frame = ArmorFrame.Turret,
+                Linked = ModuleKind.None,
+                Points = new Vector3[]
+                {
+                    new Vector3(-0.968f,-0.06f,1.1687f),
+                    new Vector3(-0.968f,0.004f,1.1687f),
+                    new Vector3(-0.968f,0.72998f,1.1687f),
+                    new Vector3(0.86f,-0.06f,1.1687f),
+                    new Vector3(0.86f,0.004f,1.1687f),
+                    new Vector3(0.86f,0.72998f,1.1687f),
+                    new Vector3(-0.997f,-0.06f,0.9347f),
+                    new Vector3(-0.997f,0.004f,0.9347f),
+                    new Vector3(-0.997f,0.764284f,0.9347f),
+                    new Vector3(0.905f,-0.06f,0.9347f),
+                    new Vector3(0.905f,0.004f,0.9347f),
+                    new Vector3(0.905f,0.764284f,0.9347f),
+                    new Vector3(-1.055f,-0.06f,0.7347f),
+                    new Vector3(-1.055f,0.004f,0.7347f),
+                    new Vector3(-1.055f,0.793604f,0.7347f),
+                    new Vector3(0.98f,-0.06f,0.7347f),
+                    new Vector3(0.98f,0.004f,0.7347f),
+                    new Vector3(0.98f,0.793604f,0.7347f),
+                    new Vector3(-1.135f,-0.06f,0.5347f),
+                    new Vector3(-1.135f,0.004f,0.5347f),
+                    new Vector3(-1.135f,0.822924f,0.5347f),
+                    new Vector3(1.083f,-0.06f,0.5347f),
+                    new Vector3(1.083f,0.004f,0.5347f),
+                    new Vector3(1.083f,0.822924f,0.5347f),
+                    new Vector3(-1.135f,-0.06f,0.4347f),
+                    new Vector3(-1.135f,0.004f,0.4347f),
+                    new Vector3(-1.135f,0.837584f,0.4347f),
+                    new Vector3(1.09f,-0.06f,0.4347f),
+                    new Vector3(1.09f,0.004f,0.4347f),
+                    new Vector3(1.09f,0.837584f,0.4347f),
+                    new Vector3(-1.19f,-0.06f,0.1347f),
+                    new Vector3(-1.19f,0.004f,0.1347f),
+                    new Vector3(1.145f,-0.06f,0.1347f),
+                    new Vector3(1.145f,0.004f,0.1347f),
+                    new Vector3(-1.175f,-0.06f,-0.0653f),
+                    new Vector3(-1.175f,0.004f,-0.0653f),
+                    new Vector3(1.133f,-0.06f,-0.0653f),
+                    new Vector3(1.133f,0.004f,-0.0653f),
+                    new Vector3(-1.132f,-0.06f,-0.2653f),
+                    new Vector3(-1.132f,0.004f,-0.2653f),
+                    new Vector3(1.09f,-0.06f,-0.2653f),
+                    new Vector3(1.09f,0.004f,-0.2653f),
+                    new Vector3(-1.057f,-0.06f,-0.4653f),
+                    new Vector3(-1.057f,0.004f,-0.4653f),
+                    new Vector3(-1.057f,0.839f,-0.4653f),
+                    new Vector3(1.015f,-0.06f,-0.4653f),
+                    new Vector3(1.015f,0.004f,-0.4653f),
+                    new Vector3(1.015f,0.839f,-0.4653f),
+                    new Vector3(-0.927f,-0.06f,-0.6653f),
+                    new Vector3(-0.927f,0.004f,-0.6653f),
+                    new Vector3(-0.927f,0.839f,-0.6653f),
+                    new Vector3(0.938f,-0.06f,-0.6653f),
+                    new Vector3(0.938f,0.004f,-0.6653f),
+                    new Vector3(0.938f,0.839f,-0.6653f),
+                    new Vector3(-0.832f,-0.06f,-0.7653f),
+                    new Vector3(-0.832f,0.004f,-0.7653f),
+                    new Vector3(-0.832f,0.839f,-0.7653f),
+                    new Vector3(0.848f,-0.06f,-0.7653f),
+                    new Vector3(0.848f,0.004f,-0.7653f),
+                    new Vector3(0.848f,0.839f,-0.7653f),
+                    new Vector3(0.72f,-0.06f,-0.8653f),
+                    new Vector3(0.72f,0.004f,-0.8653f),
+                    new Vector3(0.72f,0.839f,-0.8653f),
+                    new Vector3(-0.45f,-0.06f,-1.0943f),
+                    new Vector3(-0.45f,0.004f,-1.0943f),
+                    new Vector3(-0.45f,0.839f,-1.0943f),
+                    new Vector3(0.45f,-0.06f,-1.0943f),
+                    new Vector3(0.45f,0.004f,-1.0943f),
+                    new Vector3(0.45f,0.839f,-1.0943f),
+                },
+                Plates = new ArmorPlateDef[]
+                {
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(0.933225f,0f,-0.359292f), 1.114402f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(-0.990679f,0f,0.136218f), 1.197256f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(-0.967015f,0f,0.254719f), 1.23376f),
+                    new ArmorPlateDef("Днище башни", 28f, new Vector3(-0f,-1f,0f), 0.06f),
+                    new ArmorPlateDef("Корма башни", 82f, new Vector3(0f,0f,-1f), 1.0943f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(0.9882f,0f,0.153171f), 1.152121f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(-0.838444f,0f,-0.544989f), 1.139818f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(0.936329f,0f,-0.351124f), 1.113752f),
+                    new ArmorPlateDef("Лоб башни", 100f, new Vector3(0f,-0f,1f), 1.1687f),
+                    new ArmorPlateDef("Корма башни", 82f, new Vector3(-0.652586f,0f,-0.757714f), 1.122831f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(0.943347f,0f,0.331808f), 1.199062f),
+                    new ArmorPlateDef("Корма башни", 82f, new Vector3(0.637132f,0f,-0.770755f), 1.130146f),
+                    new ArmorPlateDef("Крыша башни", 28f, new Vector3(-0f,0.989424f,0.14505f), 0.891779f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(0.977659f,0f,-0.210197f), 1.121414f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(-0.936329f,0f,-0.351123f), 1.153078f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(0.743294f,0f,-0.668965f), 1.142272f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(0.998205f,0f,-0.059892f), 1.134877f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(-0.997199f,0f,-0.07479f), 1.176593f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(-0.977659f,0f,-0.210197f), 1.162475f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(-0.725f,0f,-0.688749f), 1.1303f),
+                },
+                Patches = new ArmorPatchDef[]
+                {
+                    new ArmorPatchDef("Люк", 65f, new Vector3(0.743294f,0f,-0.668965f), 1.142272f, new Vector3[]
+                    {
+                        new Vector3(0.938f,0.68791f,-0.6653f),
+                        new Vector3(0.938f,0.68791f,-0.6653f),
+                        new Vector3(0.924225f,0.701731f,-0.680605f),
+                        new Vector3(0.863066f,0.72f,-0.74856f),
+                        new Vector3(0.848f,0.7155f,-0.7653f),
+                        new Vector3(0.848f,0.2445f,-0.7653f),
+                        new Vector3(0.863066f,0.24f,-0.74856f),
+                        new Vector3(0.924225f,0.258269f,-0.680605f),
+                        new Vector3(0.938f,0.27209f,-0.6653f),
+                        new Vector3(0.938f,0.27209f,-0.6653f),
+                    }),
+                    new ArmorPatchDef("Люк", 65f, new Vector3(0.637132f,0f,-0.770755f), 1.130146f, new Vector3[]
+                    {
+                        new Vector3(0.848f,0.71588f,-0.7653f),
+                        new Vector3(0.793249f,0.701731f,-0.810559f),
+                        new Vector3(0.733316f,0.649706f,-0.860102f),
+                        new Vector3(0.69327f,0.571844f,-0.893205f),
+                        new Vector3(0.679208f,0.48f,-0.904829f),
+                        new Vector3(0.69327f,0.388156f,-0.893205f),
+                        new Vector3(0.733316f,0.310294f,-0.860102f),
+                        new Vector3(0.793249f,0.258269f,-0.810559f),
+                        new Vector3(0.848f,0.24412f,-0.7653f),
+                    }),
+                },
+            };
+        }
+
+        /// <summary>Передний блок башни: лобовая плита, борта, крыша, корма и днище.</summary>
+        private static ArmorBodyDef TigerB77()
+        {
+            return new ArmorBodyDef
+            {
+                Name = "Turret front",
+                Kind = ArmorKind.Primary,
+                Frame = ArmorFrame.Turret,
+                Linked = ModuleKind.None,
+                Points = new Vector3[]
+                {
+                    new Vector3(-0.963f,0.119f,1.1087f),
+                    new Vector3(-0.963f,0.738776f,1.1087f),
+                    new Vector3(0.86f,0.119f,1.1087f),
+                    new Vector3(0.86f,0.738776f,1.1087f),
+                    new Vector3(-0.961f,0.119f,1.1547f),
+                    new Vector3(-0.961f,0.732032f,1.1547f),
+                    new Vector3(0.856f,0.119f,1.1547f),
+                    new Vector3(0.856f,0.732032f,1.1547f),
+                    new Vector3(-0.962f,0.119f,1.2907f),
+                    new Vector3(-0.962f,0.712094f,1.2907f),
+                    new Vector3(0.845f,0.119f,1.2907f),
+                    new Vector3(0.845f,0.712094f,1.2907f),
+                },
+                Plates = new ArmorPlateDef[]
+                {
+                    new ArmorPlateDef("Днище башни (по эталону)", 66f, new Vector3(0f,-1f,-0f), -0.119f),
+                    new ArmorPlateDef("Крыша башни", 28f, new Vector3(0f,0.989424f,0.145051f), 0.89178f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(-0.999985f,0f,0.005494f), 0.969077f),
+                    new ArmorPlateDef("Корма башни", 82f, new Vector3(-0f,0f,-1f), -1.1087f),
+                    new ArmorPlateDef("Лоб башни", 100f, new Vector3(0f,0f,1f), 1.2907f),
+                    new ArmorPlateDef("Борт башни", 82f, new Vector3(0.996621f,0f,0.082139f), 0.948162f),
+                },
+            };
+        }
+    }
+}

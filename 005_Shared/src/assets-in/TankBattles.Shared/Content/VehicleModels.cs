@@ -1,0 +1,261 @@
+using System.Collections.Generic;
+using System.Numerics;
+using TankBattles.Shared.Combat;
+
+namespace TankBattles.Shared.Content;
+
+public static partial class VehicleModels
+{
+    static VehicleModelSource BuildKv3()
+    {
+        var s = new VehicleModelSource();
+        s.Name = "kv3";
+        s.TurretPivot = new Vector3(0f, 1.6666f, 0.3761f);
+        s.WheelZ = new[] { -2.5333f, -1.8011000000000001f, -0.714f, 0.21429999999999999f, 0.9469f, 1.6882f, 2.604f };
+        s.WheelRadius = 0.349f;
+        s.TrackGauge = 2.7191999999999998f;
+        s.TrackWidth = 0.611f;
+        s.TrackHeight = 1.2936f;
+        s.RoofY = 1.676f;
+        s.SponsonY = 1.34f;
+        s.LowerHalfWidth = 0.983f;
+        s.HullHalfWidth = 0.983f;
+        s.Bodies = new[] { Kv3B89(), Kv3B90(), Kv3B91(), Kv3B92(), Kv3B93() };
+        s.Modules = new[]
+        {
+            new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.75f, 0.5794f, -3.2f), new Vector3(0.75f, 1.55f, -1.4f)),
+            new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.75f, 0.61940000000000006f, -3.62f), new Vector3(0.75f, 1.1f, -3.2f)),
+            new ModuleBoxDef(ModuleKind.FuelTank, ArmorFrame.Hull, new Vector3(-0.903f, 0.5794f, -1.3f), new Vector3(-0.583f, 1.26f, -0.05f)),
+            new ModuleBoxDef(ModuleKind.FuelTank, ArmorFrame.Hull, new Vector3(0.583f, 0.5794f, -1.3f), new Vector3(0.903f, 1.26f, -0.05f)),
+            new ModuleBoxDef(ModuleKind.AmmoRack, ArmorFrame.Hull, new Vector3(-0.6f, 0.55940000000000001f, -0.9f), new Vector3(0.6f, 0.87939999999999996f, 1.2f)),
+            new ModuleBoxDef(ModuleKind.AmmoRack, ArmorFrame.Hull, new Vector3(-0.903f, 0.9494f, 0.05f), new Vector3(-0.683f, 1.26f, 1.25f)),
+            new ModuleBoxDef(ModuleKind.AmmoRack, ArmorFrame.Hull, new Vector3(0.683f, 0.9494f, 0.05f), new Vector3(0.903f, 1.26f, 1.25f)),
+            new ModuleBoxDef(ModuleKind.Radio, ArmorFrame.Hull, new Vector3(0.3f, 1.05f, 2f), new Vector3(0.8f, 1.45f, 2.45f)),
+            new ModuleBoxDef(ModuleKind.TurretRotator, ArmorFrame.Hull, new Vector3(-0.85f, 1.516f, -0.4739f), new Vector3(0.85f, 1.656f, 1.2261f)),
+        };
+        s.DriverSlot = new Vector3(0f, 1.05f, 2.45f);
+        s.RadioSlot = new Vector3(-0.45f, 1.05f, 2.4f);
+        s.Turrets = new[]
+        {
+            new TurretVariantDef {
+                Key = "KV220", Node = "Turret@KV220", GunNode = "Gun@KV220",
+                GunPivotInTurret = new Vector3(0f, 0.5834f, 1.1107f),
+                TurretHeight = 1.0484f, TurretRadius = 1.0f,
+                TurretSlots = new[] { new Vector3(-0.42f, 0.3834f, 0.2739f), new Vector3(0.42f, 0.3834f, 0.1739f), new Vector3(-0.4f, 0.4834f, -0.5261f), new Vector3(0.4f, 0.4834f, -0.6261f) },
+                Bodies = new[] { Kv3B94(), Kv3B95(), Kv3B96(), Kv3B97(), Kv3B98(), Kv3B99(), Kv3B100() },
+                Modules = new[]
+                {
+                    new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.65f, 0.7334f, -0.7261f), new Vector3(-0.25f, 1.0334f, -0.2261f)),
+                    new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.2f, 0.3834f, 0.1239f), new Vector3(0.2f, 0.7834f, 1.0239f)),
+                },
+            },
+            new TurretVariantDef {
+                Key = "KV3", Node = "Turret@KV3", GunNode = "Gun@KV3",
+                GunPivotInTurret = new Vector3(0f, 0.50929999999999997f, 1.1567f),
+                TurretHeight = 1.0684f, TurretRadius = 1.1f,
+                TurretSlots = new[] { new Vector3(-0.42f, 0.33339999999999997f, 0.3739f), new Vector3(0.42f, 0.33339999999999997f, 0.1739f), new Vector3(-0.35f, 0.43339999999999995f, -0.6261f), new Vector3(0.4f, 0.4334f, -0.6761f) },
+                Bodies = new[] { Kv3B101(), Kv3B102(), Kv3B103(), Kv3B104(), Kv3B105(), Kv3B106() },
+                Modules = new[]
+                {
+                    new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.55f, 0.7834f, -0.9261f), new Vector3(-0.05f, 1.0534f, -0.4261f)),
+                    new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.2f, 0.33339999999999997f, 0.1739f), new Vector3(0.2f, 0.7134f, 1.1239f)),
+                },
+            },
+        };
+        s.Guns = new[]
+        {
+            new GunVariantDef { Key = "F30", Node = "Barrel@F30", Muzzle = "Muzzle@F30", BarrelLength = 3.228f, BarrelRadius = 0.082999999999999996f,
+                Bodies = new[] { Kv3B107() } },
+            new GunVariantDef { Key = "ZiS6", Node = "Barrel@ZiS6", Muzzle = "Muzzle@ZiS6", BarrelLength = 4.0309999999999997f, BarrelRadius = 0.094500000000000001f,
+                Bodies = new[] { Kv3B108() } },
+            new GunVariantDef { Key = "S31", Node = "Barrel@S31", Muzzle = "Muzzle@S31", BarrelLength = 3.5670000000000002f, BarrelRadius = 0.085099999999999992f,
+                Bodies = new[] { Kv3B109() } },
+            new GunVariantDef { Key = "F30K3", Node = "Barrel@F30K3", Muzzle = "Muzzle@F30K3", BarrelLength = 3.2679999999999998f, BarrelRadius = 0.082999999999999996f,
+                Bodies = new[] { Kv3B110() } },
+            new GunVariantDef { Key = "ZiS6K3", Node = "Barrel@ZiS6K3", Muzzle = "Muzzle@ZiS6K3", BarrelLength = 4.0449999999999999f, BarrelRadius = 0.094500000000000001f,
+                Bodies = new[] { Kv3B111() } },
+            new GunVariantDef { Key = "S31K3", Node = "Barrel@S31K3", Muzzle = "Muzzle@S31K3", BarrelLength = 3.6240000000000001f, BarrelRadius = 0.085099999999999992f,
+                Bodies = new[] { Kv3B112() } },
+            new GunVariantDef { Key = "D10T", Node = "Barrel@D10T", Muzzle = "Muzzle@D10T", BarrelLength = 4.3090000000000002f, BarrelRadius = 0.11659999999999999f,
+                Bodies = new[] { Kv3B113() } },
+            new GunVariantDef { Key = "D25", Node = "Barrel@D25", Muzzle = "Muzzle@D25", BarrelLength = 4.585f, BarrelRadius = 0.10609999999999999f,
+                Bodies = new[] { Kv3B114() } },
+            new GunVariantDef { Key = "D25T", Node = "Barrel@D25T", Muzzle = "Muzzle@D25T", BarrelLength = 4.5759999999999996f, BarrelRadius = 0.10609999999999999f,
+                Bodies = new[] { Kv3B115() } },
+        };
+        s.TurretKeys = new Dictionary<string, string>
+        {
+            { "ussr:kv3:turret:mod_kv_220", "KV220" },
+            { "ussr:kv3:turret:kv_3", "KV3" },
+        };
+        s.GunKeys = new Dictionary<string, string>
+        {
+            { "ussr:kv3:turret:mod_kv_220/ussr:gun:85_mm_f_30", "F30" },
+            { "ussr:kv3:turret:kv_3/ussr:gun:85_mm_f_30", "F30K3" },
+            { "ussr:gun:85_mm_f_30", "F30" },
+            { "ussr:kv3:turret:mod_kv_220/ussr:gun:85_mm_s_31", "S31" },
+            { "ussr:kv3:turret:kv_3/ussr:gun:85_mm_s_31", "S31K3" },
+            { "ussr:gun:85_mm_s_31", "S31" },
+            { "ussr:kv3:turret:mod_kv_220/ussr:gun:107_mm_zis_6", "ZiS6" },
+            { "ussr:kv3:turret:kv_3/ussr:gun:107_mm_zis_6", "ZiS6K3" },
+            { "ussr:gun:107_mm_zis_6", "ZiS6" },
+            { "ussr:gun:100_mm_d10t", "D10T" },
+            { "ussr:gun:122_mm_d_2_5t", "D25" },
+            { "ussr:gun:122_mm_d_25t", "D25T" },
+        };
+        return s;
+    }
+
+    public static VehicleModelSource Is3 => _is3 ??= BuildIs3();
+
+    static VehicleModelSource BuildIs3()
+    {
+        var s = new VehicleModelSource();
+        s.Name = "is3";
+        s.TurretPivot = new Vector3(0f, 1.6278f, 0.769f);
+        s.WheelZ = new[] { -2.1459999999999999f, -1.4106f, -0.46379999999999999f, 0.39319999999999999f, 1.3049f, 2.1797f };
+        s.WheelRadius = 0.3296f;
+        s.TrackGauge = 2.5680000000000001f;
+        s.TrackWidth = 0.68469999999999998f;
+        s.TrackHeight = 1.0186f;
+        s.RoofY = 1.53f;
+        s.SponsonY = 1.17f;
+        s.LowerHalfWidth = 0.87f;
+        s.HullHalfWidth = 1.585f;
+        s.Bodies = new[] { Is3B116(), Is3B117(), Is3B118(), Is3B119(), Is3B120() };
+        s.Modules = new[]
+        {
+            new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.72f, 0.49f, -2.7f), new Vector3(0.72f, 1.45f, -1.0f)),
+            new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.72f, 0.53f, -3.05f), new Vector3(0.72f, 0.95f, -2.7f)),
+            new ModuleBoxDef(ModuleKind.FuelTank, ArmorFrame.Hull, new Vector3(-0.79f, 0.49f, -0.95f), new Vector3(-0.49f, 1.12f, 0.2f)),
+            new ModuleBoxDef(ModuleKind.FuelTank, ArmorFrame.Hull, new Vector3(0.49f, 0.49f, -0.95f), new Vector3(0.79f, 1.12f, 0.2f)),
+            new ModuleBoxDef(ModuleKind.AmmoRack, ArmorFrame.Hull, new Vector3(-0.62f, 0.47f, -0.7f), new Vector3(0.62f, 0.77f, 1.2f)),
+            new ModuleBoxDef(ModuleKind.AmmoRack, ArmorFrame.Hull, new Vector3(-0.79f, 0.83f, 0.25f), new Vector3(-0.59f, 1.09f, 1.3f)),
+            new ModuleBoxDef(ModuleKind.AmmoRack, ArmorFrame.Hull, new Vector3(0.59f, 0.83f, 0.25f), new Vector3(0.79f, 1.09f, 1.3f)),
+            new ModuleBoxDef(ModuleKind.TurretRotator, ArmorFrame.Hull, new Vector3(-0.9f, 1.37f, -0.13100000000000001f), new Vector3(0.9f, 1.51f, 1.669f)),
+        };
+        s.DriverSlot = new Vector3(0f, 0.95f, 2.35f);
+        s.RadioSlot = new Vector3(0.45f, 0.95f, 2.1f);
+        s.Turrets = new[]
+        {
+            new TurretVariantDef {
+                Key = "KIR1", Node = "Turret@KIR1", GunNode = "Gun@KIR1",
+                GunPivotInTurret = new Vector3(0f, 0.17039999999999999f, 1.3258999999999999f),
+                TurretHeight = 0.66020000000000001f, TurretRadius = 1.3500000000000001f,
+                TurretSlots = new[] { new Vector3(-0.45f, 0.1222f, 0.23100000000000001f), new Vector3(0.45f, 0.1222f, 0.13100000000000001f), new Vector3(-0.45f, 0.2222f, -0.41900000000000004f), new Vector3(0.45f, 0.2222f, -0.51900000000000002f) },
+                Bodies = new[] { Is3B121(), Is3B122(), Is3B123(), Is3B124(), Is3B125() },
+                Modules = new[]
+                {
+                    new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.65f, 0.3222f, -0.51900000000000002f), new Vector3(-0.25f, 0.5922f, -0.11899999999999999f)),
+                    new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.2f, 0.052199999999999996f, 0.13100000000000001f), new Vector3(0.2f, 0.35220000000000001f, 1.131f)),
+                },
+            },
+            new TurretVariantDef {
+                Key = "IS3", Node = "Turret@IS3", GunNode = "Gun@IS3",
+                GunPivotInTurret = new Vector3(0f, 0.17039999999999999f, 1.3258999999999999f),
+                TurretHeight = 0.63719999999999999f, TurretRadius = 1.3500000000000001f,
+                TurretSlots = new[] { new Vector3(-0.45f, 0.1222f, 0.23100000000000001f), new Vector3(0.45f, 0.1222f, 0.13100000000000001f), new Vector3(-0.45f, 0.2222f, -0.41900000000000004f), new Vector3(0.45f, 0.2222f, -0.51900000000000002f) },
+                Bodies = new[] { Is3B126(), Is3B127(), Is3B128(), Is3B129(), Is3B130() },
+                Modules = new[]
+                {
+                    new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.65f, 0.3222f, -0.51900000000000002f), new Vector3(-0.25f, 0.5922f, -0.11899999999999999f)),
+                    new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.2f, 0.052199999999999996f, 0.13100000000000001f), new Vector3(0.2f, 0.35220000000000001f, 1.131f)),
+                },
+            },
+        };
+        s.Guns = new[]
+        {
+            new GunVariantDef { Key = "D10T", Node = "Barrel@D10T", Muzzle = "Muzzle@D10T", BarrelLength = 4.093f, BarrelRadius = 0.1092f,
+                Bodies = new[] { Is3B131() } },
+            new GunVariantDef { Key = "D25", Node = "Barrel@D25", Muzzle = "Muzzle@D25", BarrelLength = 4.3350000000000001f, BarrelRadius = 0.10189999999999999f,
+                Bodies = new[] { Is3B132() } },
+            new GunVariantDef { Key = "D25T", Node = "Barrel@D25T", Muzzle = "Muzzle@D25T", BarrelLength = 4.3380000000000001f, BarrelRadius = 0.10189999999999999f,
+                Bodies = new[] { Is3B133() } },
+            new GunVariantDef { Key = "BL9", Node = "Barrel@BL9", Muzzle = "Muzzle@BL9", BarrelLength = 5.0060000000000002f, BarrelRadius = 0.126f,
+                Bodies = new[] { Is3B134() } },
+        };
+        s.TurretKeys = new Dictionary<string, string>
+        {
+            { "ussr:is3:turret:kirovets_1", "KIR1" },
+            { "ussr:is3:turret:is_3", "IS3" },
+        };
+        s.GunKeys = new Dictionary<string, string>
+        {
+            { "ussr:gun:122_mm_d_2_5t", "D25" },
+            { "ussr:gun:100_mm_d10t", "D10T" },
+            { "ussr:gun:122_mm_d_25t", "D25T" },
+            { "ussr:gun:122_mm_bl_9", "BL9" },
+        };
+        return s;
+    }
+
+    public static VehicleModelSource Is4 => _is4 ??= BuildIs4();
+
+    static VehicleModelSource BuildIs4()
+    {
+        var s = new VehicleModelSource();
+        s.Name = "is4";
+        s.TurretPivot = new Vector3(0f, 1.5433f, 0.78979999999999995f);
+        s.WheelZ = new[] { -2.1654999999999998f, -1.4424000000000001f, -0.68779999999999997f, -0.012100000000000012f, 0.6624f, 1.3344f, 2.0190999999999999f };
+        s.WheelRadius = 0.34129999999999999f;
+        s.TrackGauge = 2.4607999999999999f;
+        s.TrackWidth = 0.71460000000000001f;
+        s.TrackHeight = 1.0273f;
+        s.RoofY = 1.54f;
+        s.SponsonY = 1.06f;
+        s.LowerHalfWidth = 0.83f;
+        s.HullHalfWidth = 1.6000000000000001f;
+        s.Bodies = new[] { Is4B135(), Is4B136(), Is4B137(), Is4B138(), Is4B139(), Is4B140(), Is4B141() };
+        s.Modules = new[]
+        {
+            new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.78f, 0.54700000000000004f, -2.7f), new Vector3(0.78f, 1.4f, -0.94999999999999996f)),
+            new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-1.45f, 1.0900000000000001f, -2.8500000000000001f), new Vector3(-0.84f, 1.1800000000000002f, -1.0f)),
+            new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-1.4f, 1.1800000000000002f, -2.1000000000000001f), new Vector3(-0.84f, 1.4399999999999999f, -1.0f)),
+            new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(0.84f, 1.0900000000000001f, -2.8500000000000001f), new Vector3(1.45f, 1.1800000000000002f, -1.0f)),
+            new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(0.84f, 1.1800000000000002f, -2.1000000000000001f), new Vector3(1.4f, 1.4399999999999999f, -1.0f)),
+            new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.78f, 0.58700000000000008f, -2.9499999999999997f), new Vector3(0.78f, 1.1199999999999999f, -2.7000000000000002f)),
+            new ModuleBoxDef(ModuleKind.FuelTank, ArmorFrame.Hull, new Vector3(-0.75f, 0.54700000000000004f, -0.90000000000000002f), new Vector3(-0.45000000000000001f, 1.01f, 0.25f)),
+            new ModuleBoxDef(ModuleKind.FuelTank, ArmorFrame.Hull, new Vector3(0.45000000000000001f, 0.54700000000000004f, -0.90000000000000002f), new Vector3(0.75f, 1.01f, 0.25f)),
+            new ModuleBoxDef(ModuleKind.AmmoRack, ArmorFrame.Hull, new Vector3(-0.62f, 0.52700000000000002f, -0.69999999999999996f), new Vector3(0.62f, 0.82700000000000007f, 1.2f)),
+            new ModuleBoxDef(ModuleKind.AmmoRack, ArmorFrame.Hull, new Vector3(-0.75f, 0.88700000000000001f, 0.29999999999999999f), new Vector3(-0.55000000000000004f, 0.97999999999999998f, 1.3f)),
+            new ModuleBoxDef(ModuleKind.AmmoRack, ArmorFrame.Hull, new Vector3(0.55000000000000004f, 0.88700000000000001f, 0.29999999999999999f), new Vector3(0.75f, 0.97999999999999998f, 1.3f)),
+            new ModuleBoxDef(ModuleKind.TurretRotator, ArmorFrame.Hull, new Vector3(-0.9f, 1.3799999999999999f, -0.11020000000000002f), new Vector3(0.9f, 1.52f, 1.6898f)),
+        };
+        s.DriverSlot = new Vector3(0f, 0.95f, 2.2999999999999998f);
+        s.RadioSlot = new Vector3(0.45f, 0.95f, 2.1f);
+        s.Turrets = new[]
+        {
+            new TurretVariantDef {
+                Key = "T701", Node = "Turret@T701", GunNode = "Gun@T701",
+                GunPivotInTurret = new Vector3(0f, 0.35689999999999999f, 1.1059000000000001f),
+                TurretHeight = 0.8367f, TurretRadius = 1.2f,
+                TurretSlots = new[] { new Vector3(-0.45f, 0.25669999999999998f, 0.21020000000000011f), new Vector3(0.45f, 0.25669999999999998f, 0.11020000000000001f), new Vector3(-0.5f, 0.3567f, -0.58979999999999999f), new Vector3(0.45f, 0.3567f, -0.53979999999999995f) },
+                Bodies = new[] { Is4B142(), Is4B143(), Is4B144(), Is4B145(), Is4B146(), Is4B147(), Is4B148() },
+                Modules = new[]
+                {
+                    new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.75f, 0.50669999999999993f, -0.78979999999999995f), new Vector3(-0.25f, 0.7867f, -0.33979999999999999f)),
+                    new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.2f, 0.1767f, 0.11020000000000001f), new Vector3(0.2f, 0.50670000000000004f, 1.0602f)),
+                },
+            },
+        };
+        s.Guns = new[]
+        {
+            new GunVariantDef { Key = "D25T", Node = "Barrel@D25T", Muzzle = "Muzzle@D25T", BarrelLength = 4.29f, BarrelRadius = 0.10189999999999999f,
+                Bodies = new[] { Is4B149() } },
+            new GunVariantDef { Key = "M62", Node = "Barrel@M62", Muzzle = "Muzzle@M62", BarrelLength = 5.1460000000000008f, BarrelRadius = 0.14699999999999999f,
+                Bodies = new[] { Is4B150() } },
+        };
+        s.TurretKeys = new Dictionary<string, string>
+        {
+            { "ussr:is4:turret:mod_701_no_5", "T701" },
+        };
+        s.GunKeys = new Dictionary<string, string>
+        {
+            { "ussr:gun:122_mm_d_25t", "D25T" },
+            { "ussr:gun:122_mm_m62_t2", "M62" },
+        };
+        return s;
+    }
+
+    public static VehicleModelSource Is7 => _is7 ??= BuildIs7();
+}
