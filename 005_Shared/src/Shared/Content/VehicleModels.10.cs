@@ -1,6 +1,5 @@
 using System.Numerics;
 using TankBattles.Shared.Combat;
-using TankBattles.Shared.Models;
 using M = TankBattles.Shared.Combat.ModuleKind;
 
 namespace TankBattles.Shared.Content

@@ -2,7 +2,7 @@ using TankBattles.Shared.Combat;
 
 namespace TankBattles.Shared.Content;
 
-public static class VehicleModels
+public static partial class VehicleModels
 {
     private static ArmorBodyDef Is7B156()
     {

@@ -3,7 +3,7 @@ using TankBattles.Shared.Combat;
 
 namespace TankBattles.Shared.Content;
 
-public static class VehicleModels
+public static partial class VehicleModels
 {
     // ----- Gun module bodies -----
     private static ArmorBodyDef KvB13()

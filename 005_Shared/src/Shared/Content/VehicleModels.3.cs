@@ -1,13 +1,12 @@
 using System.Numerics;
 using TankBattles.Shared.Combat;
-using TankBattles.Shared.VehicleModel;
 
 namespace TankBattles.Shared.Content;
 
 /// <summary>
 /// Geometric tank model definitions: body parts with outline points and armor plates/patches.
 /// </summary>
-public static class VehicleModels
+public static partial class VehicleModels
 {
     private static ArmorBodyDef IsB56()
     {

@@ -1,7 +1,5 @@
 using System.Numerics;
 using TankBattles.Shared.Combat;
-using TankBattles.Shared.Core;
-using TankBattles.Shared.Entities;
 
 namespace TankBattles.Shared.Content
 {

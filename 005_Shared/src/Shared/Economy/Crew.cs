@@ -86,8 +86,8 @@ namespace TankBattles.Shared.Economy
                 if (setup.Equipment.Any(id =>
                 {
                     var k = Outfit.FindEquipment(id)?.Kind;
-                    return k == EquipmentKind.Rammer || k == EquipmentKind.Stabilizer
-                        || k == EquipmentKind.GunCoverup;
+                    return k == EquipmentKind.Vents1 || k == EquipmentKind.Vents2
+                        || k == EquipmentKind.Vents3;
                 })) addBonus += 5f;
             if (setup?.Consumables != null)
                 if (setup.Consumables.Any(id =>

@@ -20,13 +20,13 @@ public static class BattleChat
 
     public static readonly QuickCommand[] FunctionKeys =
     {
-        QuickCommand.Attack,      // F1
-        QuickCommand.BackToBase,  // F2
-        QuickCommand.FollowMe,    // F3
-        QuickCommand.Positive,    // F4
-        QuickCommand.Negative,    // F5
-        QuickCommand.HelpMe,      // F6
-        QuickCommand.Reloading,   // F7
+        QuickCommand.Attack,      // F2
+        QuickCommand.BackToBase,  // F3
+        QuickCommand.FollowMe,    // F4
+        QuickCommand.Positive,    // F5
+        QuickCommand.Negative,    // F6
+        QuickCommand.HelpMe,      // F7
+        QuickCommand.Reloading,   // F8
     };
 
     /// <summary>Strips control characters, collapses whitespace and truncates to <see cref="MaxLength"/>.</summary>
@@ -86,7 +86,7 @@ public static class BattleChat
     /// <summary>Cell label: letter row then column number 1…9, and 0 for the tenth column.</summary>
     public static string CellName(byte cell)
     {
-        if (cell >= MaxLength) return "";
+        if (cell >= Rows.Length * 10) return "";
         int row = cell / 10, col = cell % 10;
         return Rows[row] + (col == 9 ? "0" : (col + 1).ToString());
     }

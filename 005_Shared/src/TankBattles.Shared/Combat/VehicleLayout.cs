@@ -93,7 +93,7 @@ namespace TankBattles.Shared.Combat
             BarrelRadius = Math.Max(0.03f, def.GunCaliberMm / 1000f) * 1.6f;
         }
 
-        /// <summary>Wheel axle Z (hull frame); wheel 0 is the front. The derived layout uses a ramp; per-model templates use their drawing positions.</summary>
+        /// <summary>Wheel axle Z (hull frame); wheel 0 is the rearmost. The derived layout uses a ramp; per-model templates use their drawing positions.</summary>
         public float WheelZ(int i)
             => Model == null
                 ? -ContactLength * 0.5f + ContactLength * i / (WheelsPerSide - 1)

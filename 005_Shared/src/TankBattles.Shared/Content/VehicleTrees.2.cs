@@ -219,8 +219,5 @@ namespace TankBattles.Shared.Content
                 Next = new NextVehicle[0],
             };
         }
-
-        public static readonly System.Collections.Generic.IReadOnlyList<VehicleTree> All = Build();
-        private static readonly System.Collections.Generic.Dictionary<string, VehicleTree> ById = All.ToDictionary(t => t.VehicleId);
     }
 }

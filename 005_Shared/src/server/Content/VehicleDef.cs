@@ -152,7 +152,7 @@ namespace TankBattles.Shared.Content
         public readonly float Thickness;
         public readonly Vector3 Normal;
         public readonly float Offset;
-        public ArmorPlateDef(string name, float thickness, Vector3 normal, float offset) { Name = name; Thickness = thickness; Normal = normal; Offset = offset; }
+        public ArmorPlateDef(string name, float mm, Vector3 normal, float planeOffset) { Name = name; Thickness = mm; Normal = normal; Offset = planeOffset; }
     }
 
     public readonly struct ModuleBoxDef

@@ -1,5 +1,4 @@
 using TankBattles.Shared.Combat;
-using TankBattles.Shared.Sim;
 
 namespace TankBattles.Shared.Content
 {

@@ -140,7 +140,5 @@ namespace TankBattles.Shared.Content
                 _ => null
             };
         }
-
-        private static readonly Dictionary<string, VehicleModelDef> Composed = new();
     }
 }

@@ -286,7 +286,7 @@ namespace TankBattles.Shared.Content
                     var fitted = WithItems(tree, s, itemId, ram);
                     if (Check(tree, fitted) != SetupProblem.None) continue;
                     var ownedOnly = ram.All(available);
-                    var key = (ownedOnly ? 0 : 1, ram.Count, ram.Sum(id => tree.Item(id).Price));
+                    var key = (ownedOnly ? 0 : 1, ram.Count, ram.Sum(id => (long)tree.Item(id).Price));
                     if (best == null || key.CompareTo(bestKey) < 0)
                     {
                         best = new ModuleFit { With = ram, Available = ownedOnly, Setup = fitted };
