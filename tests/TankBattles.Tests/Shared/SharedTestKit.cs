@@ -7,10 +7,10 @@ namespace TankBattles.Tests.Shared;
 /// <summary>Test helpers for the shared rules: a fixed random source, a research state, setups.</summary>
 internal sealed class FixedRandom : ICombatRandom
 {
-    private readonly float _value;
-    public FixedRandom(float value) => _value = value;
+    private readonly float _value, _gaussian;
+    public FixedRandom(float value, float gaussian = 0f) { _value = value; _gaussian = gaussian; }
     public float Next01() => _value;
-    public float NextGaussian() => 0f;
+    public float NextGaussian() => _gaussian;
 }
 
 internal sealed class ResearchState : IResearchState
