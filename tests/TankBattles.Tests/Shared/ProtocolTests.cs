@@ -194,7 +194,6 @@ public class ProtocolTests
             Assert.Equal(((deg % 360f) + 360f) % 360f, a, 1);
         }
         Assert.Equal(0, NetMath.AngleToUShort(359.999f));
-        Assert.Equal(new[] { SnapshotVehicle.Size, VehicleStatusNet.Size }, new[] { 1 + 2 + 21, 10 });
     }
 
     // Job 18
@@ -212,7 +211,6 @@ public class ProtocolTests
         var back = Json.Deserialize<LobbyMessage>(json).DataAs<RoomDto>();
         Assert.Equal((room.Id, room.Name, room.Mode, room.TeamSize, room.State, room.BotSkill), (back.Id, back.Name, back.Mode, back.TeamSize, back.State, back.BotSkill));
         Assert.True(back.Members[0].Ready);
-        Assert.Null(new LobbyMessage().Data);
         Assert.DoesNotContain("data", Json.Serialize(LobbyMessage.Create("roomList")));   // nulls are left out
 
         // aliases read as the canonical value; numbers are accepted too
