@@ -1,0 +1,31 @@
+// Stand-in for the Unity engine: its control surface (not Unity API). Keyboard and mouse injection for the host and tests;
+// the injected state becomes Keyboard.current / Mouse.current state at the start of the next frame.
+using UnityEngine;
+using UnityEngine.InputSystem;
+
+namespace UnityStandIn
+{
+    public static class InputInjection
+    {
+        /// <summary>Holds a key down from the next frame on (wasPressedThisFrame is true on that frame only).</summary>
+        public static void Press(Key key) => InputState.PressKey(key, true);
+        public static void Release(Key key) => InputState.PressKey(key, false);
+
+        /// <summary>Press and release: the next frame sees the key down for one frame.</summary>
+        public static void Tap(Key key) { Press(key); Release(key); }
+
+        public static void PressMouse(MouseButton button) => InputState.PressButton(button, true);
+        public static void ReleaseMouse(MouseButton button) => InputState.PressButton(button, false);
+
+        /// <summary>Adds to Mouse.current.delta of the next frame.</summary>
+        public static void MoveMouse(Vector2 delta) => InputState.AddDelta(delta);
+        /// <summary>Sets the pointer position in screen pixels (the difference is added to the delta).</summary>
+        public static void SetMousePosition(Vector2 position) => InputState.SetPosition(position);
+        /// <summary>Adds to Mouse.current.scroll of the next frame (y &gt; 0 scrolls up).</summary>
+        public static void Scroll(Vector2 amount) => InputState.AddScroll(amount);
+        public static void Scroll(float y) => InputState.AddScroll(new Vector2(0f, y));
+
+        /// <summary>Releases everything.</summary>
+        public static void Clear() => InputState.Reset();
+    }
+}
