@@ -112,9 +112,11 @@ namespace UnityEngine
     /// <summary>Stored only: nothing is animated.</summary>
     public class AnimationCurve
     {
-        public Keyframe[] keys;
+        internal Keyframe[] keys;
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        internal AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public AnimationCurve() { keys = new Keyframe[0]; }
 
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
             new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
@@ -133,7 +135,7 @@ namespace UnityEngine
         }
     }
 
-    public struct Keyframe
+    internal struct Keyframe
     {
         public float time, value;
         public Keyframe(float time, float value) { this.time = time; this.value = value; }

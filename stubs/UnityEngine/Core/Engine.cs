@@ -14,6 +14,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
         static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
 
+        static bool destroyedSinceCompact;
         internal static bool quitRequested;
         internal static int exitCode;
 
@@ -177,9 +178,20 @@ namespace UnityEngine
             foreach (var o in due) DestroyNow(o);
         }
 
+        /// <summary>Drops destroyed objects from the registry lists (once per frame, so that mass destruction stays linear).</summary>
+        static void Compact()
+        {
+            if (!destroyedSinceCompact) return;
+            destroyedSinceCompact = false;
+            gameObjects.RemoveAll(o => o.m_Destroyed);
+            components.RemoveAll(o => o.m_Destroyed);
+            behaviours.RemoveAll(o => o.m_Destroyed);
+            pendingStart.RemoveAll(o => o.m_Destroyed);
+        }
+
         internal static void DestroyNow(Object obj)
         {
-            if (ReferenceEquals(obj, null) || obj.m_Destroyed) return;
+            if (ReferenceEquals(obj, null) || obj.m_Destroyed || obj.m_Dying) return;
             switch (obj)
             {
                 case GameObject go: DestroyGameObject(go); break;
@@ -197,22 +209,25 @@ namespace UnityEngine
             var all = go.GetComponentsInChildren<Component>(true);
             var objs = new List<GameObject>();
             foreach (var t in go.GetComponentsInChildren<Transform>(true)) objs.Add(t.gameObject);
+            foreach (var o in objs) o.m_Dying = true;
+            foreach (var c in all) c.m_Dying = true;
             // OnDestroy first (while the objects still exist), then the stand-in hooks, then mark.
             foreach (var c in all) if (c is MonoBehaviour mb) DestroyMessages(mb);
             foreach (var c in all) SafeHook(c);
-            foreach (var c in all) { c.m_Destroyed = true; components.Remove(c); if (c is MonoBehaviour mb) { behaviours.Remove(mb); pendingStart.Remove(mb); } }
+            foreach (var c in all) c.m_Destroyed = true;
             go.transform.DetachForDestroy();
-            foreach (var o in objs) { o.m_Destroyed = true; gameObjects.Remove(o); }
+            foreach (var o in objs) o.m_Destroyed = true;
+            destroyedSinceCompact = true;
             Transform.Touch();
         }
 
         static void DestroyComponent(Component c)
         {
+            c.m_Dying = true;
             if (c is MonoBehaviour mb) DestroyMessages(mb);
             SafeHook(c);
             c.m_Destroyed = true;
-            components.Remove(c);
-            if (c is MonoBehaviour m) { behaviours.Remove(m); pendingStart.Remove(m); }
+            destroyedSinceCompact = true;
             Transform.Touch();
         }
 
@@ -289,6 +304,7 @@ namespace UnityEngine
             Coroutines.Resume(true);                               // 9 end of frame
             ScreenCapture.WritePending();
             RunDueDestroys();
+            Compact();
         }
 
         /// <summary>After Application.Quit: OnApplicationQuit, destroy every live object (OnDestroy), save PlayerPrefs.</summary>
@@ -299,6 +315,7 @@ namespace UnityEngine
             foreach (var go in RootObjects()) DestroyNow(go);
             foreach (var (o, _) in destroyQueue) if (!(o is GameObject) && !(o is Component)) o.m_Destroyed = true;
             destroyQueue.Clear();
+            Compact();
             try { PlayerPrefs.Save(); } catch (Exception e) { Debug.LogException(e); }
         }
 

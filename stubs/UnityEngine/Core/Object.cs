@@ -12,6 +12,7 @@ namespace UnityEngine
     {
         string m_Name = "";
         internal bool m_Destroyed;
+        internal bool m_Dying; // destruction in progress (OnDestroy running)
 
         public virtual string name { get => m_Name; set => m_Name = value ?? ""; }
 

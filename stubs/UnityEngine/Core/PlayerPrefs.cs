@@ -70,7 +70,7 @@ namespace UnityEngine
                 if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
                 var tmp = file + ".tmp";
                 using (var s = File.Create(tmp))
-                using (var w = new Utf8JsonWriter(s, new JsonWriterOptions { Indented = true }))
+                using (var w = new Utf8JsonWriter(s, new JsonWriterOptions { Indented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
                 {
                     w.WriteStartObject();
                     foreach (var kv in values)

@@ -59,8 +59,6 @@ namespace UnityEngine
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
     }
 
-    public enum RuntimePlatform { WindowsPlayer = 2, LinuxPlayer = 13, OSXPlayer = 1 }
-
     public static class Application
     {
         /// <summary>Ends the frame loop after the current frame; the process exits with <paramref name="exitCode"/>.</summary>
@@ -82,8 +80,6 @@ namespace UnityEngine
         public static string persistentDataPath { get; internal set; } =
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TankBattles");
 
-        public static RuntimePlatform platform =>
-            OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 
         public static string version => "1.0";
         public static int targetFrameRate { get; set; } = -1;

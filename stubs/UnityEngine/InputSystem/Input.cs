@@ -117,10 +117,8 @@ namespace UnityEngine.InputSystem
         /// <summary>Movement injected since the last frame.</summary>
         public DeltaControl delta { get; } = new DeltaControl(() => InputState.mouseDelta);
         public Vector2Control position { get; } = new Vector2Control(() => InputState.mousePosition);
-        public ButtonControl press { get; } = new ButtonControl(() => InputState.IsDown(MouseButton.Left), () => InputState.WentDown(MouseButton.Left));
+        public ButtonControl press { get; } = new ButtonControl(() => InputState.IsButtonDown(0), () => InputState.ButtonWentDown(0));
     }
-
-    public enum MouseButton { Left, Right, Middle, Forward, Back }
 
     public sealed class Mouse : Pointer
     {
@@ -132,9 +130,9 @@ namespace UnityEngine.InputSystem
 
         /// <summary>Scroll injected since the last frame.</summary>
         public DeltaControl scroll { get; } = new DeltaControl(() => InputState.mouseScroll);
-        public ButtonControl leftButton { get; } = new ButtonControl(() => InputState.IsDown(MouseButton.Left), () => InputState.WentDown(MouseButton.Left));
-        public ButtonControl rightButton { get; } = new ButtonControl(() => InputState.IsDown(MouseButton.Right), () => InputState.WentDown(MouseButton.Right));
-        public ButtonControl middleButton { get; } = new ButtonControl(() => InputState.IsDown(MouseButton.Middle), () => InputState.WentDown(MouseButton.Middle));
+        public ButtonControl leftButton { get; } = new ButtonControl(() => InputState.IsButtonDown(0), () => InputState.ButtonWentDown(0));
+        public ButtonControl rightButton { get; } = new ButtonControl(() => InputState.IsButtonDown(1), () => InputState.ButtonWentDown(1));
+        public ButtonControl middleButton { get; } = new ButtonControl(() => InputState.IsButtonDown(2), () => InputState.ButtonWentDown(2));
     }
 
     /// <summary>Injected input and the per-frame device state derived from it.</summary>
@@ -154,14 +152,13 @@ namespace UnityEngine.InputSystem
         const int MouseBase = 10000;
 
         static int Id(Key k) => (int)k;
-        static int Id(MouseButton b) => MouseBase + (int)b;
+        static int ButtonId(int b) => MouseBase + b;
 
         internal static bool IsDown(Key k) => down.Contains(Id(k));
         internal static bool WentDown(Key k) => wentDown.Contains(Id(k));
         internal static bool WentUp(Key k) => wentUp.Contains(Id(k));
-        internal static bool IsDown(MouseButton b) => down.Contains(Id(b));
-        internal static bool WentDown(MouseButton b) => wentDown.Contains(Id(b));
-        internal static bool WentUp(MouseButton b) => wentUp.Contains(Id(b));
+        internal static bool IsButtonDown(int b) => down.Contains(ButtonId(b));
+        internal static bool ButtonWentDown(int b) => wentDown.Contains(ButtonId(b));
         internal static bool AnyDown => down.Count > 0;
         internal static bool AnyWentDown => wentDown.Count > 0;
 
@@ -175,7 +172,7 @@ namespace UnityEngine.InputSystem
         }
 
         internal static void PressKey(Key k, bool pressed) => Press(Id(k), pressed);
-        internal static void PressButton(MouseButton b, bool pressed) => Press(Id(b), pressed);
+        internal static void PressButton(int b, bool pressed) => Press(ButtonId(b), pressed);
 
         internal static void AddDelta(Vector2 d) { lock (gate) pendingDelta += d; }
         internal static void AddScroll(Vector2 d) { lock (gate) pendingScroll += d; }

@@ -14,8 +14,9 @@ namespace UnityStandIn
         /// <summary>Press and release: the next frame sees the key down for one frame.</summary>
         public static void Tap(Key key) { Press(key); Release(key); }
 
-        public static void PressMouse(MouseButton button) => InputState.PressButton(button, true);
-        public static void ReleaseMouse(MouseButton button) => InputState.PressButton(button, false);
+        /// <summary>Mouse buttons: 0 left, 1 right, 2 middle.</summary>
+        public static void PressMouse(int button) => InputState.PressButton(button, true);
+        public static void ReleaseMouse(int button) => InputState.PressButton(button, false);
 
         /// <summary>Adds to Mouse.current.delta of the next frame.</summary>
         public static void MoveMouse(Vector2 delta) => InputState.AddDelta(delta);

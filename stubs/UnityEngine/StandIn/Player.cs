@@ -60,8 +60,14 @@ namespace UnityStandIn
         /// <summary>Frames run since Start (Time.frameCount).</summary>
         public static int FrameCount => Time.frameCount;
 
+        /// <summary>The PlayerPrefs file (host option -prefs; tests use a temp file). Setting it drops the values in memory.</summary>
+        public static string PrefsFile { get => PlayerPrefs.FilePath; set => PlayerPrefs.FilePath = value; }
+
+        /// <summary>Application.dataPath (default: the host program's folder).</summary>
+        public static string DataPath { get => Application.dataPath; set => Application.dataPath = value; }
+
         /// <summary>
-        /// Resets the engine to an empty scene (objects, time, input, quit state, PlayerPrefs in memory), sets the clock and
+        /// Resets the engine to an empty scene (objects, time, input, quit state, pending screenshots), sets the clock and
         /// installs the main-thread SynchronizationContext on the calling thread.
         /// </summary>
         public static void Start(FrameMode mode = FrameMode.Fixed, double frameTime = 1.0 / 60.0)
@@ -82,6 +88,14 @@ namespace UnityStandIn
         public static void Frame()
         {
             if (Mode == FrameMode.Fixed && Time.frameCount > 0) Clock.Advance(FrameTime);
+            if (SynchronizationContext.Current != MainThreadContext.instance) MainThreadContext.Install();
+            Engine.RunFrame(Clock.Now, (float)FrameTime);
+        }
+
+        /// <summary>Runs one frame after moving the manual clock by <paramref name="delta"/> seconds (Fixed mode only).</summary>
+        public static void Frame(double delta)
+        {
+            Clock.Advance(delta);
             if (SynchronizationContext.Current != MainThreadContext.instance) MainThreadContext.Install();
             Engine.RunFrame(Clock.Now, (float)FrameTime);
         }
