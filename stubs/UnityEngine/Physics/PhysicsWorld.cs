@@ -75,9 +75,12 @@ namespace UnityEngine
             if (_stamp != Transform.s_ChangeStamp)
             {
                 _stamp = Transform.s_ChangeStamp;
-                foreach (Collider c in All)
+                for (int i = All.Count - 1; i >= 0; i--)
                 {
-                    long stamp = c.transform.poseStamp;
+                    Collider c = All[i];
+                    // A reset engine (tests) marks objects destroyed without the destroy hook.
+                    if (c.m_Destroyed) { Remove(c); continue; }
+                    long stamp = PoseStamp(c.m_GameObject.transform);
                     if (stamp == c.PoseStamp) continue;
                     c.PoseStamp = stamp;
                     Place(c);
@@ -97,22 +100,30 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Transform.poseStamp without the fake-null comparisons: this runs over every collider.</summary>
+        private static long PoseStamp(Transform t)
+        {
+            long stamp = 0;
+            for (; !ReferenceEquals(t, null); t = t.parentInternal) if (t.m_LocalStamp > stamp) stamp = t.m_LocalStamp;
+            return stamp;
+        }
+
         private static void Place(Collider c)
         {
             if (Reshape.Contains(c)) return;
             if ((c.transform.lossyScale - c.Scale).sqrMagnitude > 1e-10f) { Reshape.Add(c); return; }
             if (c.Body == null) return;
             Pose(c, out JVector position, out JQuaternion orientation);
-            c.Body.Position = position;
+            // Each setter refreshes the body's shapes in the tree.
             c.Body.Orientation = orientation;
-            foreach (RigidBodyShape s in c.Body.Shapes) Tree.Update(s);
+            c.Body.Position = position;
         }
 
         private static void Rebuild(Collider c)
         {
             if (c.Body != null) World.Remove(c.Body);
             c.Body = null;
-            c.PoseStamp = c.transform.poseStamp;
+            c.PoseStamp = PoseStamp(c.transform);
             c.Scale = c.transform.lossyScale;
             var shapes = new List<RigidBodyShape>(c.CreateShapes(c.Scale));
             if (shapes.Count == 0) return;
