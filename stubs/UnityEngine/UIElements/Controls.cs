@@ -22,7 +22,11 @@ namespace UnityEngine.UIElements
     public class Button : TextElement
     {
         public Button() : this(null) { }
-        public Button(Action clickEvent) { if (clickEvent != null) clicked += clickEvent; }
+        public Button(Action clickEvent)
+        {
+            focusable = true;
+            if (clickEvent != null) clicked += clickEvent;
+        }
 
         public event Action clicked;
 
@@ -65,7 +69,11 @@ namespace UnityEngine.UIElements
     {
         private TValueType _value;
 
-        protected BaseField(string label) { this.label = label; }
+        protected BaseField(string label)
+        {
+            this.label = label;
+            focusable = true;
+        }
 
         public string label { get; set; }
 

@@ -12,7 +12,7 @@ namespace UnityEngine.UIElements
         /// <summary>The root of the document, attached to its panel (sized to the screen, see VisualElement.layout).</summary>
         public VisualElement rootVisualElement => (_panel ?? (_panel = new Panel())).visualTree;
 
-        private void OnDestroy()
+        internal override void OnStandInDestroy()
         {
             _panel?.Dispose();
         }

@@ -1,10 +1,11 @@
-// Control surface of the UI Toolkit stand-in (not part of Unity): the UI update the frame loop runs, and the input
-// injection for tests and the host. Injected input goes through the same dispatch path as the callbacks the game
-// registers (RegisterCallback, RegisterValueChangedCallback, Button.clicked). Targets are named, not hit-tested,
+// Control surface of the UI Toolkit stand-in (not part of Unity): input injection for tests and the host.
+// Injected input goes through the same dispatch path as the callbacks the game registers (RegisterCallback,
+// RegisterValueChangedCallback, Button.clicked). Targets are named, not hit-tested,
 // since layout rects are mostly zero: an element with pickingMode Ignore hands the event to its nearest picking
 // ancestor, and a disabled element (or one under a disabled ancestor) or a detached one receives nothing.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UIElements;
 
 namespace UnityStandIn
@@ -16,12 +17,6 @@ namespace UnityStandIn
         public string Name { get; }
         public object[] Args { get; }
         public override string ToString() => Name + "(" + string.Join(", ", Args) + ")";
-    }
-
-    /// <summary>The UI update, step 8 of the frame: due schedule.Execute items, then generateVisualContent of dirty elements.</summary>
-    public static class UiUpdate
-    {
-        public static void Run() => Panel.UpdateAll();
     }
 
     /// <summary>Input injection into the UI Toolkit panels (tests and host).</summary>
@@ -77,6 +72,31 @@ namespace UnityStandIn
             var e = new KeyDownEvent { keyCode = keyCode, character = character };
             target.SendEvent(e);
             return true;
+        }
+
+        /// <summary>A key stroke as Unity's player sees it: the Input System key is tapped (pressed at the next frame
+        /// start, released the frame after), and KeyDownEvent with the matching KeyCode (Enter: Return, NumpadEnter:
+        /// KeypadEnter) goes to the focused element, else the root; an arrow key also sends NavigationMoveEvent.</summary>
+        public static bool Key(Key key)
+        {
+            InputInjection.Tap(key);
+            bool sent = KeyDown(ToKeyCode(key));
+            var move = key switch
+            {
+                UnityEngine.InputSystem.Key.LeftArrow => new Vector2(-1, 0), UnityEngine.InputSystem.Key.RightArrow => new Vector2(1, 0),
+                UnityEngine.InputSystem.Key.UpArrow => new Vector2(0, 1), UnityEngine.InputSystem.Key.DownArrow => new Vector2(0, -1),
+                _ => Vector2.zero,
+            };
+            if (move != Vector2.zero) NavigationMove(move);
+            return sent;
+        }
+
+        private static KeyCode ToKeyCode(Key key)
+        {
+            var name = key.ToString();
+            name = key == UnityEngine.InputSystem.Key.Enter ? "Return" : key == UnityEngine.InputSystem.Key.NumpadEnter ? "KeypadEnter"
+                : name.StartsWith("Digit") ? "Alpha" + name.Substring(5) : name.EndsWith("Ctrl") ? name.Replace("Ctrl", "Control") : name;
+            return System.Enum.TryParse<KeyCode>(name, out var code) ? code : KeyCode.None;
         }
 
         /// <summary>Sends NavigationMoveEvent to the focused element, else the root.</summary>

@@ -12,12 +12,14 @@ namespace UnityEngine.UIElements
 
     public class Focusable : CallbackEventHandler
     {
-        public virtual bool focusable { get; set; } = true;
+        public virtual bool focusable { get; set; }   // false for plain elements; buttons and fields set it
 
         public virtual void Focus()
         {
-            var fc = (this as VisualElement)?.focusController;
-            if (fc != null && focusable) fc.focusedElement = this;
+            // Like Unity's canGrabFocus: attached, displayed, enabled and focusable.
+            var ve = this as VisualElement;
+            var fc = ve?.focusController;
+            if (fc != null && focusable && ve.IsDisplayedInHierarchy() && ve.enabledInHierarchy) fc.focusedElement = this;
         }
 
         public virtual void Blur()
@@ -346,6 +348,13 @@ namespace UnityEngine.UIElements
             foreach (var p in all.ToArray()) Repaint(p.visualTree);
         }
 
+        /// <summary>A fresh scene (tests): every panel is dropped with its pending scheduled items.</summary>
+        internal static void ResetAll()
+        {
+            foreach (var p in all.ToArray()) p.Dispose();
+            scheduled.Clear();
+        }
+
         private static void Repaint(VisualElement e)
         {
             if (e.resolvedStyle.display == DisplayStyle.None) return;
@@ -366,7 +375,7 @@ namespace UnityEngine.UIElements
         internal static void Invoke(Action a)
         {
             try { a(); }
-            catch (Exception ex) { Console.Error.WriteLine(ex); }
+            catch (Exception ex) { Debug.LogException(ex); }
         }
     }
 
