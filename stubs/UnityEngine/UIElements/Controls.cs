@@ -32,7 +32,7 @@ namespace UnityEngine.UIElements
 
         internal override void ExecuteDefaultAction(EventBase e)
         {
-            if (e is ClickEvent && enabledInHierarchy) clicked?.Invoke();
+            if (e is ClickEvent c && c.button == 0 && enabledInHierarchy) clicked?.Invoke();
         }
     }
 
@@ -121,7 +121,7 @@ namespace UnityEngine.UIElements
 
         internal override void ExecuteDefaultAction(EventBase e)
         {
-            if (e is ClickEvent && enabledInHierarchy) value = !value;
+            if (e is ClickEvent c && c.button == 0 && enabledInHierarchy) value = !value;
         }
     }
 

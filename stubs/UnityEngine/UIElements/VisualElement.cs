@@ -369,7 +369,8 @@ namespace UnityEngine.UIElements
                         Invoke(() => d(ctx));
                 }
             }
-            foreach (var c in new List<VisualElement>(e.hierarchyChildren)) Repaint(c);
+            var children = e.hierarchyChildren;
+            for (int i = 0; i < children.Count; i++) Repaint(children[i]);
         }
 
         internal static void Invoke(Action a)
