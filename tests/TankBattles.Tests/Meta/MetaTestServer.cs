@@ -22,7 +22,7 @@ public sealed class MetaTestServer : IAsyncDisposable
 
     public static async Task<MetaTestServer> Start(Action<MetaOptions> configure = null)
     {
-        var app = MetaServerApp.Build(new[] { "--urls", "http://127.0.0.1:0" }, configure);
+        var app = MetaServerApp.Build(new[] { "--urls", "http://127.0.0.1:0", "--hostBuilder:reloadConfigOnChange=false" }, configure);
         await app.StartAsync();
         return new MetaTestServer(app);
     }
