@@ -199,11 +199,11 @@ public sealed partial class Meta
         var room = RoomOf(accountId);
         var me = room?.Members.First(x => x.AccountId == accountId);
 
-        Room Mine(bool owner)
+        Room Mine(bool owner, bool waiting = true)
         {
             if (room == null) throw No("not_in_room", "Вы не в комнате");
             if (owner && room.OwnerId != accountId) throw No("not_owner", "Это может только создатель комнаты");
-            if (room.State != RoomState.Waiting) throw No("room_busy", "Комната в бою");
+            if (waiting && room.State != RoomState.Waiting) throw No("room_busy", "Комната в бою");
             return room;
         }
 
@@ -254,7 +254,7 @@ public sealed partial class Meta
                 break;
             }
             case "leaveRoom":
-                Leave(Mine(false), accountId, "left");
+                Leave(Mine(false, false), accountId, "left");
                 break;
             case "setTeam":
             {
