@@ -182,11 +182,11 @@ namespace TankBattles.Server
                     msg.Channel = m.Channel == ChatChannel.All ? ChatChannel.All : ChatChannel.Team;
                     break;
                 case ChatKind.Quick:
-                    if (!alive || m.Command == QuickCommand.None || (int)m.Command > (int)QuickCommand.Attack) return;
+                    if (!alive || m.Command == QuickCommand.None || (int)m.Command > (int)QuickCommand.AttackTarget) return;
                     msg.Command = m.Command;
                     if (m.Command == QuickCommand.Reload)
                         msg.Value = (ushort)Math.Ceiling(Math.Max(0f, sender.Combat.State.ReloadLeft));
-                    if (m.Command == QuickCommand.Attack)
+                    if (m.Command == QuickCommand.AttackTarget)
                     {
                         if (m.Target >= _players.Count) return;
                         var other = _players[m.Target];
@@ -267,7 +267,7 @@ namespace TankBattles.Server
                 _spotting.Aim[player.Slot] = player.Aim;
                 player.Vehicle.Sim.Modifiers = ServerCombat.ModifiersOf(player.Combat.State);
                 player.Vehicle.Sim.ShellSpeed = ServerCombat.BallisticSpeedOf(player.Combat);
-                player.Vehicle.Sim.Step(ref player.Vehicle.State, in ctrl, dt, active, player.Vehicle.Hull);
+                player.Vehicle.Sim.Step(ref player.Vehicle.State, in ctrl, dt, !active, player.Vehicle.Hull);
                 if (player.Vehicle.Sim.LastImpactSpeed > 0f) _combat.ApplyFall(player.Combat, player.Vehicle.Sim.LastImpactSpeed);
             }
 

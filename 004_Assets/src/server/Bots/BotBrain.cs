@@ -136,7 +136,7 @@ namespace TankBattles.Server.Bots
             Vector3 myPos = me.Vehicle.State.Position;
             // the gun POSE, not the hull's: the range/LOS below are those of the shot the bot fires
             Vector3 gun = default, gunDir = default;
-            me.Vehicle.Sim.GunPose(ref me.Vehicle.State, ref gun, ref gunDir);
+            me.Vehicle.Sim.GunPose(in me.Vehicle.State, out gun, out gunDir);
             // target pick: the three nearest living enemies in range, scored by distance — the
             // current target and an open line of fire both weigh in a contact's favour
             _near.Clear();

@@ -122,9 +122,9 @@ namespace TankBattles.Server
             if (command.Fire && battleActive) Fire(c);
             if (battleActive)
             {
-                if ((command.Flags & FlagRepair) != 0) st.UseConsumable(0);
-                if ((command.Flags & FlagWeights) != 0) st.UseConsumable(1);
-                if ((command.Flags & FlagVolatile) != 0) st.UseConsumable(2);
+                if (((int)command.Flags & FlagRepair) != 0) st.UseConsumable(0);
+                if (((int)command.Flags & FlagWeights) != 0) st.UseConsumable(1);
+                if (((int)command.Flags & FlagVolatile) != 0) st.UseConsumable(2);
             }
         }
 
