@@ -38,13 +38,13 @@ public sealed class SimWorlds : IDisposable
         => Physics.Raycast(new Vector3(x, 300f, z), Vector3.down, out var hit, 600f, GameLayers.WorldMask) ? hit.point.y : float.NaN;
 
     /// <summary>Steps the vehicle as the battle does (movement unlocked), then syncs its hull collider.</summary>
-    public static void Run(SimVehicle v, float seconds, int throttle = 0, int steer = 0)
+    public static void Run(SimVehicle v, float seconds, int throttle = 0, int steer = 0, InputFlags flags = InputFlags.None)
     {
-        var controls = new VehicleControls
+        var controls = VehicleControls.From(new InputCommand
         {
-            Throttle = throttle, Steer = steer,
-            AimPoint = v.State.Position + v.State.Rotation * new Vector3(0f, 2f, 100f),
-        };
+            Throttle = (sbyte)throttle, Steer = (sbyte)steer, Flags = flags,
+            AimPoint = (v.State.Position + v.State.Rotation * new Vector3(0f, 2f, 100f)).ToNumerics(),
+        });
         for (int i = 0; i < seconds / 0.02f; i++)
         {
             v.Sim.Step(ref v.State, in controls, 0.02f, false, v.Hull);

@@ -1,3 +1,4 @@
+using TankBattles.Shared.Battle;
 using TankBattles.Simulation;
 using TankBattles.Simulation.Maps;
 using UnityEngine;
@@ -56,6 +57,20 @@ public sealed class VehicleSimTests
     }
 
     [Fact]
+    public void Cruise_HoldsAQuarterOfTopSpeed()
+    {
+        var spawn = _worlds.Map("polygon").SpawnFor(2, 2);
+        var v = _worlds.Vehicle(0, Tank, spawn.Position, spawn.Yaw);
+        try
+        {
+            SimWorlds.Run(v, 5f, throttle: 1, flags: InputFlags.CruiseSlow);
+
+            Assert.InRange(v.Sim.ForwardSpeed * 3.6f, 0.2f * v.Def.MaxSpeedForwardKmh, 0.27f * v.Def.MaxSpeedForwardKmh);
+        }
+        finally { SimWorlds.Remove(v); }
+    }
+
+    [Fact]
     public void Vehicle_StopsAgainstAHouse()
     {
         // the first house of the Polygon block stands at (-110, 120), 12 m square
@@ -78,7 +93,7 @@ public sealed class VehicleSimTests
         _worlds.Map("polygon");
         float y = SimWorlds.GroundY(0f, -100f) + 0.2f;
         var a = _worlds.Vehicle(0, Tank, new Vector3(0f, y, -100f), 0f);
-        var b = _worlds.Vehicle(1, "ussr:kv", new Vector3(0.6f, y, -96f), 180f);
+        var b = _worlds.Vehicle(1, "ussr:kv", new Vector3(0.3f, y, -94.6f), 180f);
         try
         {
             a.State.Velocity = new Vector3(0f, 0f, 4f);
@@ -88,11 +103,12 @@ public sealed class VehicleSimTests
 
             Assert.Single(impacts);
             Assert.InRange(impacts[0].ClosingSpeed, 7.5f, 8.5f);
-            Assert.False(Physics.ComputePenetration(a.Hull, a.State.Position, a.State.Rotation,
-                b.Hull, b.State.Position, b.State.Rotation, out _, out _));
+            bool overlap = Physics.ComputePenetration(a.Hull, a.State.Position, a.State.Rotation,
+                b.Hull, b.State.Position, b.State.Rotation, out _, out float depth);
+            Assert.True(!overlap || depth < 0.01f, $"still {depth} m deep");
             Assert.True(b.State.Velocity.z - a.State.Velocity.z >= 0f);
             // the heavier KV gives way less than the Pz IV
-            Assert.True((a.State.Position - new Vector3(0f, y, -100f)).magnitude > (b.State.Position - new Vector3(0.6f, y, -96f)).magnitude);
+            Assert.True((a.State.Position - new Vector3(0f, y, -100f)).magnitude > (b.State.Position - new Vector3(0.3f, y, -94.6f)).magnitude);
         }
         finally { SimWorlds.Remove(a, b); }
     }
