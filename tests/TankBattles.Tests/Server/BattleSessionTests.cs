@@ -70,7 +70,7 @@ public sealed class BattleSessionTests
     [Fact]
     public void WrongTokenOrProtocol_IsRejected()
     {
-        using var battle = new TestBattle(Roster("polygon", 60, Human(7, 1), Bot(-1, 2)));
+        using var battle = new TestBattle(Roster("polygon", 60, Human(7, 1), Human(9, 2)));
         using var net = new Loopback(battle);
         var stranger = net.Connect("token-8");
         var oldClient = net.Connect("token-7", protocol: 4);
