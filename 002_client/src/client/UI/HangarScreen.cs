@@ -55,11 +55,11 @@ namespace TankBattles.Client.UI
         {
             var tree = VehicleTrees.Find(v.VehicleId);
             var gun = tree.Item<GunItem>(VehicleConfig.Normalize(tree, v.Setup).Gun);
-            int cap = RollRules.Capacity(gun.AutoloaderCapacity, 0);
+            int cap = tree.Item<TurretItem>(VehicleConfig.Normalize(tree, v.Setup).Turret).Mount(gun.Id).Ammo;
             var want = VehicleConfig.Normalize(tree, v.Setup).Ammo;   // черновик = текущая укладка
             var have = new int[gun.Shells.Length];
-            if (v.Kit is { } k && k.Gun == v.Setup.Gun) Array.Copy(k.Ammo, have, have.Length);  // что НА самом деле в укладке сейчас
-            ShowModal(body =>
+            if (v.AmmoStock != null) Array.Copy(v.AmmoStock, have, Math.Min(have.Length, v.AmmoStock.Length));  // что НА самом деле в укладке сейчас
+            OpenModal($"Обслуживание: {Catalog.FindVehicle(v.VehicleId)?.Name}", body =>
             {
                 var col = UiKit.Col();
                 col.Add(UiKit.Label($"{gun.Name} · боекомплект {cap}", "caps-title"));
@@ -115,145 +115,7 @@ namespace TankBattles.Client.UI
                 }
                 refresh();
                 return col;
-            });
-        }
-
-        // ── Покупка готовой машины из дерева
-        void ShowPurchase(AccountDto a, string vehicleId)
-        {
-            var tree = VehicleTrees.Find(vehicleId);
-            var info = Catalog.FindVehicle(vehicleId)!;
-            ShowModal(body =>
-            {
-                var col = UiKit.Col();
-                var stock = VehicleConfig.Normalize(tree, tree.Stock);
-                var gun = tree.Item<GunItem>(stock.Gun);
-                var (ammoCr, ammoGold) = ServiceRules.AmmoCost(gun.Shells, null, stock.Ammo);
-                int crew = tree.CrewPrimary.Length;
-                col.Add(UiKit.Label($"{UiKit.TierRoman(info.Tier)}  {UiKit.ClassBadge(info.Class)}  {info.Name}  —  {UiKit.FormatNumber(tree.Price)} кредитов", "caps-title"));
-                col.Add(UiKit.Label($"Стоковая комплектация: {gun.Name}, {tree.Item(stock.Turret).Name}.", "text-2"));
-                col.Add(UiKit.Label("Подготовка экипажа", "field-label"));
-                var course = TrainingCourse.None;
-                var withAmmo = true;
-                var total = UiKit.Label("", "text-accent");
-                var options = new List<Button>();
-                void refresh()
-                {
-                    long cr = tree.Price + (withAmmo ? ammoCr : 0) + (long)CrewRules.CourseCredits(course) * crew;
-                    long gold = (withAmmo ? ammoGold : 0) + (long)CrewRules.CourseGold(course) * crew;
-                    total.text = $"Итого: {UiKit.FormatNumber(cr)} кредитов" + (gold > 0 ? $" и {UiKit.FormatNumber(gold)} золота" : "");
-                    for (int i = 0; i < options.Count; i++) options[i].EnableInClassList("btn--selected", i == (int)course);
-                }
-                var courses = UiKit.Row();
-                foreach (var opt in new[] { TrainingCourse.None, TrainingCourse.Basic, TrainingCourse.Advanced })
-                {
-                    var c = opt;
-                    string label = opt == TrainingCourse.None ? "50% · бесплатно"
-                        : opt == TrainingCourse.Basic ? $"75% · {UiKit.FormatNumber(20000L * crew)} кр."
-                        : $"100% · {200 * crew} зол.";
-                    var b = UiKit.Button(label, () => { course = c; refresh(); }, "btn--small");
-                    options.Add(b);
-                    courses.Add(b);
-                }
-                col.Add(courses);
-                var ammo = new Toggle($"Полный боекомплект ({UiKit.FormatNumber(ammoCr)} кр.)") { value = true };
-                ammo.style.marginTop = 8;
-                ammo.RegisterValueChangedCallback(e => { withAmmo = e.newValue; refresh(); });
-                col.Add(ammo);
-                total.style.marginTop = 10;
-                col.Add(total);
-                int free = a.Slots - a.Vehicles.Count;
-                col.Add(UiKit.Label(free > 0 ? $"Свободных слотов: {free}" : "Нет свободных слотов — купите слот за 300 золота.", free > 0 ? "text-2" : "text-error"));
-                var row = UiKit.Row();
-                row.style.marginTop = 12;
-                row.Add(UiKit.Spacer());
-                var buy = UiKit.Button("КУПИТЬ", () =>
-                    Act(new HangarRequest { Action = "buyVehicle", VehicleId = vehicleId, Course = course, WithAmmo = withAmmo },
-                        () => { CloseModal(); _app.SelectVehicle(vehicleId); ShowTab(Tab.Garage); }), "btn--selected");
-                buy.SetEnabled(free > 0);
-                row.Add(buy);
-                col.Add(row);
-                refresh();
-                return col;
-            });
-        }
-
-        // ── Дерево исследований
-        void ShowTechTree(AccountDto a)
-        {
-            ShowModal(body =>
-            {
-                var root = UiKit.Col();
-                var research = new AccountResearch(a);
-                var country = new EnumField(_treeNation);
-                country.RegisterValueChangedCallback(e => { _treeNation = (Nation)e.newValue; Rebuild(); });
-                root.Add(country);
-                const float colW = 152f, rowH = 110f, nodeW = 140f, nodeH = 64f;
-                var scroll = UiKit.Scroll();
-                var vehicles = Catalog.Vehicles.Where(v => v.Nation == _treeNation).ToList();
-                var row = new Dictionary<string, int>();      // vehicleId → ряд
-                int nextRow = 0;
-                void place(string id, int r)
-                {
-                    if (row.ContainsKey(id)) return;
-                    row[id] = r;
-                    nextRow = Mathf.Max(nextRow, r + 1);
-                    var t = VehicleTrees.Find(id);
-                    bool first = true;
-                    foreach (var nxt in t.Next)   // первый (левый) наследник — в тот же ряд; остальные — новые ряды
-                    { place(nxt.VehicleId, first ? r : nextRow); first = false; }
-                }
-                bool isRootOfNation(string s) => Catalog.FindVehicle(s)?.Nation == _treeNation;
-                foreach (var v in vehicles.Where(v => !VehicleTrees.ParentsOf(v.Id).Select(p => p.Item1.VehicleId).Any(isRootOfNation)))
-                    place(v.Id, 0);
-                Vector2 slot(VehicleInfo v) => new(20 + (v.Tier - 1) * colW, 40 + row.GetValueOrDefault(v.Id) * rowH);
-                var node = new VisualElement();
-                node.style.width = (vehicles.Max(v => v.Tier) + 1) * colW + 40;
-                node.style.height = nextRow * rowH + 80;
-                scroll.Add(node);
-                // Стрелки прогрессии ПОД узлами.
-                var arrows = new List<(Vector2 from, Vector2 to, bool unlocked)>();
-                foreach (var v in vehicles)
-                    foreach (var nxt in VehicleTrees.Find(v.Id).Next)
-                    {
-                        var target = Catalog.FindVehicle(nxt.VehicleId);
-                        if (target == null || target.Nation != _treeNation) continue;
-                        var f = slot(v); var to = slot(target);
-                        arrows.Add((new Vector2(f.x + nodeW, f.y + nodeH / 2f), new Vector2(to.x, to.y + nodeH / 2f),
-                            research.IsResearched(nxt.VehicleId)));
-                    }
-                node.Add(new ArrowLayer(arrows));
-                foreach (var v in vehicles)
-                {
-                    var p = slot(v);
-                    bool owned = a.Vehicles.Any(o => o.VehicleId == v.Id);
-                    bool isResearched = research.IsResearched(v.Id);
-                    bool researchable = VehicleTrees.ParentsOf(v.Id).Any(pe => ResearchRules.CanResearchVehicle(pe.Item1, v.Id, research) == ResearchCheck.Ok);
-                    var card = UiKit.Col(owned ? "node-owned" : isResearched ? "node-researched" : researchable ? "node-researchable" : "node-locked");
-                    card.style.left = p.x; card.style.top = p.y; card.style.width = nodeW; card.style.height = nodeH;
-                    card.Add(UiKit.Label($"{UiKit.TierRoman(v.Tier)}  {UiKit.ClassBadge(v.Class)}", "caps-text--small"));
-                    card.Add(UiKit.Label(v.Name, "node-name"));
-                    card.Add(UiKit.Label(owned ? "В ангаре" : isResearched ? "Изучено" : researchable ? "Исследовать" : "Закрыто", "text-2"));
-                    bool researched = isResearched || owned;
-                    string id = v.Id;
-                    card.RegisterCallback<ClickEvent>(_ =>
-                    {
-                        if (researched) ShowResearch(id);
-                        else
-                        {
-                            // иначе — окно родителя, из которого машину можно исследовать (если такой есть — первым).
-                            var parent = VehicleTrees.ParentsOf(id)
-                                .OrderByDescending(pe => ResearchRules.CanResearchVehicle(pe.Item1, id, research) == ResearchCheck.Ok)
-                                .FirstOrDefault();
-                            if (parent.Item1 != null) ShowResearch(parent.Item1.VehicleId);
-                        }
-                    });
-                    node.Add(card);
-                }
-                root.Add(scroll);
-                root.Add(UiKit.Label($"Свободный опыт: {UiKit.FormatNumber(a.FreeXp)}", "caps-text--small"));
-                return root;
-            });
+            }, 760);
         }
     }
 }

@@ -76,35 +76,7 @@ namespace TankBattles.Client.UI
             var tree = VehicleTrees.Find(vehicleId);
             var info = Catalog.FindVehicle(vehicleId);
             if (tree == null) return;
-            OpenModal("Исследование: " + info.Name, body =>
-            {
-                var research = new AccountResearch(_app.Account);
-                var root = UiKit.Col("research-tab");
-                root.Add(UiKit.Label("Исследование основной ветки", "modal__subtitle"));
-                root.Add(BuildTrack(tree, tree.MainPath));
-                return root;
-
-                VisualElement BuildTrack(VehicleTree track, ItemDef[] path)
-                {
-                var item = new VisualElement();
-                item.style.position = Position.Relative;
-                var w = (path.Max(n => n.Column) - 1) * 180 + NodeW;
-                var h = (path.Max(n => n.Row) + 1) * 92;
-                item.style.width = w; item.style.height = h;
-
-                foreach (var n in path) if (n.PrereqItemId != null)
-                {
-                    var from = Pos(track.Item(n.PrereqItemId)); var to = Pos(n);
-                    item.Add(new VisualElement { style = { position = Position.Absolute, left = from.x + NodeW - 1, top = from.y + NodeH / 2f,
-                        width = to.x - from.x - NodeW + 2, height = 2, backgroundColor = new StyleColor(new Color(0.22f,0.22f,0.18f)) } });
-                }
-
-                Vector2 Pos(ItemDef n) => new Vector2((n.Column - 1) * 180f, n.Row * 92f);
-
-                foreach (var n in path) item.Add(ModuleNode(track, n, Pos(n), research));
-                return item;
-                }
-            }, 1180);
+            OpenModal("Исследование: " + info.Name, body => HangarResearch(body, info, vehicleId, tree), 1180);
         }
         VisualElement ModuleNode(VehicleTree tree, ItemDef item, Vector2 p, AccountResearch research)
         {
@@ -210,42 +182,25 @@ namespace TankBattles.Client.UI
 
         void ShowBuyModule(VehicleTree tree, ItemDef item, OwnedVehicleDto owned, ModuleFit fit)
         {
-            var a = _app.Account;
             var info = Catalog.FindVehicle(tree.VehicleId);
-            bool stock = tree.IsStock(item.Id) || DepotCount(item.Id) > 0;
             string problem = owned == null ? info.Name + " нет в гараже — модуль будет куплен на склад."
                 : owned.InBattle ? info.Name + " сейчас в бою — модуль можно только купить на склад."
                 : FitProblem(tree, item, fit);
-            bool install = problem == null;
-            var body = OpenModal(stock && install ? "Установка модуля" : "Покупка модуля", _ =>
-            {
-                var box = UiKit.Col("buy-module");
-                box.Add(UiKit.Label($"{item.Name} — {UiKit.TierRoman(item.Tier)} {TypeName(item.Type)}"));
-                return box;
-            }, 520, true);
-            var panel = body.Q(className: "buy-module");
-            var lines = UiKit.Col("buy-module__lines"); panel.Add(lines);
-            var toggle = new Toggle("Установить на машину: " + info.Name) { value = install };
-            toggle.SetEnabled(install);
+            var p = new ModulePurchase { item = item, tree = tree, owned = owned, fit = fit, screen = this, account = _app.Account, install = problem == null };
+            var window = OpenModal(p.install ? "Установка модуля" : "Покупка модуля", p.Header, 520, true);
+            var panel = window.Q(className: "buy-module");
+            p.lines = UiKit.Col("buy-module__lines"); panel.Add(p.lines);
+            var toggle = new Toggle("Установить на машину: " + info.Name) { value = p.install };
+            toggle.SetEnabled(problem == null);
             toggle.AddToClassList("buy-module__install");
+            toggle.RegisterValueChangedCallback(p.OnInstallChanged);
             panel.Add(toggle);
             if (problem != null) panel.Add(UiKit.Label(problem, "text-error"));
-            var buttons = UiKit.WindowFooter(body);
-            var ok = UiKit.Button("", () => { }, "btn--footer");
-            buttons.Add(ok);
+            var buttons = UiKit.WindowFooter(window);
+            p.ok = UiKit.Button("", p.Submit, "btn--footer");
+            buttons.Add(p.ok);
             buttons.Add(UiKit.Button("Отмена", CloseTop, "btn--footer"));
-
-            long total = 0;
-            void Refresh() { ok.text = stock ? "Выполнить" : "Купить за " + UiKit.FormatNumber(total) + " кр."; }
-            toggle.RegisterValueChangedCallback(e => { install = e.newValue; Refresh(); });
-            ok.clicked += () =>
-            {
-                if (!install) Act(new HangarRequest { Action = "buyItem", VehicleId = tree.VehicleId, ItemId = item.Id });
-                else if (stock) Act(new HangarRequest { Action = "installItem", VehicleId = tree.VehicleId, ItemId = item.Id });
-                else Confirm("Установка модуля", $"Купить {item.Name} за {UiKit.FormatNumber(total)} кр., снять с другой машины и установить?",
-                    "УСТАНОВИТЬ", () => Act(new HangarRequest { Action = "buyItem", VehicleId = tree.VehicleId, ItemId = item.Id, Install = true }));
-            };
-            Refresh();
+            p.Summary();
         }
 
         VisualElement VehicleNode(VehicleTree tree, NextVehicle n, Vector2 p, AccountResearch research)
@@ -299,10 +254,10 @@ namespace TankBattles.Client.UI
                 var box = UiKit.Col();
                 box.Add(UiKit.Label($"{UiKit.TierRoman(info.Tier)} {UiKit.ClassBadge(info.Class)} {info.Name}", "modal__subtitle"));
                 box.Add(UiKit.Label("Экипаж получает 50% мастерства от экипажа вашей платформы, базовые машины — 33%.", "text-dim"));
-                box.Add(UiKit.Label("Куплена будет: " + tree.Item(tree.Stock.GetValueOrDefault(ItemType.Turret)).Name
-                    + " + " + tree.Item(tree.Stock.GetValueOrDefault(ItemType.Gun)).Name
-                    + ", двигатель: " + tree.Item(tree.Stock.GetValueOrDefault(ItemType.Engine)).Name
-                    + ", ходовая: " + tree.Item(tree.Stock.GetValueOrDefault(ItemType.Chassis)).Name, "text-2"));
+                box.Add(UiKit.Label("Куплена будет: " + tree.Item(tree.Stock.Get(ItemType.Turret)).Name
+                    + " + " + tree.Item(tree.Stock.Get(ItemType.Gun)).Name
+                    + ", двигатель: " + tree.Item(tree.Stock.Get(ItemType.Engine)).Name
+                    + ", ходовая: " + tree.Item(tree.Stock.Get(ItemType.Chassis)).Name, "text-2"));
                 var actions = UiKit.WindowFooter(box);
                 var buy = UiKit.Button("КУПИТЬ ЗА " + UiKit.FormatNumber(tree.Price) + " кр.", () => Confirm("Покупка машины",
                     $"Купить {info.Name} за {UiKit.FormatNumber(tree.Price)} кредитов?", "КУПИТЬ",

@@ -263,58 +263,7 @@ namespace TankBattles.Client.UI
         #region Обслуживание
 
         // The maintenance sheet: the ammunition load, per shell, against what the hangar holds.
-        private void ShowService(OwnedVehicleDto v)
-        {
-            var tree = VehicleTrees.Find(v.VehicleId);
-            var setup = VehicleConfig.Normalize(tree, v.Setup);
-            var gun = tree.Item<GunItem>(setup.Gun);
-            int capacity = tree.Item<TurretItem>(setup.Turret).Mount(gun.Id).Ammo;
-            int[] want = (int[])setup.Ammo.Clone();
-            // What is actually in the hangar.
-            int[] have = v.AmmoStock is { Length: var n } && n == want.Length ? v.AmmoStock : new int[want.Length];
-            OpenModal($"Обслуживание: {Catalog.FindVehicle(v.VehicleId)?.Name}", body =>
-            {
-                var col = UiKit.Col();
-                col.Add(UiKit.Label($"Боекомплект, из {capacity:0}", "caps-title"));
-                col.Add(UiKit.Label("Выезд берёт боеукладку целиком, лотки — сколько есть в ангаре", "text-2"));
-                var table = UiKit.Row(); table.Add(UiKit.Label("БОЕПРИПАС", "col-wide"));
-                table.Add(UiKit.Label("В УКЛАДКЕ", "col-mid")); table.Add(UiKit.Label("НА СКЛАДЕ", "col-mid"));
-                table.Add(UiKit.Label("ИТОГО", "col-narrow"));
-                col.Add(table);
-                int loaded = 0;
-                for (int i = 0; i < gun.Shells.Length && i < want.Length; i++)
-                {
-                    var shell = gun.Shells[i];
-                    int onBoard = want[i];
-                    loaded += onBoard;
-                    int wantMax = capacity - (loaded - onBoard);
-                    int shelf = i < have.Length ? have[i] : 0;
-                    var line = UiKit.Row();
-                    line.Add(UiKit.Label(Product.Sold(shell), "col-wide").WithFlex(2.4f));
-                    line.Add(UiKit.Label(onBoard.ToString(), "col-mid").WithFlex(1f));
-                    line.Add(UiKit.Label(shelf.ToString(), "col-mid").WithFlex(1f));
-                    var count = new TextField { value = onBoard.ToString() };
-                    count.AddToClassList("col-narrow");
-                    int idx0 = i;
-                    count.RegisterCallback<ChangeEvent<string>>(e => want[idx0] = Math.Clamp(int.TryParse(e.newValue, out int parsed) ? parsed : 0, 0, wantMax));
-                    line.Add(count);
-                    col.Add(line);
-                }
-                col.Add(UiKit.Label($"В укладке {loaded} снаряд(ов). Менять состав укладки — в боевой комплектации машины"
-                    + $" (наряд для {Product.Of(gun.Loader).ToUpperInvariant()}).", "text-2"));
-
-                var act = UiKit.Row(); act.style.marginTop = 14;
-                act.Add(UiKit.Spacer());
-                act.Add(UiKit.Button("ЗАРЯДИТЬ", () => Act(new HangarRequest
-                {
-                    Action = "setVehicle", VehicleId = v.VehicleId, Field = Consumables.Field,
-                    ItemId = Consumables.Id(v.Consumables), Crew = v.Crew, Equipment = v.Equipment,
-                    Ammo = want, Camo = v.Camo,
-                }, CloseModal)));
-                col.Add(act);
-                return col;
-            }, width: 760);
-        }
+        private void ShowService(OwnedVehicleDto v) => ShowManualCompose(_app.Account, v);
 
         #endregion
 

@@ -24,7 +24,7 @@ namespace TankBattles.Client.UI
             if (v is null) return null;
             var setup = v.Setup?.Clone();
             if (setup is not null) setup.Camo = StageCamo(v);
-            var def = VehicleConfig.Build(v.VehicleId, setup);
+            var def = VehicleConfig.Build(v.VehicleId, setup, LobbyCrew(v));
             // Раскраска входит в ключ конфига: стоковая и выбранная — это разные машины.
             if (def is not null) def.ConfigKey += "|" + (setup?.Camo);
             return def;
@@ -146,7 +146,7 @@ namespace TankBattles.Client.UI
             {
                 var b = UiKit.Col();
                 b.Add(UiKit.Label("Курс 0.8.0: 1 золото = 400 кредитов.", "text-2"));
-                var field = UiKit.Field(b, "Золото", "10", width: 64);
+                var field = UiKit.Field(b, "Золото", "10");
                 var result = UiKit.Label("", "text-accent");
                 result.style.marginTop = 6;
                 b.Add(result);
@@ -182,7 +182,7 @@ namespace TankBattles.Client.UI
                 var b = UiKit.Col();
                 b.Add(UiKit.Label("Опыт элитных машин переводится в свободный: 25 опыта за 1 золото.", "text-2"));
                 b.Add(UiKit.Label("Доступно на элитных машинах: " + UiKit.FormatNumber(elite), "text-accent"));
-                var field = UiKit.Field(b, "Опыт", Math.Min(elite, 1000).ToString(), width: 64);
+                var field = UiKit.Field(b, "Опыт", Math.Min(elite, 1000).ToString());
                 var row = UiKit.Row();
                 row.style.marginTop = 12;
                 row.Add(UiKit.Spacer());
@@ -205,7 +205,7 @@ namespace TankBattles.Client.UI
             (ItemType.Gun, "Орудие", Glyph.Gun),
             (ItemType.Turret, "Башня", Glyph.Turret),
             (ItemType.Engine, "Двигатель", Glyph.Engine),
-            (ItemType.Undercarriage, "Ходовая", Glyph.Track),
+            (ItemType.Chassis, "Ходовая", Glyph.Track),
             (ItemType.Radio, "Радиостанция", Glyph.Radio),
         };
     }

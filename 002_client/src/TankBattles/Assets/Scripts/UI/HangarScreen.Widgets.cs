@@ -142,12 +142,19 @@ namespace TankBattles.Client.UI
         {
             var panel = UiKit.Col("hangar-stats");
             VehicleTree? tree = VehicleTrees.Find(v.VehicleId);
-            VehicleDef? config = VehicleConfig.Build(v.VehicleId, v.Setup);
+            VehicleDef? config = VehicleConfig.Build(v.VehicleId, v.Setup, LobbyCrew(v));
             if (config == null || tree == null) return panel;
             ChassisItem chassis = tree.Item<ChassisItem>(config.Setup.Chassis);
             TurretItem turret = tree.Item<TurretItem>(config.Setup.Turret);
             float mass = VehicleConfig.MassKg(tree, config.Setup) / 1000f;
             ArmorLayoutDef armor = VehicleData.FindBase(v.VehicleId).Armor;
+            void Row(string caption, string value, bool bad = false)
+            {
+                var row = UiKit.Row("hangar-stats__row");
+                row.Add(UiKit.Label(caption, "fill", "hangar-stats__caption"));
+                row.Add(UiKit.Label(value, bad ? "text-error" : "hangar-stats__value"));
+                panel.Add(row);
+            }
             Row("Прочность", $"{config.HpStock}");
             Row("Масса / предельная масса (т)", $"{mass:0.00} / {chassis.LoadLimitT:0.##}", mass > chassis.LoadLimitT);
             Row("Мощность двигателя (л.с.)", $"{config.EnginePowerHp:0}");

@@ -91,43 +91,26 @@ namespace TankBattles.Client.UI
             var (_, caption, _) = SlotCaptions.First(s => s.Item1 == type);
             OpenModal(caption + ": " + Catalog.FindVehicle(v.VehicleId)?.Name, body =>
             {
-                var content = UiKit.Row();
-                var (_, def) = CurrentItem(tree, VehicleConfig.Normalize(tree, v.Setup), type);
-                if (def is null) return content;
-                var left = UiKit.Col("fill");
-                left.Add(UiKit.Label("Установлено", "text-3"));
-                left.Add(ModuleRow(def, null, null, new InstallState(true, false, null), null));
-                content.Add(left);
-                left.style.maxWidth = 240;
-                var col = UiKit.Col("fill");
-                col.Add(UiKit.Label("Другие модули", "text-3"));
-                var alts = tree.Items(type);
-                var possible = alts.Where(it =>
-                    Research.Check(_app.Account.Economy, tree.VehicleId, def.Name, it) == ResearchCheck.Ok);
-                var locked = alts.Where(it =>
-                    Research.Check(_app.Account.Economy, tree.VehicleId, def.Name, it) != ResearchCheck.Ok);
-                foreach (var item in possible.OrderByDescending(it => it.IsControlPath).ThenBy(it => it.Price))
+                var col = UiKit.Col();
+                var research = new AccountResearch(_app.Account);
+                foreach (var item in tree.ItemsOf(type).OrderBy(i => i.Tier).ThenBy(i => i.Price))
                 {
-                    var installed = item.Id == def.Id;
-                    var equippable = ModuleCompatibility.Check(tree, v.Setup, item) is null;
-                    col.Add(ModuleRow(item, null, null,
-                        new InstallState(installed, !equippable, installed ? "Установлено" : ModuleCompatibility.Check(tree, v.Setup, item)),
-                        () => { Act(new HangarRequest { Action = "setModule", VehicleId = v.VehicleId, Slot = (int)type, ItemId = item.Id }, CloseModal); }));
-                }
-                if (locked.Any())
-                {
-                    col.Add(UiKit.Label("Надо исследовать полностью", "text-3"));
-                    foreach (var item in locked.OrderBy(it => it.Name))
+                    var row = UiKit.Row("module-list__row");
+                    var left = UiKit.Col("fill");
+                    left.Add(UiKit.Label(item.Name, "module-list__name"));
+                    left.Add(UiKit.Label(ItemSummary(tree, item, v.Setup ?? tree.Stock), "text-2"));
+                    row.Add(left);
+                    bool known = research.IsResearched(item.Id) || tree.IsStock(item.Id);
+                    if (!known) row.Add(UiKit.Label(ResearchHint(ResearchRules.CanResearchItem(tree, item.Id, research)), "text-dim"));
+                    else
                     {
-                        var check = Research.Check(_app.Account.Economy, tree.VehicleId, def.Name, item);
-                        col.Add(ModuleRow(item, ResearchHint(check), Research.Percent(_app.Account.Economy, tree.VehicleId, item.Name),
-                                          null, null));
+                        var st = ModuleStatus(tree, item);
+                        row.Add(UiKit.Label(st.Status, st.Installed ? "text-accent" : "text-2"));
+                        if (st.Action != null) row.Add(UiKit.Button(st.Action, () => ModuleAction(tree, item), "btn--small"));
                     }
+                    col.Add(row);
                 }
-                var sc = new ScrollView(ScrollViewMode.Vertical) { style = { maxHeight = 640 } };
-                sc.Add(col);
-                content.Add(sc);
-                return content;
+                return col;
             }, 720, false);
         }
 
@@ -159,9 +142,9 @@ namespace TankBattles.Client.UI
 
         private static string ResearchHint(ResearchCheck check) => check switch
         {
-            ResearchCheck.ParentMissing => "Сначала исследуйте предыдущий модуль",
+            ResearchCheck.ParentLocked => "Сначала исследуйте предыдущий модуль",
             ResearchCheck.NotEnoughXp => "Недостаточно опыта",
-            ResearchCheck.VehicleNotBought => "Машина не исследована",
+            ResearchCheck.VehicleLocked => "Машина не исследована",
             _ => ""
         };
 
@@ -215,15 +198,16 @@ namespace TankBattles.Client.UI
 
         private static Glyph EquipmentGlyph(EquipmentKind kind) => kind switch
         {
-            EquipmentKind.VisionBinoculars or EquipmentKind.VisionStereotube => Glyph.Optics,
-            EquipmentKind.RepairSet => Glyph.RepairKit,
-            EquipmentKind.AmmoRackImproved or EquipmentKind.AmmoRackEnlarged => Glyph.AmmoRack,
-            EquipmentKind.EngineReinforced => Glyph.Engine,
-            EquipmentKind.FuelTankKit => Glyph.FuelTank,
-            EquipmentKind.TracksChains or EquipmentKind.TransmissionImproved => Glyph.TrackLeft,
-            EquipmentKind.GunLaying or EquipmentKind.GunLoader or EquipmentKind.GunAiming or
-            EquipmentKind.GunBrake or EquipmentKind.GunChamber => Glyph.Gun,
-            EquipmentKind.ExtinguisherNewSystem or EquipmentKind.ArmorKitStatic or EquipmentKind.ArmorKitReactive => Glyph.Commander,
+            EquipmentKind.Binoculars or EquipmentKind.CoatedOptics => Glyph.Optics,
+            EquipmentKind.Toolbox => Glyph.RepairKit,
+            EquipmentKind.WetAmmoRack1 or EquipmentKind.WetAmmoRack2 => Glyph.AmmoRack,
+            EquipmentKind.CycloneFilter => Glyph.Engine,
+            EquipmentKind.Co2Tanks => Glyph.FuelTank,
+            EquipmentKind.EnhancedSuspension or EquipmentKind.Grousers => Glyph.TrackLeft,
+            EquipmentKind.RammerMedium or EquipmentKind.RammerLarge or EquipmentKind.GunLayingDrive or
+            EquipmentKind.StabilizerMk1 or EquipmentKind.StabilizerMk2 => Glyph.Gun,
+            EquipmentKind.SpallLinerSmall or EquipmentKind.SpallLinerMedium or EquipmentKind.SpallLinerLarge or
+            EquipmentKind.Vents1 or EquipmentKind.Vents2 or EquipmentKind.Vents3 => Glyph.Commander,
             _ => Glyph.None
         };
 
@@ -251,43 +235,7 @@ namespace TankBattles.Client.UI
             var setup = VehicleConfig.Normalize(tree, v.Setup);
             var gun = tree.Item<GunItem>(setup.Gun);
             var current = Outfit.FindEquipment(setup.Equipment[slot]);
-            OpenModal($"Оборудование · слот {slot + 1}", body =>
-            {
-                var col = UiKit.Col();
-                col.Add(UiKit.Label("Один слот — написано на каждого. Золотистое — только за золото (2.1.1); вид установленного — в «Обмундировании».", "text-2"));
-                void Row(EquipmentDef d, bool installed)
-                {
-                    var fits = d.Fits(tree, info, gun);
-                    var row = UiKit.Row("module-list__row");
-                    var left = UiKit.Col("fill");
-                    left.Add(UiKit.Label(d.Name, installed ? "module-list__name" : (!fits ? "module-list__name module-list__name--bad" : (d.Gold ? "text-accent" : "module-list__name"))));
-                    left.Add(UiKit.Label(d.Effect, "text-2"));
-                    row.Add(left);
-                    if (installed) row.Add(UiKit.Label("УСТАНОВЛЕНО", "text-accent"));
-                    else if (!fits) row.Add(UiKit.Label(d.IncompatibilityText, "text-dim"));
-                    else if (d.Gold) { var b = UiKit.Button($"{d.Price} зол.", () => Act(new HangarRequest { Action = "setEquipment", VehicleId = v.VehicleId, Slot = slot, ItemId = d.Id }, CloseModal), "btn--small"); b.SetEnabled(!v.InBattle); row.Add(b); }
-                    col.Add(row);
-                }
-                if (current is not null) Row(current, true);
-                var twin = current is null ? null : Outfit.EquipmentAlternatives(tree, info, gun, current);
-                foreach (var d in Outfit.Equipment.Where(x => x.Id != current?.Id && x.Fits(tree, info, gun)))
-                {
-                    var alt = twin?.Iterate(d);
-                    var row = UiKit.Row("module-list__row");
-                    var left = UiKit.Col("fill");
-                    left.Add(UiKit.Label(d.Name, d.Gold ? "text-accent" : "module-list__name"));
-                    left.Add(UiKit.Label(alt is null ? d.Effect : $"{d.Effect} · {alt}", "text-2"));
-                    row.Add(left);
-                    if (alt is not null) row.Add(UiKit.Label(alt.Value.Better ? "лучше" : "хуже", alt.Value.Better ? "text-positive" : "text-warning"));
-                    var b = UiKit.Button(d.Gold ? $"{d.Price} зол." : "УСТАНОВИТЬ", () => Act(new HangarRequest { Action = "setEquipment", VehicleId = v.VehicleId, Slot = slot, ItemId = d.Id }, CloseModal), "btn--small");
-                    b.SetEnabled(!v.InBattle);
-                    row.Add(b);
-                    col.Add(row);
-                }
-                var sc = new ScrollView(ScrollViewMode.Vertical) { style = { maxHeight = 520 } };
-                sc.Add(col);
-                return sc;
-            }, 760, false);
+            OpenModal($"Оборудование · слот {slot + 1}", body => HangarInstall(body, v, info, gun, setup, tree, slot, current), 760, false);
         }
 
         private void ShowConsumable(OwnedVehicleDto v, int slot)
@@ -337,63 +285,7 @@ namespace TankBattles.Client.UI
         private void ShowCamo(OwnedVehicleDto v)
         {
             var info = Catalog.FindVehicle(v.VehicleId);
-            OpenModal("Внешний вид", body =>
-            {
-                var content = UiKit.Col();
-                const int icon = 80;
-                var table = UiKit.Col();
-                void Row(string id, string name, string help, bool follows, bool frozen)
-                {
-                    var row = UiKit.Row("camo-row");
-                    var face = new VisualElement { pickingMode = PickingMode.Ignore, style = { width = icon, height = icon } };
-                    face.AddToClassList("camo-row__face");
-                    var byCountry = TankFaces.Particular(info.Country);
-                    if (byCountry is not null) face.style.backgroundImage = byCountry;
-                    var col = UiKit.Col("fill");
-                    col.Add(UiKit.Label(name, "camo__name"));
-                    col.Add(UiKit.Label(StageCamo(v) == id
-                        ? "На танке " + Pluralizer.Minutes(CamoTiming.ExpiresMinutes(v.Camos))
-                        : help, "camo__help"));
-                    if (id != "summer")
-                    {
-                        var turn = new Button(() => { _previewCamo = id; Refresh(); })
-                            { text = follows ? "БАШНЯ — К ЭКИПАЖУ" : "БАШНЯ В УРОВЕНЬ ОБВОДКИ", style = { alignSelf = Align.FlexStart } };
-                        turn.AddToClassList("btn"); turn.AddToClassList("btn--small");
-                        if (frozen) turn.SetEnabled(false);
-                        col.Add(turn);
-                    }
-                    row.Add(face);
-                    row.Add(col);
-                    col.style.alignSelf = Align.Auto;
-                    table.Add(row);
-                }
-                Row("summer", "Летний", "Возвращает обычную окраску.", false, false);
-                foreach (var c in Outfit.Camos)
-                    Row(c.Id, c.Name, "Действует " + Pluralizer.Days(Camouflages.DurationDays(c)) + ".",
-                        v.CamoFollowsTurret, StageCamo(v)?.Length > 0);
-                var footer = PanelBadge.IsDark() ? "#FFE082" : "#6A5A00";
-                table.Add(UiKit.Label("При покупке согласованного камуфляжа — выгода: «Проспекта» добавляет до 10 к урону всем снарядам (калибр — de-fact прошлого), «степной» до 3 — к пробитию. Эффект цельный — один на всех снарядах выбранного орудия.", "text-2"));
-                var critical = new VisualElement { pickingMode = PickingMode.Ignore, style = { fontSize = 11, opacity = 0.9f, borderTopWidth = 1, borderTopColor = new Color(1, 1, 1, 0.55f), borderRightWidth = 1, borderRightColor = new Color(1, 1, 1, 0.55f), borderBottomWidth = 1, borderBottomColor = new Color(1, 1, 1, 0.55f), borderLeftWidth = 1, borderLeftColor = new Color(1, 1, 1, 0.55f), borderTopLeftRadius = 2, borderTopRightRadius = 2, borderBottomLeftRadius = 2, borderBottomRightRadius = 2 } };
-                foreach (var (i, r, g) in new (int, int, int)[] { (0, 255, 0), (215, 160, 70), (255, 255, 255), (134, 88, 46), (46, 52, 97) })
-                {
-                    var dot = new VisualElement { pickingMode = PickingMode.Ignore, style = { width = 13, height = 13 } };
-                    dot.style.backgroundColor = CritDots.Swatch(i, r, g);
-                    critical.Add(dot);
-                }
-                var columns = UiKit.Row("compact");
-                columns.Add(UiKit.Col("fill"));
-                columns.Add(table);
-                columns.Add(critical);
-                columns.Add(UiKit.Col("fill"));
-                critical.style.marginTop = 8;
-                critical.style.marginBottom = 8;
-                content.Add(columns);
-                columns.Add(UiKit.Label("Точки гарантированного попадания", "camo-critical"));
-                content.Add(UiKit.Label("! Орнаментная «кляксовая» маскировка на башне (зелёная) даёт запрет рикошета в запасе, белая и цвета земли — к лобовой броне; запас рассчитан против намеренного попадания по башне (спокойные 131, раскачка 91, качка 237 мм). Рыже-коричневая и тёмно-синяя дают рикошет ≈8 и 24 мм при красных запасах 155 и 85 мм — астра (96/161) надёжно, сирень (94/71) слабее рыже-коричневой. Номер — учёт выдачи.", footer));
-                content.Add(UiKit.Label("∠ Угол на башне и попадание по межбашенному балансиру: из правил поворота «в уровень обводки», «к экипажу» и «в зону прицела» пропало — которыми попадания по нему считались штатными (2.1.0 — от закрытых глаз наводчика).",
-                    footer));
-                return content;
-            }, 760, false);
+            OpenModal("Внешний вид", body => HangarCamo(body, v, info), 760, false);
         }
 
         private string StageCamo(OwnedVehicleDto v)

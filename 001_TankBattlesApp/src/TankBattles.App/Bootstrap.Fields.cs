@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UIElements;
+
+namespace TankBattles.App
+{
+    public sealed partial class Bootstrap
+    {
+        [SerializeField] private UIDocument uiDocument;
+    }
+}

@@ -1,0 +1,121 @@
+using TankBattles.Client.Audio;
+using TankBattles.Shared.Protocol;
+using UnityEngine.UIElements;
+using Xunit;
+
+namespace TankBattles.Tests.Client;
+
+/// <summary>Start, login, rooms and settings, through GameApp as Bootstrap creates it.</summary>
+[Collection(ClientCollection.Name)]
+public sealed class ShellTests
+{
+    readonly ClientMeta _meta;
+    public ShellTests(ClientMeta meta) => _meta = meta;
+
+    [Fact]
+    public void StartShowsTheLoginScreen()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        Assert.True(c.HasText("Вход в игру"));
+        Assert.NotNull(c.Button("РЕГИСТРАЦИЯ"));
+        Assert.Null(c.App.Account);
+    }
+
+    [Fact]
+    public void RegisterOpensTheHangar_AnInvalidNicknameShowsTheRule()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        c.SubmitLogin("a b", "secret1", register: true);
+        c.Frames(3);
+        Assert.StartsWith("Ник: от 3 до 24 символов", c.Status);
+        Assert.Null(c.App.Account);
+
+        var nick = GameClient.NewNick();
+        var account = c.Register(nick);
+        Assert.Equal(nick, account.Nickname);
+        Assert.True(c.HasText(nick));
+        Assert.Contains(account.Vehicles, v => v.VehicleId == c.App.SelectedVehicleId);
+    }
+
+    [Fact]
+    public void LogOutReturnsToLogin_LogInOpensTheHangarAgain()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        var nick = c.Register().Nickname;
+
+        c.Click("МЕНЮ");
+        c.Click("Выход из аккаунта");
+        c.Click("Выйти");
+        c.Until(() => c.OnLogin, "login screen");
+        Assert.Null(c.App.Account);
+        Assert.False(c.App.Meta.LobbyConnected);
+
+        c.SubmitLogin(nick, "wrong-password", register: false);
+        c.Until(() => c.Status != "", "refusal");
+        Assert.Null(c.App.Account);
+        c.SubmitLogin(nick, "secret1", register: false);
+        c.Until(() => c.InHangar, "hangar");
+        Assert.Equal(nick, c.App.Account.Nickname);
+    }
+
+    [Fact]
+    public void RememberedLoginResumesAtTheNextStart()
+    {
+        string nick;
+        using (var first = GameClient.Start(_meta.Url))
+            nick = first.Register().Nickname;
+
+        using var c = GameClient.Start(_meta.Url, keepPrefs: true);
+        c.Until(() => c.InHangar, "hangar without typing");
+        Assert.Equal(nick, c.App.Account.Nickname);
+    }
+
+    [Fact]
+    public void RoomIsCreated_JoinedByASecondClient_ChattedIn_Left()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        var me = c.Register();
+        c.Click("КОМНАТЫ");
+        c.Click("СОЗДАТЬ");
+        c.Until(() => c.App.Room != null, "own room");
+        var roomId = c.App.Room.Id;
+        Assert.Equal(me.Id, c.App.Room.OwnerId);
+
+        using var other = new OtherPlayer(c, _meta.Url);
+        other.Player.Meta.SendLobby("joinRoom", new JoinRoomRequest { RoomId = roomId });
+        c.Until(() => c.App.Room.Members.Count == 2, "second member");
+        Assert.True(c.HasTextStarting("КОМНАТЫ ·2"));
+
+        var chat = c.All<TextField>().Last();
+        c.Type(chat, "привет");
+        c.Click("ОТПРАВИТЬ");
+        var line = other.Wait<ChatEvent>("chat", e => e.Text == "привет");
+        Assert.Equal(me.Nickname, line.Nickname);
+        other.Player.Meta.SendLobby("chat", new ChatRequest { Text = "к бою" });
+        c.Until(() => c.All<Label>("chat__line").Any(l => l.text.EndsWith("к бою")), "chat line");
+
+        c.Click("ПОКИНУТЬ КОМНАТУ");
+        c.Until(() => c.App.Room == null, "room left");
+        other.Wait<RoomDto>("room", r => r.Members.Count == 1 && r.Members[0].AccountId == other.Account.Id);
+        Assert.Empty(c.App.ChatHistory);
+    }
+
+    [Fact]
+    public void AudioSettingsPersist()
+    {
+        using (var c = GameClient.Start(_meta.Url))
+        {
+            c.Register();
+            c.Click("МЕНЮ");
+            c.Click("Настройки");
+            var master = c.All<Slider>().First(s => s.label == "Общая");
+            master.value = 0.4f;
+            c.All<Toggle>().First(t => t.label == "Доклады экипажа голосом").value = false;
+            c.Frames(1);
+        }
+        UnityEngine.PlayerPrefs.SetFloat("tb.audio.master", 1f); // not saved: the next start reads the file again
+        using var again = GameClient.Start(_meta.Url, keepPrefs: true);
+        Assert.Equal(0.4f, AudioBus.Master, 3);
+        Assert.False(AudioBus.CrewVoice);
+    }
+}
