@@ -16,13 +16,17 @@ public sealed class ClientCollection : ICollectionFixture<ClientMeta>
     public const string Name = "Client";
 }
 
-/// <summary>The meta stand-in for the client tests; new accounts get free XP so research can be paid.</summary>
+/// <summary>The meta stand-in for the client tests: battles start the host program; new accounts get free XP so research can be paid.</summary>
 public sealed class ClientMeta : IAsyncLifetime
 {
     public MetaTestServer Server { get; private set; }
     public string Url => Server.Url;
 
-    public async Task InitializeAsync() => Server = await MetaTestServer.Start(o => o.StartFreeXp = 200_000);
+    public async Task InitializeAsync() => Server = await MetaTestServer.Start(o =>
+    {
+        o.StartFreeXp = 200_000;
+        o.BattleServerPath = Path.Combine(AppContext.BaseDirectory, "UnityPlayer.dll");
+    });
     public async Task DisposeAsync() => await Server.DisposeAsync();
 }
 

@@ -118,4 +118,19 @@ public sealed class ShellTests
         Assert.Equal(0.4f, AudioBus.Master, 3);
         Assert.False(AudioBus.CrewVoice);
     }
+
+    [Fact]
+    public void TheHostProgramWithBattleIdIsTheBattleServerThatMetaStarts()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        c.Register();
+        c.Click("КОМНАТЫ");
+        c.All<DropdownField>()[2].index = 0; // один на один
+        c.All<Toggle>().First(t => t.label == "Добить команды ботами").value = true;
+        c.Click("СОЗДАТЬ");
+        c.Until(() => c.App.Room != null, "own room");
+        c.Click("В БОЙ!");
+        // The assignment comes only after the battle server (UnityPlayer -battleId …) fetched its roster and reported ready.
+        c.Until(() => c.App.HasAssignment, "battle assignment", 90);
+    }
 }
