@@ -62,11 +62,11 @@ namespace TankBattles.Client.Battle
                         new Vector3(x, -1.5f, 14f));
                     visual.SetBurning(true);
                     visual.AddHitMark(new Vector3(0, geometry.Layout.RoofY * 0.6f, geometry.Length * 0.45f),
-                        ContactResult.Ricochet, anchor.forward, 85f);
+                        ContactResult.Ricochet, anchor.forward, 85f, false);
                     visual.AddHitMark(new Vector3(0, geometry.Layout.RoofY * 0.6f, geometry.Length * 0.45f),
-                        ContactResult.NoPenetration, anchor.forward, 85f);
+                        ContactResult.NoPenetration, anchor.forward, 85f, false);
                     visual.AddHitMark(new Vector3(0, geometry.Layout.RoofY * 0.6f, geometry.Length * 0.45f),
-                        ContactResult.Penetration, anchor.forward, 85f, wreck: true);
+                        ContactResult.Penetration, anchor.forward, 85f, he: true);
 
                     if (i == 0)
                         TargetOutline.Set(this, visual.Renderers, TargetOutline.Enemy);
@@ -82,11 +82,11 @@ namespace TankBattles.Client.Battle
             if (fx.Ready)
             {
                 var origin = anchor.position + anchor.forward * 10f;
-                fx.Muzzle(origin, anchor.forward, 85f, floorY: origin.y - 1f);
-                fx.Sparks(origin + anchor.right * 2f, anchor.up, glancing: true);
+                fx.Muzzle(origin, anchor.forward, 85f, groundY: origin.y - 1f);
+                fx.Sparks(origin + anchor.right * 2f, anchor.up, ricochet: true);
                 fx.Penetration(origin - anchor.right * 2f, anchor.forward);
                 fx.Explosion(origin + anchor.forward * 6f, 122f);
-                fx.GroundHit(origin + anchor.forward * 3f, 85f, bounced: false);
+                fx.GroundHit(origin + anchor.forward * 3f, 85f, building: false);
             }
             laps.Append($" fx {lap.Elapsed.TotalMilliseconds:0}");
             lap.Restart();

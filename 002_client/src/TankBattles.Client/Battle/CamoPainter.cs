@@ -61,7 +61,7 @@ namespace TankBattles.Client.Battle
         {
             "winter" => (new Color(0.78f, 0.79f, 0.76f), new Color(0.66f, 0.67f, 0.64f), 0.42f),
             "desert" => (new Color(0.62f, 0.53f, 0.36f), new Color(0.44f, 0.34f, 0.22f), 0.50f),
-            _       => nation == Nation.USSR
+            _       => nation == Nation.Ussr
                 ? (new Color(0.22f, 0.25f, 0.15f), new Color(0.48f, 0.43f, 0.29f), 0.52f)  // olive + khaki
                 : (new Color(0.36f, 0.40f, 0.24f), new Color(0.50f, 0.38f, 0.22f), 0.46f)
         };

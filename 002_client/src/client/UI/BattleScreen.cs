@@ -825,9 +825,9 @@ namespace TankBattles.Client.UI
                     bar.Add(UiKit.Label("", "capture-bar__title"));
                     var track = new VisualElement();
                     track.AddToClassList("capture-bar__track");
-                    var fill = new VisualElement();
-                    fill.AddToClassList("capture-bar__fill");
-                    track.Add(fill);
+                    var fillBar = new VisualElement();
+                    fillBar.AddToClassList("capture-bar__fill");
+                    track.Add(fillBar);
                     bar.Add(track);
                     _captureBars.Add(bar);
                 }

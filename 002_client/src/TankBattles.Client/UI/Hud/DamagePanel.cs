@@ -238,7 +238,7 @@ public sealed class DamagePanel : VisualElement
         // destroyed; the turret follows its actual yaw.
         var leftTrack = TrackColor(s.Module(4));
         var rightTrack = TrackColor(s.Module(5));
-        var cannon = s.Module(7) == ModuleCondition.Destroyed ? DestroyedColor : SchematicColor;
+        var cannon = s.Module(6) == ModuleCondition.Destroyed ? DestroyedColor : SchematicColor;
         _schematic!.Set(world.OwnRenderState.TurretYaw,
             s.Destroyed ? DestroyedColor : SchematicColor, leftTrack, rightTrack, cannon);
         // A destroyed track makes the schematic flicker.
