@@ -119,6 +119,13 @@ public sealed class GameClient : IDisposable
         Frames(1);
     }
 
+    /// <summary>One Esc press, as GameApp handles it.</summary>
+    public void DevEscape()
+    {
+        App.DevEscape();
+        Frames(1);
+    }
+
     public void Type(TextField field, string text)
     {
         Assert.True(UiInput.Type(field, text));
