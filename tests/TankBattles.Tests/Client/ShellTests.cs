@@ -1,5 +1,6 @@
 using TankBattles.Client.Audio;
 using TankBattles.Shared.Protocol;
+using TankBattles.Tests.Meta;
 using UnityEngine.UIElements;
 using Xunit;
 
@@ -19,6 +20,17 @@ public sealed class ShellTests
         Assert.True(c.HasText("Вход в игру"));
         Assert.NotNull(c.Button("РЕГИСТРАЦИЯ"));
         Assert.Null(c.App.Account);
+    }
+
+    [Fact]
+    public void EscapeOnLoginAsksThenQuits()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        UnityStandIn.InputInjection.Tap(UnityEngine.InputSystem.Key.Escape);
+        c.Frames(2);
+        Assert.True(c.HasText("Закрыть игру?"));
+        c.Click("Выйти");
+        Assert.True(UnityStandIn.Player.QuitRequested);
     }
 
     [Fact]
@@ -56,6 +68,19 @@ public sealed class ShellTests
         c.SubmitLogin(nick, "secret1", register: false);
         c.Until(() => c.InHangar, "hangar");
         Assert.Equal(nick, c.App.Account.Nickname);
+    }
+
+    [Fact]
+    public void LoginFromAnotherClientReturnsToLoginWithTheReason()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        var nick = c.Register().Nickname;
+        using var other = new TestPlayer(_meta.Url);
+        c.Await(() => other.Meta.Login(nick, "secret1"));
+        c.Await(() => other.Meta.ConnectLobby());
+        c.Until(() => c.OnLogin, "login screen");
+        Assert.Equal("Выполнен вход с другого клиента", c.Status);
+        Assert.Null(c.App.Account);
     }
 
     [Fact]
