@@ -22,13 +22,17 @@ namespace UnityEngine.UIElements
     public class Button : TextElement
     {
         public Button() : this(null) { }
-        public Button(Action clickEvent) { if (clickEvent != null) clicked += clickEvent; }
+        public Button(Action clickEvent)
+        {
+            focusable = true;
+            if (clickEvent != null) clicked += clickEvent;
+        }
 
         public event Action clicked;
 
         internal override void ExecuteDefaultAction(EventBase e)
         {
-            if (e is ClickEvent && enabledInHierarchy) clicked?.Invoke();
+            if (e is ClickEvent c && c.button == 0 && enabledInHierarchy) clicked?.Invoke();
         }
     }
 
@@ -65,7 +69,11 @@ namespace UnityEngine.UIElements
     {
         private TValueType _value;
 
-        protected BaseField(string label) { this.label = label; }
+        protected BaseField(string label)
+        {
+            this.label = label;
+            focusable = true;
+        }
 
         public string label { get; set; }
 
@@ -113,7 +121,7 @@ namespace UnityEngine.UIElements
 
         internal override void ExecuteDefaultAction(EventBase e)
         {
-            if (e is ClickEvent && enabledInHierarchy) value = !value;
+            if (e is ClickEvent c && c.button == 0 && enabledInHierarchy) value = !value;
         }
     }
 
