@@ -41,17 +41,10 @@ public sealed class BattleServerHostTests
         Assert.Empty(meta.Calls);
     }
 
-    /// <summary>Runs the host program (stubs/UnityPlayer, built with the solution) and returns its exit code and output.</summary>
+    /// <summary>Runs the host program (stubs/UnityPlayer) and returns its exit code and output.</summary>
     private static (int Code, string Output) RunHost(string args, int timeoutSec)
     {
-        var bin = new DirectoryInfo(AppContext.BaseDirectory); // tests/TankBattles.Tests/bin/<config>/<tfm>/
-        var root = bin;
-        while (root != null && !File.Exists(Path.Combine(root.FullName, "TankBattles.slnx"))) root = root.Parent;
-        Assert.NotNull(root);
-        var hostDir = Path.Combine(root.FullName, "stubs", "UnityPlayer", "bin", bin.Parent.Name, bin.Name);
-        var config = Directory.GetFiles(hostDir, "*.runtimeconfig.json").Single();
-        var dll = config.Replace(".runtimeconfig.json", ".dll");
-
+        var dll = Path.Combine(AppContext.BaseDirectory, "UnityPlayer.dll"); // the host program, copied beside the tests
         var start = new ProcessStartInfo("dotnet", $"\"{dll}\" {args}")
         {
             RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
