@@ -55,6 +55,20 @@ public sealed class HangarTests : IDisposable
         Assert.True(_c.HasText(Catalog.FindVehicle(Traktor).Name));
         Assert.Contains(UnityEngine.Object.FindObjectsByType<UnityEngine.Transform>(), t => t.name == "Hangar tank");
 
+        // Перетаскивание по сцене вращает камеру вокруг машины, колесо приближает.
+        var camera = UnityEngine.Camera.main.transform;
+        _c.Frames(120);
+        var yaw = camera.eulerAngles.y;
+        var distance = camera.position.magnitude;
+        var view = _c.All<VisualElement>("hangar-view").Single();
+        UiInput.PointerDown(view, new UnityEngine.Vector2(500, 500));
+        UiInput.PointerMove(view, new UnityEngine.Vector2(700, 500));
+        UiInput.PointerUp(view, new UnityEngine.Vector2(700, 500));
+        UiInput.Wheel(view, new UnityEngine.Vector2(0, -3));
+        _c.Frames(120);
+        Assert.InRange(UnityEngine.Mathf.DeltaAngle(yaw, camera.eulerAngles.y), 55f, 65f);
+        Assert.True(camera.position.magnitude < distance);
+
         _c.Click("ВСЕ НАЦИИ");
         Assert.All(_c.All<VisualElement>("carousel-tile").Where(t => !t.ClassListContains("carousel-tile--empty")),
             t => Assert.True(t.ClassListContains("carousel-tile--ussr")));
