@@ -1,4 +1,5 @@
 using TankBattles.Client.Audio;
+using TankBattles.Shared.Content;
 using TankBattles.Shared.Protocol;
 using TankBattles.Tests.Meta;
 using UnityEngine.UIElements;
@@ -123,6 +124,31 @@ public sealed class ShellTests
         c.Until(() => c.App.Room == null, "room left");
         other.Wait<RoomDto>("room", r => r.Members.Count == 1 && r.Members[0].AccountId == other.Account.Id);
         Assert.Empty(c.App.ChatHistory);
+    }
+
+    [Fact]
+    public void RoomWithAPasswordIsJoinedFromTheList_AWrongPasswordShowsTheServersMessage()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        c.Register();
+        using var owner = new OtherPlayer(c, _meta.Url);
+        var name = "Комната " + GameClient.NewNick();
+        owner.Player.Meta.SendLobby("createRoom", new CreateRoomRequest { Name = name, MapId = Catalog.Maps[0].Id, TeamSize = 2, Password = "tiger" });
+        c.Click("КОМНАТЫ");
+        c.Until(() => c.HasText(name + "  · с паролем"), "room in the list");
+
+        c.Click(c.All<VisualElement>("list-row").First(r => r.Q<Label>().text.StartsWith(name)));
+        var password = c.All<TextField>().First(f => f.isPasswordField);
+        c.Type(password, "wrong");
+        c.Click("ВОЙТИ В КОМНАТУ");
+        c.Until(() => c.Toasts.Contains("Неверный пароль"), "refusal");
+        Assert.Null(c.App.Room);
+
+        password = c.All<TextField>().First(f => f.isPasswordField);
+        password.value = "tiger";
+        c.Click("ВОЙТИ В КОМНАТУ");
+        c.Until(() => c.App.Room?.Name == name, "joined");
+        Assert.Equal(owner.Account.Id, c.App.Room.OwnerId);
     }
 
     [Fact]
