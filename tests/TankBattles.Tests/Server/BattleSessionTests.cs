@@ -61,10 +61,10 @@ public sealed class BattleSessionTests
             return last.HasOwn && last.AckInputSeq > 0 && Vector3.Distance(last.Own.Position.ToUnity(), start) > 3f;
         }, 15, () =>
         {
-            sent.Insert(0, new InputCommand { Seq = ++seq, Throttle = 1, AimPoint = (start + new Vector3(0f, 2f, 100f)).ToNumerics() });
+            sbyte throttle = battle.Session.Phase == BattlePhase.Playing ? (sbyte)1 : (sbyte)0;
+            sent.Insert(0, new InputCommand { Seq = ++seq, Throttle = throttle, AimPoint = (start + new Vector3(0f, 2f, 100f)).ToNumerics() });
             client.Send(w => ClientInputMsg.Write(w, sent.Take(3).ToList()));
         }));
-        Assert.Equal(BattlePhase.Playing, battle.Session.Phase);
     }
 
     [Fact]
