@@ -14,15 +14,15 @@ namespace TankBattles.Tests.Server;
 public sealed class BattleSessionTests
 {
     [Theory]
-    [InlineData("polygon")]
-    [InlineData("himmelsdorf")]
-    public void BotBattle_PlaysToAResult(string mapId)
+    [InlineData("polygon", 60, true)]      // the Polygon's teams meet within a minute
+    [InlineData("himmelsdorf", 20, false)]
+    public void BotBattle_PlaysToAResult(string mapId, int durationSec, bool meet)
     {
-        using var battle = new TestBattle(Roster(mapId, 20, Bot(-1, 1), Bot(-2, 1), Bot(-3, 2), Bot(-4, 2)));
+        using var battle = new TestBattle(Roster(mapId, durationSec, Bot(-1, 1), Bot(-2, 1), Bot(-3, 1), Bot(-4, 2), Bot(-5, 2), Bot(-6, 2)));
         var spawns = battle.Session.Combatants.Select(c => c.Vehicle.State.Position).ToArray();
         float driven = 0f;
 
-        Assert.True(battle.TickUntil(() => battle.Session.Phase == BattlePhase.Finished, 50 * 25, () =>
+        Assert.True(battle.TickUntil(() => battle.Session.Phase == BattlePhase.Finished, 50 * (durationSec + 5), () =>
         {
             foreach (var c in battle.Session.Combatants)
                 driven = Math.Max(driven, Vector3.Distance(c.Vehicle.State.Position, spawns[c.Slot]));
@@ -31,8 +31,9 @@ public sealed class BattleSessionTests
         var result = battle.Session.Result;
         Assert.Equal("test-" + mapId, result.BattleId);
         Assert.Contains(result.Reason, new[] { "timeout", "destroyed", "captured" });
-        Assert.Equal(new long[] { -4, -3, -2, -1 }, result.Players.Select(p => p.AccountId).OrderBy(id => id));
+        Assert.Equal(new long[] { -6, -5, -4, -3, -2, -1 }, result.Players.Select(p => p.AccountId).OrderBy(id => id));
         Assert.True(driven > 10f, $"the bots drove {driven} m");
+        if (meet) Assert.Contains(result.Players, p => p.Hits > 0 && p.DamageDealt > 0);
     }
 
     [Fact]
