@@ -128,12 +128,12 @@ public sealed partial class Meta
         }
         try
         {
-            var path = _options.BattleServerPath ?? throw new InvalidOperationException("Meta:BattleServerPath не задан");
+            var path = Path.GetFullPath(_options.BattleServerPath ?? throw new InvalidOperationException("Meta:BattleServerPath не задан"));
             var dll = path.EndsWith(".dll", StringComparison.OrdinalIgnoreCase);
             var psi = new ProcessStartInfo(dll ? "dotnet" : path)
             {
                 UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true,
-                WorkingDirectory = Path.GetDirectoryName(Path.GetFullPath(path)),
+                WorkingDirectory = Path.GetDirectoryName(path),
             };
             if (dll) psi.ArgumentList.Add(path);
             foreach (var arg in new[] { "-battleId", b.Id, "-meta", meta, "-secret", b.Secret, "-port", "0" })
