@@ -1,5 +1,7 @@
 using TankBattles.Client.Audio;
+using TankBattles.Shared.Content;
 using TankBattles.Shared.Protocol;
+using TankBattles.Tests.Meta;
 using UnityEngine.UIElements;
 using Xunit;
 
@@ -19,6 +21,17 @@ public sealed class ShellTests
         Assert.True(c.HasText("Вход в игру"));
         Assert.NotNull(c.Button("РЕГИСТРАЦИЯ"));
         Assert.Null(c.App.Account);
+    }
+
+    [Fact]
+    public void EscapeOnLoginAsksThenQuits()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        UnityStandIn.InputInjection.Tap(UnityEngine.InputSystem.Key.Escape);
+        c.Frames(2);
+        Assert.True(c.HasText("Закрыть игру?"));
+        c.Click("Выйти");
+        Assert.True(UnityStandIn.Player.QuitRequested);
     }
 
     [Fact]
@@ -56,6 +69,19 @@ public sealed class ShellTests
         c.SubmitLogin(nick, "secret1", register: false);
         c.Until(() => c.InHangar, "hangar");
         Assert.Equal(nick, c.App.Account.Nickname);
+    }
+
+    [Fact]
+    public void LoginFromAnotherClientReturnsToLoginWithTheReason()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        var nick = c.Register().Nickname;
+        using var other = new TestPlayer(_meta.Url);
+        c.Await(() => other.Meta.Login(nick, "secret1"));
+        c.Await(() => other.Meta.ConnectLobby());
+        c.Until(() => c.OnLogin, "login screen");
+        Assert.Equal("Выполнен вход с другого клиента", c.Status);
+        Assert.Null(c.App.Account);
     }
 
     [Fact]
@@ -98,6 +124,31 @@ public sealed class ShellTests
         c.Until(() => c.App.Room == null, "room left");
         other.Wait<RoomDto>("room", r => r.Members.Count == 1 && r.Members[0].AccountId == other.Account.Id);
         Assert.Empty(c.App.ChatHistory);
+    }
+
+    [Fact]
+    public void RoomWithAPasswordIsJoinedFromTheList_AWrongPasswordShowsTheServersMessage()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        c.Register();
+        using var owner = new OtherPlayer(c, _meta.Url);
+        var name = "Комната " + GameClient.NewNick();
+        owner.Player.Meta.SendLobby("createRoom", new CreateRoomRequest { Name = name, MapId = Catalog.Maps[0].Id, TeamSize = 2, Password = "tiger" });
+        c.Click("КОМНАТЫ");
+        c.Until(() => c.HasText(name + "  · с паролем"), "room in the list");
+
+        c.Click(c.All<VisualElement>("list-row").First(r => r.Q<Label>().text.StartsWith(name)));
+        var password = c.All<TextField>().First(f => f.isPasswordField);
+        c.Type(password, "wrong");
+        c.Click("ВОЙТИ В КОМНАТУ");
+        c.Until(() => c.Toasts.Contains("Неверный пароль"), "refusal");
+        Assert.Null(c.App.Room);
+
+        password = c.All<TextField>().First(f => f.isPasswordField);
+        password.value = "tiger";
+        c.Click("ВОЙТИ В КОМНАТУ");
+        c.Until(() => c.App.Room?.Name == name, "joined");
+        Assert.Equal(owner.Account.Id, c.App.Room.OwnerId);
     }
 
     [Fact]
