@@ -228,6 +228,17 @@ namespace UnityEngine.UIElements
             }
         }
 
+        /// <summary>The layout rectangle in panel coordinates (zero-sized like layout, see the top of the file).</summary>
+        public Rect worldBound
+        {
+            get
+            {
+                var r = layout;
+                var o = PanelOrigin();
+                return new Rect(o.x, o.y, r.width, r.height);
+            }
+        }
+
         /// <summary>The element's top-left corner in panel coordinates (sum of the layout origins).</summary>
         internal Vector2 PanelOrigin()
         {
