@@ -2,6 +2,7 @@ using LiteNetLib;
 using TankBattles.Server;
 using TankBattles.Shared.Battle;
 using TankBattles.Shared.Combat;
+using TankBattles.Shared.Content;
 using TankBattles.Simulation;
 using TankBattles.Simulation.Maps;
 using UnityEngine;
@@ -177,6 +178,26 @@ public sealed class BattleSessionTests
             Assert.True(battle.Slot(0).State.Module(ModuleKind.TrackLeft).Broken);
             Assert.False(battle.Slot(1).State.Module(ModuleKind.TrackLeft).Broken);
             Assert.All(battle.Session.Combatants, c => Assert.Equal(0.4f * c.State.Module(ModuleKind.Gun).MaxHealth, c.State.Module(ModuleKind.Gun).Health, 1f));
+        }
+    }
+
+    [Fact]
+    public void Bot_HealsItsCrewAndPutsOutAFire()
+    {
+        var setup = VehicleConfig.Normalize(VehicleTrees.Find("germany:pz4"), null);
+        setup.Consumables = new[] { "repairSmall", "aidSmall", "extManual" };
+        var bot = Bot(-1, 1, skill: 1f);
+        bot.Setup = setup;
+        Environment.SetEnvironmentVariable(DevDamage.EnvVar, "1:crew0@0,1:fire@0");
+        TestBattle battle;
+        try { battle = new TestBattle(Roster("polygon", 60, bot, Bot(-2, 2))); }
+        finally { Environment.SetEnvironmentVariable(DevDamage.EnvVar, null); }
+        using (battle)
+        {
+            var state = battle.Slot(0).State;
+            Assert.True(battle.TickUntil(() => state.OnFire && state.Crew[0].KnockedOut, 200));
+            Assert.True(battle.TickUntil(() => !state.OnFire && !state.Crew[0].KnockedOut, 50 * 3));
+            Assert.Equal(new[] { false, true, true }, state.Consumables.Select(c => c.Used));
         }
     }
 
