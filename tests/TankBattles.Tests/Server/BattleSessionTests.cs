@@ -84,6 +84,38 @@ public sealed class BattleSessionTests
     }
 
     [Fact]
+    public void Reconnect_WithTheSameToken_TakesOverTheSlot()
+    {
+        using var battle = new TestBattle(Roster("polygon", 60, Human(7, 1), Human(9, 2)));
+        using var net = new Loopback(battle);
+        var first = net.Connect("token-7");
+        Assert.True(net.RunUntil(() => first.Of(BattleMsg.ServerWelcome).Any()));
+
+        var second = net.Connect("token-7");
+        Assert.True(net.RunUntil(() => second.Of(BattleMsg.ServerWelcome).Any() && first.Disconnected != null));
+        Assert.Equal(0, ServerWelcomeMsg.Read(second.Of(BattleMsg.ServerWelcome).First()).YourSlot);
+        net.RunUntil(() => false, 0.3);
+        Assert.Null(second.Disconnected);
+    }
+
+    [Theory]
+    [InlineData("assault", 1, 1)]
+    [InlineData("no-such-mode", 2, 0)]
+    public void Modes_SetTheBasesAndTheTimeoutWinner(string mode, int bases, int winner)
+    {
+        var roster = Roster("polygon", 1, Human(1, 1), Human(2, 2));
+        roster.Mode = mode;
+        using var battle = new TestBattle(roster);
+        using var net = new Loopback(battle);
+        net.Connect("token-1");
+        net.Connect("token-2");
+
+        Assert.True(net.RunUntil(() => battle.Session.Phase == BattlePhase.Finished));
+        Assert.Equal(bases, battle.Session.Map.Bases.Count);
+        Assert.Equal(("timeout", winner), (battle.Session.Result.Reason, battle.Session.Result.WinnerTeam));
+    }
+
+    [Fact]
     public void Shot_PenetratesAndDamages()
     {
         using var battle = new TestBattle(Roster("polygon", 60, Human(1, 1, "germany:tiger"), Human(2, 2, "ussr:ms1")));
