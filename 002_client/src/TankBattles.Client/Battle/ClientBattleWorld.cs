@@ -84,6 +84,7 @@ namespace TankBattles.Client.Battle
             public SnapshotVehicleFlags Flags;
             public VehicleStatusNet Status;
             public bool Destroyed;
+            public bool Reported;
             public int Kills;
         }
 
@@ -370,6 +371,7 @@ namespace TankBattles.Client.Battle
                     if (v.Slot == OwnSlot || !_tanks.TryGetValue(v.Slot, out var t)) continue;
                     var buffer = t.Buffer;
                     if (buffer.Count > 0 && buffer[buffer.Count - 1].T >= serverTime) continue;
+                    if (buffer.Count > 0 && serverTime - buffer[buffer.Count - 1].T > 0.5f) buffer.Clear(); // снова в снимке после пропажи
                     buffer.Add((serverTime, VehicleState.FromNet(v.State)));
                     if (buffer.Count > 12) buffer.RemoveAt(0);
                     if (!t.HasState) t.Render = buffer[0].S;
@@ -378,6 +380,11 @@ namespace TankBattles.Client.Battle
                     t.Status = v.Status;
                     t.Status.MaxHp = _players.TryGetValue(v.Slot, out var info) ? info.MaxHp : (ushort)0;
                     t.Visual.SetBurning(v.Status.OnFire);
+                    if (v.Status.Destroyed && !t.Destroyed) // уничтожен до нашего подключения
+                    {
+                        t.Destroyed = true;
+                        t.Visual.SetDestroyed((v.Status.Flags & VehicleStatusFlags.AmmoRackExploded) != 0);
+                    }
                 }
 
             if (msg.HasBases)
@@ -402,6 +409,11 @@ namespace TankBattles.Client.Battle
             if (had) StatusMessages(previous, msg.OwnStatus);
             var own = _tanks[OwnSlot];
             own.Visual.SetBurning(msg.OwnStatus.OnFire);
+            if (msg.OwnStatus.Destroyed && !own.Destroyed)
+            {
+                own.Destroyed = true;
+                own.Visual.SetDestroyed((msg.OwnStatus.Flags & VehicleStatusFlags.AmmoRackExploded) != 0);
+            }
 
             var server = VehicleState.FromNet(msg.Own);
             uint ack = msg.AckInputSeq;
@@ -479,12 +491,16 @@ namespace TankBattles.Client.Battle
 
         public void OnVehicleDestroyed(VehicleDestroyedMsg msg)
         {
-            if (!_tanks.TryGetValue(msg.Slot, out var t) || t.Destroyed) return;
-            t.Destroyed = true;
-            var flags = msg.Slot == OwnSlot ? OwnStatus.Flags : t.Status.Flags;
+            if (!_tanks.TryGetValue(msg.Slot, out var t) || t.Reported) return;
+            t.Reported = true;
+            if (!t.Destroyed)
+            {
+                t.Destroyed = true;
+                var flags = msg.Slot == OwnSlot ? OwnStatus.Flags : t.Status.Flags;
+                t.Visual.SetDestroyed(msg.Reason == DestroyReason.AmmoRackExplosion || (flags & VehicleStatusFlags.AmmoRackExploded) != 0);
+            }
             t.Status.Flags |= VehicleStatusFlags.Destroyed;
             t.Status.Hp = 0;
-            t.Visual.SetDestroyed(msg.Reason == DestroyReason.AmmoRackExplosion || (flags & VehicleStatusFlags.AmmoRackExploded) != 0);
             _audio.VehicleExploded(msg.Slot == OwnSlot ? OwnRenderState.Position : t.Render.Position);
             if (msg.Killer != VehicleDestroyedMsg.NoKiller && _tanks.TryGetValue(msg.Killer, out var killer)) killer.Kills++;
 
