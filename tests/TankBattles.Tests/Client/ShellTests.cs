@@ -152,6 +152,33 @@ public sealed class ShellTests
     }
 
     [Fact]
+    public void MemberGetsReady_ChangesTeam_AndIsKickedWithANotice()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        var me = c.Register();
+        using var owner = new OtherPlayer(c, _meta.Url);
+        var name = "Комната " + GameClient.NewNick();
+        owner.Player.Meta.SendLobby("createRoom", new CreateRoomRequest { Name = name, MapId = Catalog.Maps[0].Id, TeamSize = 2 });
+        c.Click("КОМНАТЫ");
+        c.Until(() => c.HasText(name), "room in the list");
+        c.Click(c.All<VisualElement>("list-row").First(r => r.Q<Label>().text == name));
+        c.Click("ВОЙТИ В КОМНАТУ");
+        c.Until(() => c.App.Room?.Name == name, "joined");
+        RoomMemberDto Mine() => c.App.Room.Members.Single(m => m.AccountId == me.Id);
+        Assert.Equal(c.App.SelectedVehicleId, Mine().VehicleId);
+
+        c.Click("ГОТОВ!");
+        c.Until(() => Mine().Ready, "ready");
+        int team = Mine().Team;
+        c.Click("ПЕРЕЙТИ");
+        c.Until(() => Mine().Team != team, "other team");
+
+        owner.Player.Meta.SendLobby("kickMember", new KickMemberRequest { AccountId = me.Id });
+        c.Until(() => c.App.Room == null, "kicked");
+        Assert.Contains("исключил", c.Toasts);
+    }
+
+    [Fact]
     public void AudioSettingsPersist()
     {
         using (var c = GameClient.Start(_meta.Url))

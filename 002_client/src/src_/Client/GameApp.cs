@@ -206,8 +206,8 @@ namespace TankBattles.Client
                 {
                     var left = message.DataAs<RoomLeftEvent>();
                     SetRoom(null);
+                    // «left» — свой выход, сообщать не о чем.
                     if (left.Reason == "kicked") ShowToast("Создатель комнаты исключил вас из неё", 4);
-                    else if (!string.IsNullOrEmpty(left.Reason)) ShowToast(left.Reason, 4);
                     break;
                 }
                 case "chat":
