@@ -152,7 +152,7 @@ public sealed class ShellTests
     }
 
     [Fact]
-    public void MemberGetsReady_ChangesTeam_AndIsKickedWithANotice()
+    public void MemberChangesVehicle_GetsReady_ChangesTeam_AndIsKickedWithANotice()
     {
         using var c = GameClient.Start(_meta.Url);
         var me = c.Register();
@@ -165,6 +165,12 @@ public sealed class ShellTests
         c.Click("ВОЙТИ В КОМНАТУ");
         c.Until(() => c.App.Room?.Name == name, "joined");
         RoomMemberDto Mine() => c.App.Room.Members.Single(m => m.AccountId == me.Id);
+        Assert.Equal(c.App.SelectedVehicleId, Mine().VehicleId);
+
+        var before = Mine().VehicleId;
+        var vehicles = c.All<DropdownField>().Single();
+        vehicles.index = 1 - vehicles.index; // «Ваша машина»: другая из двух
+        c.Until(() => Mine().VehicleId != before, "vehicle changed");
         Assert.Equal(c.App.SelectedVehicleId, Mine().VehicleId);
 
         c.Click("ГОТОВ!");
