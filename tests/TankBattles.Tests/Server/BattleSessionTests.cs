@@ -2,6 +2,7 @@ using LiteNetLib;
 using TankBattles.Server;
 using TankBattles.Shared.Battle;
 using TankBattles.Shared.Combat;
+using TankBattles.Shared.Content;
 using TankBattles.Simulation;
 using TankBattles.Simulation.Maps;
 using UnityEngine;
@@ -80,6 +81,38 @@ public sealed class BattleSessionTests
         Assert.Equal(DisconnectReason.ConnectionRejected, stranger.Disconnected);
         Assert.Equal(DisconnectReason.ConnectionRejected, oldClient.Disconnected);
         Assert.Equal(BattlePhase.Loading, battle.Session.Phase);
+    }
+
+    [Fact]
+    public void Reconnect_WithTheSameToken_TakesOverTheSlot()
+    {
+        using var battle = new TestBattle(Roster("polygon", 60, Human(7, 1), Human(9, 2)));
+        using var net = new Loopback(battle);
+        var first = net.Connect("token-7");
+        Assert.True(net.RunUntil(() => first.Of(BattleMsg.ServerWelcome).Any()));
+
+        var second = net.Connect("token-7");
+        Assert.True(net.RunUntil(() => second.Of(BattleMsg.ServerWelcome).Any() && first.Disconnected != null));
+        Assert.Equal(0, ServerWelcomeMsg.Read(second.Of(BattleMsg.ServerWelcome).First()).YourSlot);
+        net.RunUntil(() => false, 0.3);
+        Assert.Null(second.Disconnected);
+    }
+
+    [Theory]
+    [InlineData("assault", 1, 1)]
+    [InlineData("no-such-mode", 2, 0)]
+    public void Modes_SetTheBasesAndTheTimeoutWinner(string mode, int bases, int winner)
+    {
+        var roster = Roster("polygon", 1, Human(1, 1), Human(2, 2));
+        roster.Mode = mode;
+        using var battle = new TestBattle(roster);
+        using var net = new Loopback(battle);
+        net.Connect("token-1");
+        net.Connect("token-2");
+
+        Assert.True(net.RunUntil(() => battle.Session.Phase == BattlePhase.Finished));
+        Assert.Equal(bases, battle.Session.Map.Bases.Count);
+        Assert.Equal(("timeout", winner), (battle.Session.Result.Reason, battle.Session.Result.WinnerTeam));
     }
 
     [Fact]
@@ -177,6 +210,26 @@ public sealed class BattleSessionTests
             Assert.True(battle.Slot(0).State.Module(ModuleKind.TrackLeft).Broken);
             Assert.False(battle.Slot(1).State.Module(ModuleKind.TrackLeft).Broken);
             Assert.All(battle.Session.Combatants, c => Assert.Equal(0.4f * c.State.Module(ModuleKind.Gun).MaxHealth, c.State.Module(ModuleKind.Gun).Health, 1f));
+        }
+    }
+
+    [Fact]
+    public void Bot_HealsItsCrewAndPutsOutAFire()
+    {
+        var setup = VehicleConfig.Normalize(VehicleTrees.Find("germany:pz4"), null);
+        setup.Consumables = new[] { "repairSmall", "aidSmall", "extManual" };
+        var bot = Bot(-1, 1, skill: 1f);
+        bot.Setup = setup;
+        Environment.SetEnvironmentVariable(DevDamage.EnvVar, "1:crew0@0,1:fire@0");
+        TestBattle battle;
+        try { battle = new TestBattle(Roster("polygon", 60, bot, Bot(-2, 2))); }
+        finally { Environment.SetEnvironmentVariable(DevDamage.EnvVar, null); }
+        using (battle)
+        {
+            var state = battle.Slot(0).State;
+            Assert.True(battle.TickUntil(() => state.OnFire && state.Crew[0].KnockedOut, 200));
+            Assert.True(battle.TickUntil(() => !state.OnFire && !state.Crew[0].KnockedOut, 50 * 3));
+            Assert.Equal(new[] { false, true, true }, state.Consumables.Select(c => c.Used));
         }
     }
 
