@@ -59,9 +59,10 @@ namespace TankBattles.Client
             Meta.LobbyMessageReceived += OnLobbyMessage;
             Meta.LobbyDisconnected += OnLobbyDisconnected;
 
+            gameObject.AddComponent<DevAutomation>().Init(this);
             ShowLogin();
             Debug.Log("Экран входа, сервер " + Settings.ServerAddress);
-            if (Settings.RememberLogin && Settings.SavedToken != "") Resume(Settings.SavedToken);
+            if (!DevAutomation.Requested && Settings.RememberLogin && Settings.SavedToken != "") Resume(Settings.SavedToken);
         }
 
         // ----------------------------------------------------------- вход
