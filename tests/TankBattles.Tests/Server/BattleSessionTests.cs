@@ -100,6 +100,7 @@ public sealed class BattleSessionTests
 
     [Theory]
     [InlineData("assault", 1, 1)]
+    [InlineData("encounter", 1, 0)]
     [InlineData("no-such-mode", 2, 0)]
     public void Modes_SetTheBasesAndTheTimeoutWinner(string mode, int bases, int winner)
     {

@@ -1,5 +1,4 @@
 using TankBattles.Simulation.Maps;
-using UnityEngine;
 using Xunit;
 
 namespace TankBattles.Tests.Simulation;
@@ -29,14 +28,5 @@ public sealed class MapLayoutTests
                 Assert.InRange(s.Position.y - SimWorlds.GroundY(s.Position.x, s.Position.z), 0f, 0.5f);
         }
         Assert.Equal(map.Spawns[0][3].Position, map.SpawnFor(1, 18).Position);
-    }
-
-    [Fact]
-    public void Bases_FollowTheMode()
-    {
-        Vector2 b1 = new Vector2(1f, 1f), b2 = new Vector2(2f, 2f), n = new Vector2(0f, 0f);
-        Assert.Equal(new[] { (0, n) }, MapBuilder.BasesFor("encounter", b1, b2, n));
-        Assert.Equal(new[] { (1, b1) }, MapBuilder.BasesFor("assault", b1, b2, n));
-        Assert.Equal(new[] { (1, b1), (2, b2) }, MapBuilder.BasesFor("standard", b1, b2, n));
     }
 }
