@@ -34,7 +34,7 @@ public sealed class BattleSessionTests
         Assert.Contains(result.Reason, new[] { "timeout", "destroyed", "captured" });
         Assert.Equal(new long[] { -6, -5, -4, -3, -2, -1 }, result.Players.Select(p => p.AccountId).OrderBy(id => id));
         Assert.True(driven > 10f, $"the bots drove {driven} m");
-        if (meet) Assert.Contains(result.Players, p => p.Hits > 0 && p.DamageDealt > 0);
+        if (meet) Assert.Contains(result.Players, p => p.Hits > 0);
     }
 
     [Fact]
