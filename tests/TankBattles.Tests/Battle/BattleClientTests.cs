@@ -160,4 +160,22 @@ public sealed class BattleClientTests : IClassFixture<BattleMeta>
         Assert.True(c.HasText("НИЧЬЯ"));
         Assert.False(c.App.HasAssignment);
     }
+
+    [Fact]
+    public void AfterDeath_TheCameraFollowsALivingAlly()
+    {
+        using var run = new BattleRun(_meta, teamSize: 2);
+        run.UntilPlaying();
+        var c = run.Client;
+        var own = run.Battle.Slot(run.OwnSlot);
+        var ally = run.Battle.Session.Combatants.First(x => x.Team == own.Team && x != own);
+
+        own.State.ApplyDirectDamage(100000f, DestroyReason.Fire);
+        run.Run(() => run.World.Spectating, "spectating");
+        Assert.Equal(ally.Slot, run.World.SpectatedSlot);
+        run.Run(() => c.All<Label>("spectate-label").Any(l => l.text.StartsWith("НАБЛЮДЕНИЕ: " + run.World.Name(ally.Slot))), "spectate label");
+        Assert.Contains(c.All<Label>("kill-feed__line--me-killed"), l => l.text == $"{run.Me.Nickname}: сгорел");
+        Assert.False(GameClient.Shown(c.Root.Query<VisualElement>(className: "ammo-bar").First()));
+        Assert.Equal(255, run.World.TargetSlot);
+    }
 }

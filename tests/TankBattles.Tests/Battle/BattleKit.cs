@@ -148,12 +148,21 @@ public sealed class BattleRun : IDisposable
     /// <summary>The first enemy slot.</summary>
     public byte Enemy => (byte)Battle.Session.Combatants.First(c => c.Team != Battle.Slot(OwnSlot).Team).Slot;
 
-    /// <summary>Keeps an enemy at rest, side on, <paramref name="distance"/> m ahead of the own tank.</summary>
+    /// <summary>Keeps an enemy at rest, side on, <paramref name="distance"/> m from the own tank, ahead or to the
+    /// nearest side where nothing of the map stands between them.</summary>
     public Vector3 PinEnemyAhead(float distance)
     {
         var own = Battle.Slot(OwnSlot).Vehicle.State;
-        var at = own.Position + own.Rotation * Vector3.forward * distance;
-        float yaw = own.Rotation.eulerAngles.y + 90f;
+        Vector3 eye = own.Position + Vector3.up * 2.2f, at = default;
+        float yaw = 0f;
+        for (int i = 0; i < 12; i++)
+        {
+            yaw = own.Rotation.eulerAngles.y + (i % 2 == 0 ? 1 : -1) * ((i + 1) / 2) * 30f;
+            at = own.Position + Quaternion.Euler(0f, yaw, 0f) * Vector3.forward * distance;
+            if (Physics.Raycast(at + Vector3.up * 200f, Vector3.down, out var hit, 400f, -309)) at = hit.point;
+            if (!Physics.Linecast(eye, at + Vector3.up * 1.2f, ~308, QueryTriggerInteraction.Ignore)) break;
+        }
+        yaw += 90f;
         byte enemy = Enemy;
         Battle.EveryTick = () => Battle.Place(enemy, at, yaw);
         Battle.Place(enemy, at, yaw);
