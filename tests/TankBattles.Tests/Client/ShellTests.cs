@@ -1,4 +1,5 @@
 using TankBattles.Client.Audio;
+using TankBattles.Shared.Content;
 using TankBattles.Shared.Protocol;
 using TankBattles.Tests.Meta;
 using UnityEngine.UIElements;
@@ -123,6 +124,64 @@ public sealed class ShellTests
         c.Until(() => c.App.Room == null, "room left");
         other.Wait<RoomDto>("room", r => r.Members.Count == 1 && r.Members[0].AccountId == other.Account.Id);
         Assert.Empty(c.App.ChatHistory);
+    }
+
+    [Fact]
+    public void RoomWithAPasswordIsJoinedFromTheList_AWrongPasswordShowsTheServersMessage()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        c.Register();
+        using var owner = new OtherPlayer(c, _meta.Url);
+        var name = "Комната " + GameClient.NewNick();
+        owner.Player.Meta.SendLobby("createRoom", new CreateRoomRequest { Name = name, MapId = Catalog.Maps[0].Id, TeamSize = 2, Password = "tiger" });
+        c.Click("КОМНАТЫ");
+        c.Until(() => c.HasText(name + "  · с паролем"), "room in the list");
+
+        c.Click(c.All<VisualElement>("list-row").First(r => r.Q<Label>().text.StartsWith(name)));
+        var password = c.All<TextField>().First(f => f.isPasswordField);
+        c.Type(password, "wrong");
+        c.Click("ВОЙТИ В КОМНАТУ");
+        c.Until(() => c.Toasts.Contains("Неверный пароль"), "refusal");
+        Assert.Null(c.App.Room);
+
+        password = c.All<TextField>().First(f => f.isPasswordField);
+        password.value = "tiger";
+        c.Click("ВОЙТИ В КОМНАТУ");
+        c.Until(() => c.App.Room?.Name == name, "joined");
+        Assert.Equal(owner.Account.Id, c.App.Room.OwnerId);
+    }
+
+    [Fact]
+    public void MemberChangesVehicle_GetsReady_ChangesTeam_AndIsKickedWithANotice()
+    {
+        using var c = GameClient.Start(_meta.Url);
+        var me = c.Register();
+        using var owner = new OtherPlayer(c, _meta.Url);
+        var name = "Комната " + GameClient.NewNick();
+        owner.Player.Meta.SendLobby("createRoom", new CreateRoomRequest { Name = name, MapId = Catalog.Maps[0].Id, TeamSize = 2 });
+        c.Click("КОМНАТЫ");
+        c.Until(() => c.HasText(name), "room in the list");
+        c.Click(c.All<VisualElement>("list-row").First(r => r.Q<Label>().text == name));
+        c.Click("ВОЙТИ В КОМНАТУ");
+        c.Until(() => c.App.Room?.Name == name, "joined");
+        RoomMemberDto Mine() => c.App.Room.Members.Single(m => m.AccountId == me.Id);
+        Assert.Equal(c.App.SelectedVehicleId, Mine().VehicleId);
+
+        var before = Mine().VehicleId;
+        var vehicles = c.All<DropdownField>().Single();
+        vehicles.index = 1 - vehicles.index; // «Ваша машина»: другая из двух
+        c.Until(() => Mine().VehicleId != before, "vehicle changed");
+        Assert.Equal(c.App.SelectedVehicleId, Mine().VehicleId);
+
+        c.Click("ГОТОВ!");
+        c.Until(() => Mine().Ready, "ready");
+        int team = Mine().Team;
+        c.Click("ПЕРЕЙТИ");
+        c.Until(() => Mine().Team != team, "other team");
+
+        owner.Player.Meta.SendLobby("kickMember", new KickMemberRequest { AccountId = me.Id });
+        c.Until(() => c.App.Room == null, "kicked");
+        Assert.Contains("исключил", c.Toasts);
     }
 
     [Fact]
