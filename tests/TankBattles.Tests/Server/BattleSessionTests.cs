@@ -2,6 +2,7 @@ using LiteNetLib;
 using TankBattles.Server;
 using TankBattles.Shared.Battle;
 using TankBattles.Shared.Combat;
+using TankBattles.Shared.Content;
 using TankBattles.Simulation;
 using TankBattles.Simulation.Maps;
 using UnityEngine;
@@ -14,15 +15,15 @@ namespace TankBattles.Tests.Server;
 public sealed class BattleSessionTests
 {
     [Theory]
-    [InlineData("polygon")]
-    [InlineData("himmelsdorf")]
-    public void BotBattle_PlaysToAResult(string mapId)
+    [InlineData("polygon", 60, true)]      // the Polygon's teams meet within a minute
+    [InlineData("himmelsdorf", 20, false)]
+    public void BotBattle_PlaysToAResult(string mapId, int durationSec, bool meet)
     {
-        using var battle = new TestBattle(Roster(mapId, 20, Bot(-1, 1), Bot(-2, 1), Bot(-3, 2), Bot(-4, 2)));
+        using var battle = new TestBattle(Roster(mapId, durationSec, Bot(-1, 1), Bot(-2, 1), Bot(-3, 1), Bot(-4, 2), Bot(-5, 2), Bot(-6, 2)));
         var spawns = battle.Session.Combatants.Select(c => c.Vehicle.State.Position).ToArray();
         float driven = 0f;
 
-        Assert.True(battle.TickUntil(() => battle.Session.Phase == BattlePhase.Finished, 50 * 25, () =>
+        Assert.True(battle.TickUntil(() => battle.Session.Phase == BattlePhase.Finished, 50 * (durationSec + 5), () =>
         {
             foreach (var c in battle.Session.Combatants)
                 driven = Math.Max(driven, Vector3.Distance(c.Vehicle.State.Position, spawns[c.Slot]));
@@ -31,8 +32,9 @@ public sealed class BattleSessionTests
         var result = battle.Session.Result;
         Assert.Equal("test-" + mapId, result.BattleId);
         Assert.Contains(result.Reason, new[] { "timeout", "destroyed", "captured" });
-        Assert.Equal(new long[] { -4, -3, -2, -1 }, result.Players.Select(p => p.AccountId).OrderBy(id => id));
+        Assert.Equal(new long[] { -6, -5, -4, -3, -2, -1 }, result.Players.Select(p => p.AccountId).OrderBy(id => id));
         Assert.True(driven > 10f, $"the bots drove {driven} m");
+        if (meet) Assert.Contains(result.Players, p => p.Hits > 0 && p.DamageDealt > 0);
     }
 
     [Fact]
@@ -61,10 +63,10 @@ public sealed class BattleSessionTests
             return last.HasOwn && last.AckInputSeq > 0 && Vector3.Distance(last.Own.Position.ToUnity(), start) > 3f;
         }, 15, () =>
         {
-            sent.Insert(0, new InputCommand { Seq = ++seq, Throttle = 1, AimPoint = (start + new Vector3(0f, 2f, 100f)).ToNumerics() });
+            sbyte throttle = battle.Session.Phase == BattlePhase.Playing ? (sbyte)1 : (sbyte)0;
+            sent.Insert(0, new InputCommand { Seq = ++seq, Throttle = throttle, AimPoint = (start + new Vector3(0f, 2f, 100f)).ToNumerics() });
             client.Send(w => ClientInputMsg.Write(w, sent.Take(3).ToList()));
         }));
-        Assert.Equal(BattlePhase.Playing, battle.Session.Phase);
     }
 
     [Fact]
@@ -79,6 +81,39 @@ public sealed class BattleSessionTests
         Assert.Equal(DisconnectReason.ConnectionRejected, stranger.Disconnected);
         Assert.Equal(DisconnectReason.ConnectionRejected, oldClient.Disconnected);
         Assert.Equal(BattlePhase.Loading, battle.Session.Phase);
+    }
+
+    [Fact]
+    public void Reconnect_WithTheSameToken_TakesOverTheSlot()
+    {
+        using var battle = new TestBattle(Roster("polygon", 60, Human(7, 1), Human(9, 2)));
+        using var net = new Loopback(battle);
+        var first = net.Connect("token-7");
+        Assert.True(net.RunUntil(() => first.Of(BattleMsg.ServerWelcome).Any()));
+
+        var second = net.Connect("token-7");
+        Assert.True(net.RunUntil(() => second.Of(BattleMsg.ServerWelcome).Any() && first.Disconnected != null));
+        Assert.Equal(0, ServerWelcomeMsg.Read(second.Of(BattleMsg.ServerWelcome).First()).YourSlot);
+        net.RunUntil(() => false, 0.3);
+        Assert.Null(second.Disconnected);
+    }
+
+    [Theory]
+    [InlineData("assault", 1, 1)]
+    [InlineData("encounter", 1, 0)]
+    [InlineData("no-such-mode", 2, 0)]
+    public void Modes_SetTheBasesAndTheTimeoutWinner(string mode, int bases, int winner)
+    {
+        var roster = Roster("polygon", 1, Human(1, 1), Human(2, 2));
+        roster.Mode = mode;
+        using var battle = new TestBattle(roster);
+        using var net = new Loopback(battle);
+        net.Connect("token-1");
+        net.Connect("token-2");
+
+        Assert.True(net.RunUntil(() => battle.Session.Phase == BattlePhase.Finished));
+        Assert.Equal(bases, battle.Session.Map.Bases.Count);
+        Assert.Equal(("timeout", winner), (battle.Session.Result.Reason, battle.Session.Result.WinnerTeam));
     }
 
     [Fact]
@@ -176,6 +211,26 @@ public sealed class BattleSessionTests
             Assert.True(battle.Slot(0).State.Module(ModuleKind.TrackLeft).Broken);
             Assert.False(battle.Slot(1).State.Module(ModuleKind.TrackLeft).Broken);
             Assert.All(battle.Session.Combatants, c => Assert.Equal(0.4f * c.State.Module(ModuleKind.Gun).MaxHealth, c.State.Module(ModuleKind.Gun).Health, 1f));
+        }
+    }
+
+    [Fact]
+    public void Bot_HealsItsCrewAndPutsOutAFire()
+    {
+        var setup = VehicleConfig.Normalize(VehicleTrees.Find("germany:pz4"), null);
+        setup.Consumables = new[] { "repairSmall", "aidSmall", "extManual" };
+        var bot = Bot(-1, 1, skill: 1f);
+        bot.Setup = setup;
+        Environment.SetEnvironmentVariable(DevDamage.EnvVar, "1:crew0@0,1:fire@0");
+        TestBattle battle;
+        try { battle = new TestBattle(Roster("polygon", 60, bot, Bot(-2, 2))); }
+        finally { Environment.SetEnvironmentVariable(DevDamage.EnvVar, null); }
+        using (battle)
+        {
+            var state = battle.Slot(0).State;
+            Assert.True(battle.TickUntil(() => state.OnFire && state.Crew[0].KnockedOut, 200));
+            Assert.True(battle.TickUntil(() => !state.OnFire && !state.Crew[0].KnockedOut, 50 * 3));
+            Assert.Equal(new[] { false, true, true }, state.Consumables.Select(c => c.Used));
         }
     }
 
