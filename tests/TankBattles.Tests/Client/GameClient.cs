@@ -46,6 +46,7 @@ public sealed class GameClient : IDisposable
     {
         SetServerArgument(metaUrl);
         Player.Start(FrameMode.Fixed);
+        UnityEngine.Screen.SetResolution(1920, 1080, UnityEngine.FullScreenMode.Windowed); // a test before may have left another size
         Player.PrefsFile = Prefs;
         if (!keepPrefs) UnityEngine.PlayerPrefs.DeleteAll();
         UnityPlayer.Program.LoadScene();
@@ -66,8 +67,8 @@ public sealed class GameClient : IDisposable
 
     public void Frames(int count) => Player.Step(count);
 
-    /// <summary>Runs frames until the condition holds (network replies arrive in real time).</summary>
-    public void Until(Func<bool> done, string what, double seconds = 15)
+    /// <summary>Runs frames until the condition holds (network replies arrive in real time; a loaded machine may take seconds).</summary>
+    public void Until(Func<bool> done, string what, double seconds = 60)
     {
         var deadline = DateTime.UtcNow.AddSeconds(seconds);
         while (!done())

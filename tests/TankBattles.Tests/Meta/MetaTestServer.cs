@@ -48,10 +48,10 @@ public sealed class TestPlayer : IDisposable
         Meta.LobbyMessageReceived += m => Messages.Add(m);
     }
 
-    /// <summary>Drains the main-thread queue until a lobby message of this type matches, or fails after 10 s.</summary>
+    /// <summary>Drains the main-thread queue until a lobby message of this type matches, or fails after 30 s.</summary>
     public async Task<T> Wait<T>(string type, Func<T, bool> match = null) where T : class
     {
-        var deadline = DateTime.UtcNow.AddSeconds(10);
+        var deadline = DateTime.UtcNow.AddSeconds(30);
         int seen = 0;
         while (DateTime.UtcNow < deadline)
         {

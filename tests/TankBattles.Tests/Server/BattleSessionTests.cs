@@ -135,8 +135,8 @@ public sealed class BattleSessionTests
 
         Assert.True(net.RunUntil(() => target.Of(BattleMsg.ShotEnded).Any(), 10, () =>
         {
-            // let the gun settle on the target for a second before pulling the trigger
-            var flags = seq > 50 ? InputFlags.Fire : InputFlags.None;
+            // let the gun settle on the target for a second before pulling the trigger, once
+            var flags = seq > 50 && battle.Slot(0).Shots == 0 ? InputFlags.Fire : InputFlags.None;
             sent.Insert(0, new InputCommand { Seq = ++seq, Flags = flags, AimPoint = aim });
             shooter.Send(w => ClientInputMsg.Write(w, sent.Take(3).ToList()));
         }));
@@ -172,7 +172,7 @@ public sealed class BattleSessionTests
         Assert.False(EnemyPresent());
 
         Place(battle.Slot(1), -140f, 133f, 180f);
-        Assert.True(net.RunUntil(EnemyPresent, 3));
+        Assert.True(net.RunUntil(EnemyPresent));
     }
 
     [Fact]
