@@ -28,12 +28,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine == null) return;
-            routine.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in m_Coroutines.ToArray()) c.Stop();
@@ -49,7 +43,6 @@ namespace UnityEngine
             GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
         }
 
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }

@@ -51,7 +51,6 @@ namespace UnityEngine
         /// <summary>Live components (or GameObjects) of type T on active objects, in creation order.</summary>
         public static T[] FindObjectsByType<T>() where T : Object => Engine.FindAll<T>();
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => Engine.FindAll<T>();
-        public static T FindFirstObjectByType<T>() where T : Object { var a = Engine.FindAll<T>(); return a.Length > 0 ? a[0] : null; }
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, true);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
@@ -76,7 +75,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public static void DontDestroyOnLoad(Object target) { }
     }
 
     public sealed class GameObject : Object
@@ -199,7 +197,6 @@ namespace UnityEngine
             return default;
         }
 
-        internal bool activeSelfInternal => m_ActiveSelf;
     }
 
     public class Component : Object
@@ -248,6 +245,5 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy;
     }
 }

@@ -51,12 +51,10 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) { lock (gate) return Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { lock (gate) return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { lock (gate) return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { lock (gate) return Values.ContainsKey(key); }
 
         public static void SetInt(string key, int value) { lock (gate) Values[key] = value; }
         public static void SetFloat(string key, float value) { lock (gate) Values[key] = value; }
         public static void SetString(string key, string value) { lock (gate) Values[key] = value ?? ""; }
-        public static void DeleteKey(string key) { lock (gate) Values.Remove(key); }
         public static void DeleteAll() { lock (gate) Values.Clear(); }
 
         /// <summary>Writes every key as JSON, atomically (temp file, then rename).</summary>

@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
         /// <summary>Wall time now (follows the manual clock when one is used).</summary>
         public static float realtimeSinceStartup => (float)UnityStandIn.Clock.Now;
-        public static double realtimeSinceStartupAsDouble => UnityStandIn.Clock.Now;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount => s_FrameCount;
         public static float maximumDeltaTime => 1f / 3f;
@@ -54,9 +53,6 @@ namespace UnityEngine
         public static void LogWarning(object message) { lock (gate) Console.Out.WriteLine("Warning: " + (message?.ToString() ?? "Null")); }
         public static void LogError(object message) { lock (gate) Console.Error.WriteLine("Error: " + (message?.ToString() ?? "Null")); }
         public static void LogException(Exception exception) { lock (gate) Console.Error.WriteLine(exception); }
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
     }
 
     public static class Application
@@ -73,17 +69,12 @@ namespace UnityEngine
 
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isBatchMode { get; internal set; }
 
         /// <summary>The host program's folder.</summary>
         public static string dataPath { get; internal set; } = AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string persistentDataPath { get; internal set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TankBattles");
-
 
         public static string version => "1.0";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; } = true;
     }
 
     public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
@@ -94,9 +85,7 @@ namespace UnityEngine
 
         public static int width => s_Width;
         public static int height => s_Height;
-        public static float dpi => 96f;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
-        public static bool fullScreen { get => fullScreenMode != FullScreenMode.Windowed; set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
 
         /// <summary>The new size applies at once (and resizes the UI root).</summary>
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)

@@ -49,67 +49,26 @@ namespace UnityEngine.InputSystem
         public ButtonControl ctrlKey { get; }
         public ButtonControl shiftKey { get; }
         public ButtonControl altKey { get; }
-        public KeyControl anyKey => this[Key.None];
 
         public KeyControl leftShiftKey => this[Key.LeftShift];
         public KeyControl rightShiftKey => this[Key.RightShift];
-        public KeyControl leftCtrlKey => this[Key.LeftCtrl];
-        public KeyControl rightCtrlKey => this[Key.RightCtrl];
-        public KeyControl leftAltKey => this[Key.LeftAlt];
-        public KeyControl rightAltKey => this[Key.RightAlt];
         public KeyControl escapeKey => this[Key.Escape];
         public KeyControl enterKey => this[Key.Enter];
         public KeyControl numpadEnterKey => this[Key.NumpadEnter];
         public KeyControl tabKey => this[Key.Tab];
-        public KeyControl spaceKey => this[Key.Space];
-        public KeyControl backspaceKey => this[Key.Backspace];
         public KeyControl leftArrowKey => this[Key.LeftArrow];
         public KeyControl rightArrowKey => this[Key.RightArrow];
-        public KeyControl upArrowKey => this[Key.UpArrow];
-        public KeyControl downArrowKey => this[Key.DownArrow];
         public KeyControl aKey => this[Key.A];
-        public KeyControl bKey => this[Key.B];
-        public KeyControl cKey => this[Key.C];
         public KeyControl dKey => this[Key.D];
-        public KeyControl eKey => this[Key.E];
         public KeyControl fKey => this[Key.F];
         public KeyControl gKey => this[Key.G];
-        public KeyControl hKey => this[Key.H];
-        public KeyControl iKey => this[Key.I];
-        public KeyControl jKey => this[Key.J];
-        public KeyControl kKey => this[Key.K];
-        public KeyControl lKey => this[Key.L];
-        public KeyControl mKey => this[Key.M];
-        public KeyControl nKey => this[Key.N];
-        public KeyControl oKey => this[Key.O];
-        public KeyControl pKey => this[Key.P];
-        public KeyControl qKey => this[Key.Q];
         public KeyControl rKey => this[Key.R];
         public KeyControl sKey => this[Key.S];
         public KeyControl tKey => this[Key.T];
-        public KeyControl uKey => this[Key.U];
-        public KeyControl vKey => this[Key.V];
         public KeyControl wKey => this[Key.W];
-        public KeyControl xKey => this[Key.X];
-        public KeyControl yKey => this[Key.Y];
-        public KeyControl zKey => this[Key.Z];
-        public KeyControl digit1Key => this[Key.Digit1];
-        public KeyControl digit2Key => this[Key.Digit2];
-        public KeyControl digit3Key => this[Key.Digit3];
         public KeyControl digit4Key => this[Key.Digit4];
         public KeyControl digit5Key => this[Key.Digit5];
-        public KeyControl f1Key => this[Key.F1];
-        public KeyControl f2Key => this[Key.F2];
         public KeyControl f3Key => this[Key.F3];
-        public KeyControl f4Key => this[Key.F4];
-        public KeyControl f5Key => this[Key.F5];
-        public KeyControl f6Key => this[Key.F6];
-        public KeyControl f7Key => this[Key.F7];
-        public KeyControl f8Key => this[Key.F8];
-        public KeyControl f9Key => this[Key.F9];
-        public KeyControl f10Key => this[Key.F10];
-        public KeyControl f11Key => this[Key.F11];
-        public KeyControl f12Key => this[Key.F12];
     }
 
     public abstract class Pointer : InputDevice
@@ -132,7 +91,6 @@ namespace UnityEngine.InputSystem
         public DeltaControl scroll { get; } = new DeltaControl(() => InputState.mouseScroll);
         public ButtonControl leftButton { get; } = new ButtonControl(() => InputState.IsButtonDown(0), () => InputState.ButtonWentDown(0));
         public ButtonControl rightButton { get; } = new ButtonControl(() => InputState.IsButtonDown(1), () => InputState.ButtonWentDown(1));
-        public ButtonControl middleButton { get; } = new ButtonControl(() => InputState.IsButtonDown(2), () => InputState.ButtonWentDown(2));
     }
 
     /// <summary>Injected input and the per-frame device state derived from it.</summary>
@@ -174,9 +132,7 @@ namespace UnityEngine.InputSystem
         internal static void PressKey(Key k, bool pressed) => Press(Id(k), pressed);
         internal static void PressButton(int b, bool pressed) => Press(ButtonId(b), pressed);
 
-        internal static void AddDelta(Vector2 d) { lock (gate) pendingDelta += d; }
         internal static void AddScroll(Vector2 d) { lock (gate) pendingScroll += d; }
-        internal static void SetPosition(Vector2 p) { lock (gate) { pendingDelta += p - pendingPosition; pendingPosition = p; } }
 
         /// <summary>Frame step 2: the injected state becomes this frame's state; edges are the changes since last frame.</summary>
         internal static void BeginFrame()
@@ -227,7 +183,6 @@ namespace UnityEngine.InputSystem.Controls
         public bool isPressed => pressed();
         /// <summary>True only on the frame of the down-edge.</summary>
         public bool wasPressedThisFrame => wentDown();
-        public bool wasReleasedThisFrame => wentUp();
         public override float ReadValue() => pressed() ? 1f : 0f;
     }
 

@@ -25,8 +25,6 @@ namespace UnityEngine
             set { m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; RecalculateBounds(); }
         }
 
-        public int vertexCount => m_Vertices.Length;
-
         public Vector3[] normals
         {
             get => (Vector3[])m_Normals.Clone();
@@ -78,12 +76,6 @@ namespace UnityEngine
         }
         public void SetTriangles(List<int> tris, int submesh, bool calculateBounds) => SetTriangles(tris, submesh);
 
-        public int[] GetTriangles(int submesh) => (int[])m_SubMeshes[submesh].Clone();
-
-        /// <summary>Direct access for the stand-in (physics), without copies.</summary>
-        internal Vector3[] verticesInternal => m_Vertices;
-        internal IEnumerable<int[]> subMeshesInternal => m_SubMeshes;
-
         public void RecalculateBounds()
         {
             if (m_Vertices.Length == 0) { m_Bounds = default; return; }
@@ -95,7 +87,6 @@ namespace UnityEngine
         public void RecalculateNormals() { }
         public void RecalculateTangents() { }
         public void Clear() { m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_UV = new Vector2[0]; triangles = new int[0]; m_Bounds = default; }
-        public void UploadMeshData(bool markNoLongerReadable) { }
     }
 
     public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
@@ -147,12 +138,7 @@ namespace UnityEngine
             m_Pixels[y * m_Width + x] = color;
         }
 
-        public Color GetPixel(int x, int y) =>
-            x < 0 || y < 0 || x >= m_Width || y >= m_Height ? Color.clear : m_Pixels[y * m_Width + x];
-
         public void SetPixels(Color[] colors) { if (colors != null) Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
-        public Color[] GetPixels() => (Color[])m_Pixels.Clone();
-        public void SetPixels32(Color32[] colors) { if (colors != null) for (int i = 0; i < Math.Min(colors.Length, m_Pixels.Length); i++) m_Pixels[i] = colors[i]; }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
@@ -171,7 +157,6 @@ namespace UnityEngine
         public RenderTextureFormat format { get; }
         public bool useMipMap { get; set; }
         public bool autoGenerateMips { get; set; } = true;
-        public bool IsCreated() => created;
         bool created;
         public bool Create() { created = true; return true; }
         public void Release() { created = false; }
@@ -205,8 +190,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; internal set; }
-        public int samples { get; internal set; }
-        public int channels { get; internal set; } = 1;
         public int frequency { get; internal set; } = 44100;
     }
 
@@ -244,8 +227,6 @@ namespace UnityEngine
         public static void SetGlobalFloat(string name, float value) => SetGlobalFloat(PropertyToID(name), value);
         public static void SetGlobalVector(int nameID, Vector4 value) { lock (globals) globals[nameID] = value; }
         public static void SetGlobalVector(string name, Vector4 value) => SetGlobalVector(PropertyToID(name), value);
-        public static void SetGlobalColor(string name, Color value) { lock (globals) globals[PropertyToID(name)] = value; }
-        public static void SetGlobalTexture(string name, Texture value) { lock (globals) globals[PropertyToID(name)] = value; }
     }
 
     public class Material : Object
@@ -268,7 +249,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = -1;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
         public void SetColor(string n, Color value) => props[Shader.PropertyToID(n)] = value;
         public void SetColor(int id, Color value) => props[id] = value;
@@ -289,10 +269,6 @@ namespace UnityEngine
         public bool HasProperty(string n) => props.ContainsKey(Shader.PropertyToID(n));
         public bool HasProperty(int id) => props.ContainsKey(id);
 
-        public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
-        readonly HashSet<string> keywords = new HashSet<string>();
     }
 
     public sealed class MaterialPropertyBlock

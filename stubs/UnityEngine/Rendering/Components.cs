@@ -42,13 +42,8 @@ namespace UnityEngine
         public float farClipPlane { get; set; } = 1000f;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public int cullingMask { get; set; } = -1;
         public float depth { get; set; }
-        public bool allowHDR { get; set; } = true;
-        public RenderTexture targetTexture { get; set; }
         public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         /// <summary>Screen pixels (origin bottom-left); z is the depth along the view direction, negative behind.</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
@@ -63,12 +58,6 @@ namespace UnityEngine
             return new Vector3(x, y, p.z);
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            var s = WorldToScreenPoint(position);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        }
-
         /// <summary>The ray from the camera through a screen pixel (origin bottom-left).</summary>
         public Ray ScreenPointToRay(Vector3 pos)
         {
@@ -78,7 +67,6 @@ namespace UnityEngine
             return new Ray(transform.position, transform.rotation * dir);
         }
 
-        public Ray ViewportPointToRay(Vector3 pos) => ScreenPointToRay(new Vector3(pos.x * Screen.width, pos.y * Screen.height, pos.z));
     }
 
     public class MeshFilter : Component
@@ -93,7 +81,6 @@ namespace UnityEngine
         MaterialPropertyBlock m_Block;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
 
         public Material sharedMaterial
         {
@@ -115,7 +102,6 @@ namespace UnityEngine
         public bool receiveShadows { get; set; } = true;
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
         public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
-        public int sortingOrder { get; set; }
 
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
@@ -175,13 +161,9 @@ namespace UnityEngine
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
-        public void SetPositions(Vector3[] ps) { positions.Clear(); positions.AddRange(ps); }
     }
 
     public class Light : Behaviour
@@ -190,10 +172,8 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
         public LightShadows shadows { get; set; } = LightShadows.None;
         public float shadowStrength { get; set; } = 1f;
-        public float bounceIntensity { get; set; } = 1f;
     }
 
     /// <summary>Stored only.</summary>
@@ -203,12 +183,10 @@ namespace UnityEngine
         public static Color ambientSkyColor { get; set; }
         public static Color ambientEquatorColor { get; set; }
         public static Color ambientGroundColor { get; set; }
-        public static Color ambientLight { get; set; }
         public static float ambientIntensity { get; set; } = 1f;
         public static bool fog { get; set; }
         public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
         public static Color fogColor { get; set; }
-        public static float fogDensity { get; set; }
         public static float fogStartDistance { get; set; }
         public static float fogEndDistance { get; set; } = 300f;
         public static Material skybox { get; set; }
@@ -247,7 +225,6 @@ namespace UnityEngine
         public float maxDistance { get; set; } = 500f;
         public float spread { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool mute { get; set; }
         public AudioRolloffMode rolloffMode { get; set; } = AudioRolloffMode.Logarithmic;
 
         public bool isPlaying => clip != null && (loop ? playStart > float.NegativeInfinity : Time.unscaledTime - playStart < clip.length / System.Math.Max(0.01f, System.Math.Abs(pitch)));
@@ -255,16 +232,10 @@ namespace UnityEngine
         public void Play() { if (clip != null) playStart = Time.unscaledTime; }
         public void Stop() { playStart = float.NegativeInfinity; }
         public void Pause() { }
-        public void UnPause() { }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
-    public static class AudioListener
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
 }
 
 namespace UnityEngine.Rendering

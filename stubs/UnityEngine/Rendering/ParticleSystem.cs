@@ -37,9 +37,6 @@ namespace UnityEngine
         public TextureSheetAnimationModule textureSheetAnimation => new TextureSheetAnimationModule(this);
 
         public bool isPlaying => playing;
-        public bool isStopped => !playing;
-        public bool isEmitting => playing;
-        public int particleCount => 0;
 
         public void Play() => Play(true);
         public void Play(bool withChildren)
@@ -58,7 +55,6 @@ namespace UnityEngine
 
         public void Clear() { }
         public void Clear(bool withChildren) { }
-        public void Emit(int count) { }
         public void Simulate(float t, bool withChildren, bool restart) { }
         public void Simulate(float t) { }
 
@@ -198,7 +194,5 @@ namespace UnityEngine
         public float sortingFudge { get; set; }
         public float velocityScale { get; set; }
         public float lengthScale { get; set; } = 2f;
-        public float minParticleSize { get; set; }
-        public float maxParticleSize { get; set; } = 0.5f;
     }
 }

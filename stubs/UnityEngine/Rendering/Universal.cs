@@ -10,7 +10,6 @@ namespace UnityEngine.Rendering
         public bool isGlobal = true;
         public float priority;
         public float weight = 1f;
-        public float blendDistance;
         public VolumeProfile sharedProfile;
         public VolumeProfile profile { get => sharedProfile; set => sharedProfile = value; }
     }
@@ -61,7 +60,6 @@ namespace UnityEngine.Rendering
         protected T m_Value;
         public VolumeParameter(T value = default, bool overrideState = false) { m_Value = value; this.overrideState = overrideState; }
         public virtual T value { get => m_Value; set => m_Value = value; }
-        public void Override(T x) { overrideState = true; value = x; }
     }
 
     public class FloatParameter : VolumeParameter<float> { public FloatParameter(float value, bool overrideState = false) : base(value, overrideState) { } }
@@ -110,7 +108,6 @@ namespace UnityEngine.Rendering.Universal
         public FloatParameter postExposure = new FloatParameter(0f);
         public ClampedFloatParameter contrast = new ClampedFloatParameter(0f, -100f, 100f);
         public ColorParameter colorFilter = new ColorParameter(Color.white, true, false, true);
-        public ClampedFloatParameter hueShift = new ClampedFloatParameter(0f, -180f, 180f);
         public ClampedFloatParameter saturation = new ClampedFloatParameter(0f, -100f, 100f);
     }
 
@@ -151,7 +148,6 @@ namespace UnityEngine.Rendering.Universal
     {
         public bool renderPostProcessing { get; set; }
         public AntialiasingMode antialiasing { get; set; } = AntialiasingMode.None;
-        public bool renderShadows { get; set; } = true;
     }
 
     public static class CameraExtensions

@@ -26,8 +26,6 @@ namespace UnityStandIn
         /// <summary>Seconds since start-up (Time.realtimeSinceStartup).</summary>
         public static double Now => manual ? manualNow : watch.Elapsed.TotalSeconds - realOrigin;
 
-        public static bool IsManual => manual;
-
         /// <summary>Switches to the manual clock, which then stands at <paramref name="start"/> seconds.</summary>
         public static void UseManual(double start = 0) { manual = true; manualNow = start; }
 
@@ -57,14 +55,9 @@ namespace UnityStandIn
         public static bool QuitRequested => Engine.quitRequested;
         /// <summary>The code given to Application.Quit.</summary>
         public static int ExitCode => Engine.exitCode;
-        /// <summary>Frames run since Start (Time.frameCount).</summary>
-        public static int FrameCount => Time.frameCount;
 
         /// <summary>The PlayerPrefs file (host option -prefs; tests use a temp file). Setting it drops the values in memory.</summary>
         public static string PrefsFile { get => PlayerPrefs.FilePath; set => PlayerPrefs.FilePath = value; }
-
-        /// <summary>Application.dataPath (default: the host program's folder).</summary>
-        public static string DataPath { get => Application.dataPath; set => Application.dataPath = value; }
 
         /// <summary>
         /// Resets the engine to an empty scene (objects, time, input, quit state, pending screenshots), sets the clock and
