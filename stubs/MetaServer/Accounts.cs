@@ -1,5 +1,6 @@
 // Stand-in for the meta server (not part of this project): accounts, tokens and the shared state.
 using System.Security.Cryptography;
+using TankBattles.Client.UI;
 using TankBattles.Shared.Content;
 using TankBattles.Shared.Economy;
 using TankBattles.Shared.Protocol;
@@ -12,16 +13,6 @@ internal sealed class Account
     public AccountDto Dto;
     public byte[] Salt;
     public byte[] Hash;
-}
-
-/// <summary>Опыт аккаунта для правил исследования.</summary>
-internal sealed class Research : IResearchState
-{
-    private readonly AccountDto _a;
-    public Research(AccountDto a) { _a = a; }
-    public bool IsResearched(string id) => _a.Researched.Contains(id);
-    public long VehicleXp(string vehicleId) => _a.VehicleXp.FirstOrDefault(x => x.VehicleId == vehicleId)?.Xp ?? 0;
-    public long FreeXp => _a.FreeXp;
 }
 
 /// <summary>Всё состояние заглушки; все изменения — под одной блокировкой.</summary>
@@ -183,7 +174,7 @@ public sealed partial class Meta
     /// <summary>Опыт/бои/победы машины — из записи VehicleXp; элитность — по правилам исследования.</summary>
     private static void Sync(AccountDto a)
     {
-        var research = new Research(a);
+        var research = new AccountResearch(a);
         foreach (var v in a.Vehicles)
         {
             var e = XpEntry(a, v.VehicleId);

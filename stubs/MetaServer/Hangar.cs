@@ -1,5 +1,6 @@
 // Stand-in for the meta server (not part of this project): hangar actions (POST /api/hangar),
 // each computed with the Shared rules (ResearchRules, Prices, ServiceRules, CrewRules, Outfit, VehicleConfig).
+using TankBattles.Client.UI;
 using TankBattles.Shared.Combat;
 using TankBattles.Shared.Content;
 using TankBattles.Shared.Economy;
@@ -147,7 +148,7 @@ public sealed partial class Meta
     private string ResearchItem(AccountDto a, HangarRequest r)
     {
         var tree = Tree(r.VehicleId);
-        var check = ResearchRules.CanResearchItem(tree, r.ItemId, new Research(a));
+        var check = ResearchRules.CanResearchItem(tree, r.ItemId, new AccountResearch(a));
         if (check != ResearchCheck.Ok) throw Refuse(ResearchRefusal(check), "Исследование недоступно: " + check);
         var item = tree.Item(r.ItemId);
         SpendXp(a, tree.VehicleId, item.Xp);
@@ -158,7 +159,7 @@ public sealed partial class Meta
     private string ResearchVehicle(AccountDto a, HangarRequest r)
     {
         var parent = Tree(r.VehicleId);
-        var check = ResearchRules.CanResearchVehicle(parent, r.TargetVehicleId, new Research(a));
+        var check = ResearchRules.CanResearchVehicle(parent, r.TargetVehicleId, new AccountResearch(a));
         if (check != ResearchCheck.Ok) throw Refuse(ResearchRefusal(check), "Исследование недоступно: " + check);
         SpendXp(a, parent.VehicleId, ResearchRules.Edge(parent, r.TargetVehicleId).Value.Xp);
         a.Researched.Add(r.TargetVehicleId);

@@ -3,8 +3,8 @@ using TankBattles.Shared.Battle;
 namespace TankBattles.Simulation
 {
     /// <summary>
-    /// Круиз-контроль: ограничение скорости долей от максимальной по битам команды.
-    /// ¼ и ½ хода в обе стороны; полный ход и задний — без бита (0 = без ограничения).
+    /// Cruise control: the command's bits cap the speed at a share of the maximum,
+    /// ¼ or ½ in either direction; full speed and reverse have no bit (0 = no cap).
     /// </summary>
     public static class CruiseControl
     {

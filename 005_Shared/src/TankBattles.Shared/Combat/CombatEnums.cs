@@ -2,7 +2,7 @@ using System;
 
 namespace TankBattles.Shared.Combat
 {
-    /// <summary>Система координат тела брони: корпус, башня или орудие.</summary>
+    /// <summary>Frame of an armour body: hull, turret or gun.</summary>
     public enum ArmorFrame
     {
         Hull,
@@ -11,7 +11,7 @@ namespace TankBattles.Shared.Combat
         Barrel = Gun,
     }
 
-    /// <summary>Вид тела брони.</summary>
+    /// <summary>Kind of an armour body.</summary>
     public enum ArmorKind
     {
         Primary,
@@ -21,7 +21,7 @@ namespace TankBattles.Shared.Combat
         GunShield = GunModule,
     }
 
-    /// <summary>Модули машины; значение — номер бита в масках и индекс имени модуля (n−1).</summary>
+    /// <summary>Vehicle modules; the value is the bit number in the masks and the module name index (n−1).</summary>
     public enum ModuleKind
     {
         None = 0,
@@ -41,7 +41,7 @@ namespace TankBattles.Shared.Combat
         Optics = Surveying,
     }
 
-    /// <summary>Обязанности члена экипажа (один танкист может совмещать несколько).</summary>
+    /// <summary>Crew duties (one tankman may hold several).</summary>
     [Flags]
     public enum CrewRoles
     {
@@ -53,7 +53,7 @@ namespace TankBattles.Shared.Combat
         Loader = 16,
     }
 
-    /// <summary>Тип снаряда.</summary>
+    /// <summary>Shell type.</summary>
     public enum ShellKind : byte
     {
         AP,
@@ -72,7 +72,7 @@ namespace TankBattles.Shared.Combat
         FragExplosive = HE,
     }
 
-    /// <summary>Причина уничтожения машины.</summary>
+    /// <summary>Why a vehicle was destroyed.</summary>
     public enum DestroyReason : byte
     {
         NotDestroyed = 0,
@@ -84,7 +84,7 @@ namespace TankBattles.Shared.Combat
         FallDeath,
     }
 
-    /// <summary>Состояние модуля (2 бита в статусе машины).</summary>
+    /// <summary>Module condition (2 bits in the vehicle status).</summary>
     public enum ModuleCondition : byte
     {
         Normal = 0,
@@ -94,7 +94,7 @@ namespace TankBattles.Shared.Combat
         Intact = Normal,
     }
 
-    /// <summary>Итог выстрела по машине.</summary>
+    /// <summary>Outcome of a shot at a vehicle.</summary>
     public enum ShotOutcome : byte
     {
         Miss = 0,
@@ -109,7 +109,7 @@ namespace TankBattles.Shared.Combat
         Ric = Ricochet,
     }
 
-    /// <summary>Итог одного касания брони.</summary>
+    /// <summary>Outcome of one armour contact.</summary>
     public enum ContactResult : byte
     {
         Penetration,
@@ -122,7 +122,7 @@ namespace TankBattles.Shared.Combat
         Penetrated = Penetration,
     }
 
-    /// <summary>События боевого состояния машины; вид не больше ModuleDamage — урон.</summary>
+    /// <summary>Combat state events of a vehicle; kinds up to ModuleDamage are damage.</summary>
     public enum CombatEventKind
     {
         HpDamage = 0,
@@ -137,7 +137,7 @@ namespace TankBattles.Shared.Combat
         CrewIncapacitated = CrewKnockedOut,
     }
 
-    /// <summary>Форма башни машины без модели: 4, 8 или 6 граней.</summary>
+    /// <summary>Turret shape of a vehicle without a model: 4, 8 or 6 sides.</summary>
     public enum TurretShape
     {
         Box,

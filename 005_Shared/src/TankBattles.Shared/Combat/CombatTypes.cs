@@ -2,16 +2,16 @@ using System.Numerics;
 
 namespace TankBattles.Shared.Combat
 {
-    /// <summary>Источник случайных чисел боевых расчётов.</summary>
+    /// <summary>Random source of the combat rules.</summary>
     public interface ICombatRandom
     {
-        /// <summary>Равномерно в [0, 1).</summary>
+        /// <summary>Uniform in [0, 1).</summary>
         float Next01();
-        /// <summary>Нормальное распределение N(0, 1).</summary>
+        /// <summary>Normal distribution N(0, 1).</summary>
         float NextGaussian();
     }
 
-    /// <summary>Снаряд орудия.</summary>
+    /// <summary>A gun's shell.</summary>
     public sealed class ShellDef
     {
         public string Name;
@@ -19,17 +19,17 @@ namespace TankBattles.Shared.Combat
         public float CaliberMm;
         public float Damage;
         public float DamageModules;
-        public float Pen100;           // бронепробитие на 100 м, мм
-        public float Pen500;           // бронепробитие на 500 м, мм
-        public float Speed;            // м/с
-        public float MaxDistance;      // м
-        public float ExplosionRadius;  // м
-        public float DefaultShare;     // доля в боекомплекте по умолчанию
+        public float Pen100;           // penetration at 100 m, mm
+        public float Pen500;           // penetration at 500 m, mm
+        public float Speed;            // m/s
+        public float MaxDistance;      // m
+        public float ExplosionRadius;  // m
+        public float DefaultShare;     // default share of the ammo load
         public bool Gold;
         public int Price;
     }
 
-    /// <summary>Орудие машины с учётом экипажа и оборудования.</summary>
+    /// <summary>The vehicle's gun with crew and equipment applied.</summary>
     public sealed class GunDef
     {
         public string Name;
@@ -43,7 +43,7 @@ namespace TankBattles.Shared.Combat
         public ShellDef[] Shells;
     }
 
-    /// <summary>Бронелист: толщина (мм) и наклон от вертикали (градусы).</summary>
+    /// <summary>Armour plate: thickness (mm) and slope from the vertical (degrees).</summary>
     public readonly struct ArmorPlateSpec
     {
         public readonly float Thickness;
@@ -56,7 +56,7 @@ namespace TankBattles.Shared.Combat
         }
     }
 
-    /// <summary>Удар по модулю или по члену экипажа (CrewIndex).</summary>
+    /// <summary>A hit on a module or on a crew member (CrewIndex).</summary>
     public struct ModuleDamage
     {
         public ModuleKind Kind;
@@ -65,7 +65,7 @@ namespace TankBattles.Shared.Combat
         public bool FromExplosion;
     }
 
-    /// <summary>Событие боевого состояния; для Destroyed в Amount — (float)DestroyReason.</summary>
+    /// <summary>A combat state event; for Destroyed, Amount holds (float)DestroyReason.</summary>
     public struct CombatEvent
     {
         public CombatEventKind Kind;
@@ -74,7 +74,7 @@ namespace TankBattles.Shared.Combat
         public ModuleKind Module;
     }
 
-    /// <summary>Одно касание снаряда брони (в системе корпуса).</summary>
+    /// <summary>One shell contact with armour (hull frame).</summary>
     public struct ShellContact
     {
         public ContactResult Result;

@@ -1,6 +1,6 @@
 namespace TankBattles.Client.UI.Hud
 {
-    /// <summary>Рисуемые значки HUD и ангара. Порядок важен: Engine…Radio — индексы модулей 0–3 (DamagePanel).</summary>
+    /// <summary>Icons drawn in the HUD and the hangar. The order matters: Engine…Radio are module indices 0–3 (DamagePanel).</summary>
     public enum Glyph
     {
         None = 0,
@@ -40,7 +40,7 @@ namespace TankBattles.Client.UI.Hud
         Cross,
         Speed,
 
-        // Второе имя того же значка.
+        // Second names of the same icon.
         Track = TrackLeft,
         Turret = TurretRotator,
     }
