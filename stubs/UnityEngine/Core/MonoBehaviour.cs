@@ -34,9 +34,6 @@ namespace UnityEngine
             m_Coroutines.Clear();
         }
 
-        public void Invoke(string methodName, float time) =>
-            StartCoroutine(InvokeLater(methodName, time));
-
         IEnumerator InvokeLater(string methodName, float time)
         {
             if (time > 0f) yield return new WaitForSeconds(time);

@@ -52,7 +52,6 @@ namespace UnityEngine
         public static T[] FindObjectsByType<T>() where T : Object => Engine.FindAll<T>();
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => Engine.FindAll<T>();
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, true);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
@@ -67,14 +66,6 @@ namespace UnityEngine
             return copy.components[idx] as T;
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var copy = Instantiate(original, null, true);
-            var t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            t?.SetPositionAndRotation(position, rotation);
-            return copy;
-        }
-
     }
 
     public sealed class GameObject : Object
@@ -84,8 +75,6 @@ namespace UnityEngine
         bool m_ActiveSelf = true;
         int m_Layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -93,13 +82,7 @@ namespace UnityEngine
             m_Transform = (Transform)AddComponent(typeof(Transform));
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
-
         public Transform transform => m_Transform;
-        public GameObject gameObject => this;
 
         public int layer { get => m_Layer; set { m_Layer = value; Transform.Touch(); } }
         public string tag { get; set; } = "Untagged";
@@ -147,27 +130,6 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (var c in components) if (!c.m_Destroyed && c is T t) list.Add(t);
-            return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            var all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
-        }
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         /// <summary>Depth-first from this object; inactive objects are skipped unless includeInactive.</summary>
@@ -185,16 +147,6 @@ namespace UnityEngine
             if (!includeInactive && !go.activeInHierarchy) return;
             foreach (var c in go.components) if (!c.m_Destroyed && c is T x) list.Add(x);
             for (int i = 0; i < t.children.Count; i++) Collect(t.children[i], includeInactive, list);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (var t = m_Transform; t != null; t = t.parentInternal)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
         }
 
     }
@@ -215,13 +167,8 @@ namespace UnityEngine
         public string tag { get => m_GameObject?.tag; set { if (m_GameObject != null) m_GameObject.tag = value; } }
 
         public T GetComponent<T>() => m_GameObject != null ? m_GameObject.GetComponent<T>() : default;
-        public Component GetComponent(Type type) => m_GameObject?.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
 
         /// <summary>Stand-in hook: called right after AddComponent attached the component to its GameObject, before Awake.</summary>
         internal virtual void OnStandInAttach() { }

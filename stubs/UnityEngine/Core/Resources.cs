@@ -25,8 +25,6 @@ namespace UnityEngine
             return (T)made;
         }
 
-        public static Object Load(string path) => Load<Object>(path);
-
         static Object Make(Type t, string path)
         {
             if (t == typeof(Material)) return new Material((Shader)null);
@@ -156,7 +154,6 @@ namespace UnityEngine
 
         /// <summary>At the end of the frame, writes an opaque black PNG of Screen.width × Screen.height to the path.</summary>
         public static void CaptureScreenshot(string filename) { lock (pending) pending.Add(filename); }
-        public static void CaptureScreenshot(string filename, int superSize) => CaptureScreenshot(filename);
 
         internal static void Reset() { lock (pending) pending.Clear(); }
 

@@ -68,12 +68,10 @@ namespace UnityEngine
         public static void Quit() => Quit(0);
 
         public static bool isEditor => false;
-        public static bool isPlaying => true;
 
         /// <summary>The host program's folder.</summary>
         public static string dataPath { get; internal set; } = AppContext.BaseDirectory.TrimEnd('/', '\\');
 
-        public static string version => "1.0";
         public static int targetFrameRate { get; set; } = -1;
     }
 
@@ -97,7 +95,5 @@ namespace UnityEngine
             if (changed) EngineHooks.RunScreenResized();
         }
 
-        public static void SetResolution(int width, int height, bool fullscreen) =>
-            SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
     }
 }

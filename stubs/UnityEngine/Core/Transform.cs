@@ -35,7 +35,6 @@ namespace UnityEngine
         internal Transform parentInternal => m_Parent;
 
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
-        public Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
@@ -54,8 +53,6 @@ namespace UnityEngine
         }
 
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
-
-        public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -146,12 +143,6 @@ namespace UnityEngine
         }
 
         public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
-
-        public void Translate(Vector3 translation) => position += rotation * translation;
-        public void Rotate(Vector3 eulers) => localRotation = m_LocalRotation * Quaternion.Euler(eulers);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
-        public void LookAt(Transform target) => LookAt(target.position);
 
     }
 }

@@ -61,7 +61,6 @@ namespace UnityEngine.InputSystem
         public KeyControl aKey => this[Key.A];
         public KeyControl dKey => this[Key.D];
         public KeyControl fKey => this[Key.F];
-        public KeyControl gKey => this[Key.G];
         public KeyControl rKey => this[Key.R];
         public KeyControl sKey => this[Key.S];
         public KeyControl tKey => this[Key.T];
@@ -75,8 +74,6 @@ namespace UnityEngine.InputSystem
     {
         /// <summary>Movement injected since the last frame.</summary>
         public DeltaControl delta { get; } = new DeltaControl(() => InputState.mouseDelta);
-        public Vector2Control position { get; } = new Vector2Control(() => InputState.mousePosition);
-        public ButtonControl press { get; } = new ButtonControl(() => InputState.IsButtonDown(0), () => InputState.ButtonWentDown(0));
     }
 
     public sealed class Mouse : Pointer
@@ -131,8 +128,6 @@ namespace UnityEngine.InputSystem
 
         internal static void PressKey(Key k, bool pressed) => Press(Id(k), pressed);
         internal static void PressButton(int b, bool pressed) => Press(ButtonId(b), pressed);
-
-        internal static void AddScroll(Vector2 d) { lock (gate) pendingScroll += d; }
 
         /// <summary>Frame step 2: the injected state becomes this frame's state; edges are the changes since last frame.</summary>
         internal static void BeginFrame()

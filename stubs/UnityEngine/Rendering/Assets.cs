@@ -25,12 +25,6 @@ namespace UnityEngine
             set { m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; RecalculateBounds(); }
         }
 
-        public Vector3[] normals
-        {
-            get => (Vector3[])m_Normals.Clone();
-            set => m_Normals = value != null ? (Vector3[])value.Clone() : new Vector3[0];
-        }
-
         public Vector2[] uv
         {
             get => (Vector2[])m_UV.Clone();
@@ -62,11 +56,8 @@ namespace UnityEngine
         public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
 
         public void SetVertices(List<Vector3> inVertices) { m_Vertices = inVertices.ToArray(); RecalculateBounds(); }
-        public void SetVertices(Vector3[] inVertices) => vertices = inVertices;
         public void SetNormals(List<Vector3> inNormals) => m_Normals = inNormals.ToArray();
-        public void SetNormals(Vector3[] inNormals) => normals = inNormals;
         public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) m_UV = uvs.ToArray(); }
-        public void SetUVs(int channel, Vector2[] uvs) { if (channel == 0) uv = uvs; }
 
         public void SetTriangles(List<int> tris, int submesh) => SetTriangles(tris.ToArray(), submesh);
         public void SetTriangles(int[] tris, int submesh)
@@ -74,7 +65,6 @@ namespace UnityEngine
             while (m_SubMeshes.Count <= submesh) m_SubMeshes.Add(new int[0]);
             m_SubMeshes[submesh] = (int[])tris.Clone();
         }
-        public void SetTriangles(List<int> tris, int submesh, bool calculateBounds) => SetTriangles(tris, submesh);
 
         public void RecalculateBounds()
         {
@@ -86,7 +76,6 @@ namespace UnityEngine
 
         public void RecalculateNormals() { }
         public void RecalculateTangents() { }
-        public void Clear() { m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_UV = new Vector2[0]; triangles = new int[0]; m_Bounds = default; }
     }
 
     public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
@@ -140,7 +129,6 @@ namespace UnityEngine
 
         public void SetPixels(Color[] colors) { if (colors != null) Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
     }
 
@@ -151,15 +139,12 @@ namespace UnityEngine
             m_Width = width; m_Height = height; this.depth = depth; this.format = format;
         }
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default, RenderTextureReadWrite.Default) { }
-
         public int depth { get; set; }
         public RenderTextureFormat format { get; }
         public bool useMipMap { get; set; }
         public bool autoGenerateMips { get; set; } = true;
         bool created;
         public bool Create() { created = true; return true; }
-        public void Release() { created = false; }
     }
 
     public class Cubemap : Texture
@@ -170,27 +155,22 @@ namespace UnityEngine
 
         public void SetPixels(Color[] colors, CubemapFace face) => faces[face] = colors != null ? (Color[])colors.Clone() : null;
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public void Apply() { }
     }
 
     public class Font : Object
     {
         public Font() { }
-        public Font(string name) { this.name = name; }
     }
 
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text ?? ""; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     public class AudioClip : Object
     {
         public float length { get; internal set; }
-        public int frequency { get; internal set; } = 44100;
     }
 
     public class Shader : Object
@@ -224,7 +204,6 @@ namespace UnityEngine
         }
 
         public static void SetGlobalFloat(int nameID, float value) { lock (globals) globals[nameID] = value; }
-        public static void SetGlobalFloat(string name, float value) => SetGlobalFloat(PropertyToID(name), value);
         public static void SetGlobalVector(int nameID, Vector4 value) { lock (globals) globals[nameID] = value; }
         public static void SetGlobalVector(string name, Vector4 value) => SetGlobalVector(PropertyToID(name), value);
     }
@@ -248,26 +227,17 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = -1;
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 
         public void SetColor(string n, Color value) => props[Shader.PropertyToID(n)] = value;
-        public void SetColor(int id, Color value) => props[id] = value;
         public void SetFloat(string n, float value) => props[Shader.PropertyToID(n)] = value;
-        public void SetFloat(int id, float value) => props[id] = value;
-        public void SetInt(string n, int value) => props[Shader.PropertyToID(n)] = (float)value;
         public void SetTexture(string n, Texture value) => props[Shader.PropertyToID(n)] = value;
-        public void SetTexture(int id, Texture value) => props[id] = value;
         public void SetVector(string n, Vector4 value) => props[Shader.PropertyToID(n)] = value;
         public void SetVector(int id, Vector4 value) => props[id] = value;
 
-        public Color GetColor(string n) => props.TryGetValue(Shader.PropertyToID(n), out var v) && v is Color c ? c : default;
-        public float GetFloat(string n) => props.TryGetValue(Shader.PropertyToID(n), out var v) && v is float f ? f : 0f;
-        public Vector4 GetVector(string n) => props.TryGetValue(Shader.PropertyToID(n), out var v) && v is Vector4 x ? x : default;
         /// <summary>Null unless set.</summary>
         public Texture GetTexture(string n) => props.TryGetValue(Shader.PropertyToID(n), out var v) ? v as Texture : null;
         /// <summary>True once the property was set on this material or its source.</summary>
         public bool HasProperty(string n) => props.ContainsKey(Shader.PropertyToID(n));
-        public bool HasProperty(int id) => props.ContainsKey(id);
 
     }
 
@@ -276,10 +246,6 @@ namespace UnityEngine
         readonly Dictionary<int, object> props = new Dictionary<int, object>();
 
         public void SetVector(string n, Vector4 value) => props[Shader.PropertyToID(n)] = value;
-        public void SetVector(int id, Vector4 value) => props[id] = value;
-        public void SetColor(string n, Color value) => props[Shader.PropertyToID(n)] = value;
-        public void SetFloat(string n, float value) => props[Shader.PropertyToID(n)] = value;
-        public Vector4 GetVector(string n) => props.TryGetValue(Shader.PropertyToID(n), out var v) && v is Vector4 x ? x : default;
         public void Clear() => props.Clear();
         internal void CopyFrom(MaterialPropertyBlock other) { props.Clear(); foreach (var kv in other.props) props[kv.Key] = kv.Value; }
     }

@@ -42,7 +42,6 @@ namespace UnityEngine
         public float farClipPlane { get; set; } = 1000f;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public float depth { get; set; }
         public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
 
         /// <summary>Screen pixels (origin bottom-left); z is the depth along the view direction, negative behind.</summary>
@@ -58,21 +57,11 @@ namespace UnityEngine
             return new Vector3(x, y, p.z);
         }
 
-        /// <summary>The ray from the camera through a screen pixel (origin bottom-left).</summary>
-        public Ray ScreenPointToRay(Vector3 pos)
-        {
-            float tanHalf = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float nx = pos.x / Screen.width * 2f - 1f, ny = pos.y / Screen.height * 2f - 1f;
-            var dir = new Vector3(nx * tanHalf * aspect, ny * tanHalf, 1f);
-            return new Ray(transform.position, transform.rotation * dir);
-        }
-
     }
 
     public class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
-        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
 
     public class Renderer : Component
@@ -94,9 +83,6 @@ namespace UnityEngine
             get => (Material[])m_Materials.Clone();
             set => m_Materials = value != null ? (Material[])value.Clone() : new Material[0];
         }
-
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
-        public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
 
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public bool receiveShadows { get; set; } = true;
@@ -160,8 +146,6 @@ namespace UnityEngine
 
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public bool loop { get; set; }
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
     }
@@ -200,7 +184,6 @@ namespace UnityEngine
     {
         /// <summary>Nothing is drawn.</summary>
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-        public static void Blit(Texture source, RenderTexture dest) { }
     }
 
     public static class DynamicGI
@@ -223,17 +206,11 @@ namespace UnityEngine
         public float dopplerLevel { get; set; } = 1f;
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
-        public float spread { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public AudioRolloffMode rolloffMode { get; set; } = AudioRolloffMode.Logarithmic;
-
-        public bool isPlaying => clip != null && (loop ? playStart > float.NegativeInfinity : Time.unscaledTime - playStart < clip.length / System.Math.Max(0.01f, System.Math.Abs(pitch)));
 
         public void Play() { if (clip != null) playStart = Time.unscaledTime; }
         public void Stop() { playStart = float.NegativeInfinity; }
-        public void Pause() { }
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
 }

@@ -36,8 +36,6 @@ namespace UnityEngine
         public RotationOverLifetimeModule rotationOverLifetime => new RotationOverLifetimeModule(this);
         public TextureSheetAnimationModule textureSheetAnimation => new TextureSheetAnimationModule(this);
 
-        public bool isPlaying => playing;
-
         public void Play() => Play(true);
         public void Play(bool withChildren)
         {
@@ -46,17 +44,13 @@ namespace UnityEngine
         }
 
         public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
-        public void Stop(bool withChildren) => Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
             playing = false;
             if (withChildren) foreach (var ps in GetComponentsInChildren<ParticleSystem>(true)) if (ps != this) ps.playing = false;
         }
 
-        public void Clear() { }
-        public void Clear(bool withChildren) { }
         public void Simulate(float t, bool withChildren, bool restart) { }
-        public void Simulate(float t) { }
 
         public struct MinMaxCurve
         {
@@ -88,7 +82,6 @@ namespace UnityEngine
             public float time;
             public MinMaxCurve count;
             public Burst(float time, short count) { this.time = time; this.count = count; }
-            public Burst(float time, MinMaxCurve count) { this.time = time; this.count = count; }
         }
 
         public struct MainModule
@@ -113,7 +106,6 @@ namespace UnityEngine
         {
             readonly ParticleSystem ps;
             internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.Get("emission.enabled", true); set => ps.Set("emission.enabled", value); }
             public MinMaxCurve rateOverTime { get => ps.Get("emission.rateOverTime", new MinMaxCurve(10f)); set => ps.Set("emission.rateOverTime", value); }
             public void SetBursts(Burst[] bursts) => ps.Set("emission.bursts", bursts);
         }

@@ -9,9 +9,7 @@ namespace UnityEngine.Rendering
     {
         public bool isGlobal = true;
         public float priority;
-        public float weight = 1f;
         public VolumeProfile sharedProfile;
-        public VolumeProfile profile { get => sharedProfile; set => sharedProfile = value; }
     }
 
     public class VolumeProfile : ScriptableObject
@@ -36,12 +34,10 @@ namespace UnityEngine.Rendering
             return false;
         }
 
-        public void Remove<T>() where T : VolumeComponent => components.RemoveAll(c => c is T);
     }
 
     public class VolumeComponent : ScriptableObject
     {
-        public bool active = true;
 
         internal void SetAllOverrides(bool state)
         {
@@ -80,7 +76,6 @@ namespace UnityEngine.Rendering
 
     public class ColorParameter : VolumeParameter<Color>
     {
-        public ColorParameter(Color value, bool overrideState = false) : base(value, overrideState) { }
         public ColorParameter(Color value, bool hdr, bool showAlpha, bool showEyeDropper, bool overrideState = false) : base(value, overrideState) { }
     }
 
@@ -123,7 +118,6 @@ namespace UnityEngine.Rendering.Universal
         public MinFloatParameter threshold = new MinFloatParameter(0.9f, 0f);
         public MinFloatParameter intensity = new MinFloatParameter(0f, 0f);
         public ClampedFloatParameter scatter = new ClampedFloatParameter(0.7f, 0f, 1f);
-        public ColorParameter tint = new ColorParameter(Color.white, false, false, true);
         public TextureParameter dirtTexture = new TextureParameter(null);
         public MinFloatParameter dirtIntensity = new MinFloatParameter(0f, 0f);
     }

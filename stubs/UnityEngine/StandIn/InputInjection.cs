@@ -18,10 +18,6 @@ namespace UnityStandIn
         public static void PressMouse(int button) => InputState.PressButton(button, true);
         public static void ReleaseMouse(int button) => InputState.PressButton(button, false);
 
-        /// <summary>Adds to Mouse.current.scroll of the next frame (y &gt; 0 scrolls up).</summary>
-        public static void Scroll(Vector2 amount) => InputState.AddScroll(amount);
-        public static void Scroll(float y) => InputState.AddScroll(new Vector2(0f, y));
-
         /// <summary>Releases everything.</summary>
         public static void Clear() => InputState.Reset();
     }

@@ -53,8 +53,6 @@ namespace UnityStandIn
 
         /// <summary>True once Application.Quit was called.</summary>
         public static bool QuitRequested => Engine.quitRequested;
-        /// <summary>The code given to Application.Quit.</summary>
-        public static int ExitCode => Engine.exitCode;
 
         /// <summary>The PlayerPrefs file (host option -prefs; tests use a temp file). Setting it drops the values in memory.</summary>
         public static string PrefsFile { get => PlayerPrefs.FilePath; set => PlayerPrefs.FilePath = value; }
@@ -85,30 +83,10 @@ namespace UnityStandIn
             Engine.RunFrame(Clock.Now, (float)FrameTime);
         }
 
-        /// <summary>Runs one frame after moving the manual clock by <paramref name="delta"/> seconds (Fixed mode only).</summary>
-        public static void Frame(double delta)
-        {
-            Clock.Advance(delta);
-            if (SynchronizationContext.Current != MainThreadContext.instance) MainThreadContext.Install();
-            Engine.RunFrame(Clock.Now, (float)FrameTime);
-        }
-
         /// <summary>Runs <paramref name="frames"/> frames (fewer if Application.Quit is called).</summary>
         public static void Step(int frames = 1)
         {
             for (int i = 0; i < frames && !Engine.quitRequested; i++) Frame();
-        }
-
-        /// <summary>Runs frames until <paramref name="condition"/> holds (checked before each frame) or Quit; false after maxFrames.</summary>
-        public static bool RunUntil(Func<bool> condition, int maxFrames = 100000)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (condition()) return true;
-                if (Engine.quitRequested) return false;
-                Frame();
-            }
-            return condition();
         }
 
         /// <summary>Runs frames until Application.Quit, then shuts down (OnDestroy everywhere, PlayerPrefs saved); returns the exit code.</summary>
