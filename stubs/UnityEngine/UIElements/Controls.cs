@@ -21,7 +21,6 @@ namespace UnityEngine.UIElements
 
     public class Button : TextElement
     {
-        public Button() : this(null) { }
         public Button(Action clickEvent)
         {
             focusable = true;
@@ -39,7 +38,6 @@ namespace UnityEngine.UIElements
     public interface INotifyValueChanged<T>
     {
         T value { get; set; }
-        void SetValueWithoutNotify(T newValue);
     }
 
     public static class INotifyValueChangedExtensions
@@ -49,16 +47,6 @@ namespace UnityEngine.UIElements
             if (control is CallbackEventHandler handler)
             {
                 handler.RegisterCallback(callback);
-                return true;
-            }
-            return false;
-        }
-
-        public static bool UnregisterValueChangedCallback<T>(this INotifyValueChanged<T> control, EventCallback<ChangeEvent<T>> callback)
-        {
-            if (control is CallbackEventHandler handler)
-            {
-                handler.UnregisterCallback(callback);
                 return true;
             }
             return false;
@@ -77,21 +65,19 @@ namespace UnityEngine.UIElements
 
         public string label { get; set; }
 
-        public virtual TValueType value
+        public TValueType value
         {
             get => _value;
             set
             {
                 var newValue = Coerce(value);
                 if (EqualityComparer<TValueType>.Default.Equals(_value, newValue)) return;
-                var previous = _value;
                 _value = newValue;
-                var evt = new ChangeEvent<TValueType> { previousValue = previous, newValue = newValue };
-                SendEvent(evt);
+                SendEvent(new ChangeEvent<TValueType> { newValue = newValue });
             }
         }
 
-        public virtual void SetValueWithoutNotify(TValueType newValue) { _value = Coerce(newValue); }
+        internal void SetValueWithoutNotify(TValueType newValue) { _value = Coerce(newValue); }
 
         internal virtual TValueType Coerce(TValueType v) => v;
     }
@@ -101,23 +87,18 @@ namespace UnityEngine.UIElements
         protected TextInputBaseField(string label) : base(label) { }
         public int maxLength { get; set; } = -1;
         public bool isPasswordField { get; set; }
-        public bool isReadOnly { get; set; }
     }
 
     public class TextField : TextInputBaseField<string>
     {
-        public TextField() : this(null) { }
-        public TextField(string label) : base(label) { SetValueWithoutNotify(""); }
+        public TextField() : base(null) { SetValueWithoutNotify(""); }
 
         internal override string Coerce(string v) => v ?? "";
     }
 
     public class Toggle : BaseField<bool>
     {
-        public Toggle() : this(null) { }
         public Toggle(string label) : base(label) { }
-
-        public string text { get; set; }
 
         internal override void ExecuteDefaultAction(EventBase e)
         {
@@ -129,26 +110,19 @@ namespace UnityEngine.UIElements
 
     public class Slider : BaseField<float>
     {
-        public Slider() : this(null) { }
-
         public Slider(string label, float start = 0f, float end = 10f, SliderDirection direction = SliderDirection.Horizontal, float pageSize = 0f)
             : base(label)
         {
-            lowValue = start;
-            highValue = end;
-            this.direction = direction;
-            this.pageSize = pageSize;
+            _low = start;
+            _high = end;
             SetValueWithoutNotify(start);
         }
 
-        public float lowValue { get; set; }
-        public float highValue { get; set; }
-        public SliderDirection direction { get; set; }
-        public float pageSize { get; set; }
+        private readonly float _low, _high;
 
         internal override float Coerce(float v)
         {
-            float lo = Math.Min(lowValue, highValue), hi = Math.Max(lowValue, highValue);
+            float lo = Math.Min(_low, _high), hi = Math.Max(_low, _high);
             return v < lo ? lo : v > hi ? hi : v;
         }
     }
@@ -160,28 +134,16 @@ namespace UnityEngine.UIElements
 
     public class DropdownField : PopupField<string>
     {
-        private List<string> _choices = new List<string>();
-
-        public DropdownField() : this(null) { }
-        public DropdownField(string label) : base(label) { }
+        private readonly List<string> _choices;
 
         public DropdownField(List<string> choices, int defaultIndex, Func<string, string> formatSelectedValueCallback = null, Func<string, string> formatListItemCallback = null)
-            : this(null, choices, defaultIndex, formatSelectedValueCallback, formatListItemCallback) { }
-
-        public DropdownField(string label, List<string> choices, int defaultIndex, Func<string, string> formatSelectedValueCallback = null, Func<string, string> formatListItemCallback = null)
-            : base(label)
+            : base(null)
         {
             _choices = choices ?? new List<string>();
             if (defaultIndex >= 0 && defaultIndex < _choices.Count) SetValueWithoutNotify(_choices[defaultIndex]);
         }
 
-        public List<string> choices
-        {
-            get => _choices;
-            set => _choices = value ?? new List<string>();
-        }
-
-        /// <summary>The position of the value in <see cref="choices"/>, -1 when it is not there.</summary>
+        /// <summary>The position of the value in the choices, -1 when it is not there.</summary>
         public int index
         {
             get => value == null ? -1 : _choices.IndexOf(value);
@@ -191,11 +153,7 @@ namespace UnityEngine.UIElements
 
     public class EnumField : BaseField<Enum>
     {
-        public EnumField() : this(null, null) { }
-        public EnumField(Enum defaultValue) : this(null, defaultValue) { }
-        public EnumField(string label, Enum defaultValue = null) : base(label) { SetValueWithoutNotify(defaultValue); }
-
-        public void Init(Enum defaultValue) { SetValueWithoutNotify(defaultValue); }
+        public EnumField(Enum defaultValue) : base(null) { SetValueWithoutNotify(defaultValue); }
     }
 
     public enum ScrollViewMode { Vertical, Horizontal, VerticalAndHorizontal }
@@ -206,16 +164,12 @@ namespace UnityEngine.UIElements
         private readonly VisualElement _content;
         private Vector2 _scrollOffset;
 
-        public ScrollView() : this(ScrollViewMode.Vertical) { }
-
         public ScrollView(ScrollViewMode scrollViewMode)
         {
-            mode = scrollViewMode;
             _content = new VisualElement { name = "unity-content-container" };
             HierarchyInsert(0, _content);
         }
 
-        public ScrollViewMode mode { get; set; }
         public override VisualElement contentContainer => _content;
         public ScrollerVisibility horizontalScrollerVisibility { get; set; }
         public ScrollerVisibility verticalScrollerVisibility { get; set; }

@@ -13,10 +13,7 @@ namespace UnityEngine.UIElements
 
     public enum TrickleDown { NoTrickleDown = 0, TrickleDown = 1 }
 
-    public interface IEventHandler
-    {
-        void SendEvent(EventBase e);
-    }
+    public interface IEventHandler { }
 
     public abstract class CallbackEventHandler : IEventHandler
     {
@@ -41,15 +38,8 @@ namespace UnityEngine.UIElements
             _callbacks.Add(new Entry { type = typeof(TEventType), callback = callback, trickle = trickle, invoke = e => callback((TEventType)e) });
         }
 
-        public void UnregisterCallback<TEventType>(EventCallback<TEventType> callback, TrickleDown useTrickleDown = TrickleDown.NoTrickleDown)
-            where TEventType : EventBase<TEventType>, new()
-        {
-            bool trickle = useTrickleDown == TrickleDown.TrickleDown;
-            _callbacks?.RemoveAll(x => x.type == typeof(TEventType) && x.trickle == trickle && x.callback.Equals(callback));
-        }
-
         /// <summary>Sends the event through the panel this element is attached to; a detached element gets nothing.</summary>
-        public void SendEvent(EventBase e)
+        internal void SendEvent(EventBase e)
         {
             if (this is VisualElement ve && ve.panel != null) EventDispatch.Send(e, ve);
         }
@@ -59,7 +49,6 @@ namespace UnityEngine.UIElements
             if (_callbacks == null) return;
             foreach (var x in _callbacks.ToArray())
             {
-                if (e.isImmediatePropagationStopped) return;
                 if (x.trickle != trickle || x.type != e.GetType()) continue;
                 Panel.Invoke(() => x.invoke(e));
             }
@@ -72,20 +61,14 @@ namespace UnityEngine.UIElements
     public abstract class EventBase
     {
         public IEventHandler target { get; internal set; }
-        public IEventHandler currentTarget { get; internal set; }
         internal bool isPropagationStopped;
-        internal bool isImmediatePropagationStopped;
         internal virtual bool bubbles => true;
         internal virtual bool tricklesDown => true;
 
         public void StopPropagation() { isPropagationStopped = true; }
-        public void StopImmediatePropagation() { isPropagationStopped = true; isImmediatePropagationStopped = true; }
     }
 
-    public abstract class EventBase<T> : EventBase where T : EventBase<T>, new()
-    {
-        public static T GetPooled() => new T();
-    }
+    public abstract class EventBase<T> : EventBase where T : EventBase<T>, new() { }
 
     public abstract class PointerEventBase<T> : EventBase<T> where T : PointerEventBase<T>, new()
     {
@@ -116,25 +99,19 @@ namespace UnityEngine.UIElements
     public sealed class WheelEvent : EventBase<WheelEvent>
     {
         public Vector3 delta { get; internal set; }
-        public Vector2 mousePosition { get; internal set; }
     }
 
     public abstract class KeyboardEventBase<T> : EventBase<T> where T : KeyboardEventBase<T>, new()
     {
         public KeyCode keyCode { get; internal set; }
-        public char character { get; internal set; }
     }
 
     public sealed class KeyDownEvent : KeyboardEventBase<KeyDownEvent> { }
 
-    public sealed class NavigationMoveEvent : EventBase<NavigationMoveEvent>
-    {
-        public Vector2 move { get; internal set; }
-    }
+    public sealed class NavigationMoveEvent : EventBase<NavigationMoveEvent> { }
 
     public sealed class ChangeEvent<T> : EventBase<ChangeEvent<T>>
     {
-        public T previousValue { get; internal set; }
         public T newValue { get; internal set; }
     }
 
@@ -145,8 +122,7 @@ namespace UnityEngine.UIElements
 
     public struct CustomStyleProperty<T>
     {
-        public CustomStyleProperty(string propertyName) { name = propertyName; }
-        public string name { get; }
+        public CustomStyleProperty(string propertyName) { }
     }
 
     /// <summary>Sent when the stylesheet resolves; with no stylesheet it is never sent, and no custom property resolves.</summary>
@@ -175,9 +151,6 @@ namespace UnityEngine.UIElements
             if (handler is VisualElement ve && ve.panel is Panel p && p.capture.TryGetValue(pointerId, out var c) && c == ve)
                 p.capture.Remove(pointerId);
         }
-
-        public static bool HasPointerCapture(this IEventHandler handler, int pointerId)
-            => handler is VisualElement ve && ve.panel is Panel p && p.capture.TryGetValue(pointerId, out var c) && c == ve;
     }
 
     internal static class EventDispatch
@@ -208,27 +181,19 @@ namespace UnityEngine.UIElements
             for (var p = target.parent; p != null; p = p.parent) path.Add(p);   // parent .. root
             if (e.tricklesDown)
                 for (int i = path.Count - 1; i >= 0 && !e.isPropagationStopped; i--)
-                    At(e, path[i], trickle: true);
+                    path[i].InvokeCallbacks(e, true);
             if (!e.isPropagationStopped)
             {
-                e.currentTarget = target;
                 target.InvokeCallbacks(e, true);
-                if (!e.isImmediatePropagationStopped) target.InvokeCallbacks(e, false);
+                target.InvokeCallbacks(e, false);
                 target.ExecuteDefaultAction(e);
             }
             if (e.bubbles)
                 for (int i = 0; i < path.Count && !e.isPropagationStopped; i++)
                 {
-                    At(e, path[i], trickle: false);
+                    path[i].InvokeCallbacks(e, false);
                     if (!e.isPropagationStopped) path[i].ExecuteDefaultAction(e);
                 }
-            e.currentTarget = null;
-        }
-
-        private static void At(EventBase e, VisualElement element, bool trickle)
-        {
-            e.currentTarget = element;
-            element.InvokeCallbacks(e, trickle);
         }
     }
 }

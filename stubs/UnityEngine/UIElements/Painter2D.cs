@@ -15,13 +15,8 @@ namespace UnityEngine.UIElements
 
     public class MeshGenerationContext
     {
-        internal MeshGenerationContext(VisualElement element)
-        {
-            visualElement = element;
-            painter2D = new Painter2D();
-        }
+        internal MeshGenerationContext() { painter2D = new Painter2D(); }
 
-        public VisualElement visualElement { get; }
         public Painter2D painter2D { get; }
     }
 

@@ -9,7 +9,7 @@ namespace UnityEngine.UIElements
         private readonly Length _value;
         internal readonly bool isSet;
         public StyleLength(Length v) { _value = v; isSet = true; }
-        public StyleLength(float v) : this(new Length(v)) { }
+        public StyleLength(float v) : this(new Length(v, LengthUnit.Pixel)) { }
         public static implicit operator StyleLength(float v) => new StyleLength(v);
         public Length value => _value;
         public static implicit operator StyleLength(Length v) => new StyleLength(v);
@@ -130,12 +130,11 @@ namespace UnityEngine.UIElements
 
     public struct Length
     {
-        public Length(float value) : this(value, LengthUnit.Pixel) { }
         public Length(float value, LengthUnit unit) { this.value = value; this.unit = unit; }
-        public float value { get; set; }
-        public LengthUnit unit { get; set; }
+        public float value { get; }
+        public LengthUnit unit { get; }
         public static Length Percent(float value) => new Length(value, LengthUnit.Percent);
-        public static implicit operator Length(float value) => new Length(value);
+        public static implicit operator Length(float value) => new Length(value, LengthUnit.Pixel);
         public override string ToString() => unit == LengthUnit.Percent ? value + "%" : value + "px";
     }
 
@@ -143,39 +142,37 @@ namespace UnityEngine.UIElements
 
     public struct Angle
     {
-        public Angle(float value) : this(value, AngleUnit.Degree) { }
         public Angle(float value, AngleUnit unit) { this.value = value; this.unit = unit; }
-        public float value { get; set; }
-        public AngleUnit unit { get; set; }
+        public float value { get; }
+        public AngleUnit unit { get; }
         public static Angle Degrees(float value) => new Angle(value, AngleUnit.Degree);
-        public float ToDegrees() => value;
         public override string ToString() => value + "deg";
     }
 
     public struct Scale
     {
         public Scale(Vector3 scale) { value = scale; }
-        public Vector3 value { get; set; }
+        public Vector3 value { get; }
     }
 
     public struct Translate
     {
         public Translate(Length x, Length y) { this.x = x; this.y = y; }
-        public Length x { get; set; }
-        public Length y { get; set; }
+        public Length x { get; }
+        public Length y { get; }
     }
 
     public struct Rotate
     {
         public Rotate(Angle angle) { this.angle = angle; }
-        public Angle angle { get; set; }
+        public Angle angle { get; }
     }
 
     public struct TransformOrigin
     {
         public TransformOrigin(Length x, Length y) { this.x = x; this.y = y; }
-        public Length x { get; set; }
-        public Length y { get; set; }
+        public Length x { get; }
+        public Length y { get; }
     }
 
     public enum BackgroundSizeType { Cover }
@@ -183,7 +180,7 @@ namespace UnityEngine.UIElements
     public struct BackgroundSize
     {
         public BackgroundSize(BackgroundSizeType sizeType) { this.sizeType = sizeType; }
-        public BackgroundSizeType sizeType { get; set; }
+        public BackgroundSizeType sizeType { get; }
     }
 
     public enum Align { Auto, FlexStart, Center, FlexEnd, Stretch }

@@ -23,10 +23,10 @@ namespace UnityStandIn
     public static class UiInput
     {
         /// <summary>The root of the most recently created live panel (the UIDocument's), or null.</summary>
-        public static VisualElement Root => Panel.all.Count > 0 ? Panel.all[Panel.all.Count - 1].visualTree : null;
+        private static VisualElement Root => Panel.all.Count > 0 ? Panel.all[Panel.all.Count - 1].visualTree : null;
 
         /// <summary>The focused element of the root's panel, or null.</summary>
-        public static Focusable Focused => Root?.focusController?.focusedElement;
+        private static Focusable Focused => Root?.focusController?.focusedElement;
 
         /// <summary>Clicks an element: PointerDown, PointerUp, then ClickEvent (which runs Button.clicked and flips a Toggle).
         /// Returns false when the element is detached or disabled.</summary>
@@ -42,14 +42,6 @@ namespace UnityStandIn
             return true;
         }
 
-        /// <summary>Clicks the first Button under <paramref name="root"/> whose text is <paramref name="text"/>.</summary>
-        public static bool ClickButton(VisualElement root, string text)
-        {
-            foreach (var b in root.Query<Button>().ToList())
-                if (b.text == text) return Click(b);
-            return false;
-        }
-
         /// <summary>Focuses the field and types: the value grows by the text (up to maxLength), then ChangeEvent.</summary>
         public static bool Type(TextField field, string text)
         {
@@ -61,15 +53,12 @@ namespace UnityStandIn
             return true;
         }
 
-        /// <summary>Types into the focused TextField.</summary>
-        public static bool Type(string text) => Focused is TextField f && Type(f, text);
-
         /// <summary>Sends KeyDownEvent to the focused element, else the root (trickle-down and bubbling).</summary>
-        public static bool KeyDown(KeyCode keyCode, char character = '\0')
+        private static bool KeyDown(KeyCode keyCode)
         {
             var target = Focused as VisualElement ?? Root;
             if (target == null || !target.enabledInHierarchy) return false;
-            var e = new KeyDownEvent { keyCode = keyCode, character = character };
+            var e = new KeyDownEvent { keyCode = keyCode };
             target.SendEvent(e);
             return true;
         }
@@ -81,13 +70,7 @@ namespace UnityStandIn
         {
             InputInjection.Tap(key);
             bool sent = KeyDown(ToKeyCode(key));
-            var move = key switch
-            {
-                UnityEngine.InputSystem.Key.LeftArrow => new Vector2(-1, 0), UnityEngine.InputSystem.Key.RightArrow => new Vector2(1, 0),
-                UnityEngine.InputSystem.Key.UpArrow => new Vector2(0, 1), UnityEngine.InputSystem.Key.DownArrow => new Vector2(0, -1),
-                _ => Vector2.zero,
-            };
-            if (move != Vector2.zero) NavigationMove(move);
+            if (key >= UnityEngine.InputSystem.Key.LeftArrow && key <= UnityEngine.InputSystem.Key.DownArrow) NavigationMove();
             return sent;
         }
 
@@ -100,12 +83,10 @@ namespace UnityStandIn
         }
 
         /// <summary>Sends NavigationMoveEvent to the focused element, else the root.</summary>
-        public static bool NavigationMove(Vector2 move)
+        private static void NavigationMove()
         {
             var target = Focused as VisualElement ?? Root;
-            if (target == null || !target.enabledInHierarchy) return false;
-            target.SendEvent(new NavigationMoveEvent { move = move });
-            return true;
+            if (target != null && target.enabledInHierarchy) target.SendEvent(new NavigationMoveEvent());
         }
 
         public static bool PointerDown(VisualElement element, Vector2 position, int button = 0, int pointerId = 0, Vector2? localPosition = null)
@@ -116,10 +97,6 @@ namespace UnityStandIn
 
         public static bool PointerUp(VisualElement element, Vector2 position, int button = 0, int pointerId = 0, Vector2? localPosition = null)
             => SendPointer(new PointerUpEvent(), element, position, button, pointerId, localPosition, true);
-
-        /// <summary>PointerEnter/Leave go to the element alone.</summary>
-        public static bool PointerEnter(VisualElement element) => SendPointer(new PointerEnterEvent(), element, Vector2.zero, -1, 0, null, false);
-        public static bool PointerLeave(VisualElement element) => SendPointer(new PointerLeaveEvent(), element, Vector2.zero, -1, 0, null, false);
 
         public static bool Wheel(VisualElement element, Vector2 delta)
         {

@@ -12,7 +12,7 @@ namespace UnityEngine.UIElements
 
     public class Focusable : CallbackEventHandler
     {
-        public virtual bool focusable { get; set; }   // false for plain elements; buttons and fields set it
+        internal bool focusable;   // false for plain elements; buttons and fields set it
 
         public virtual void Focus()
         {
@@ -63,14 +63,6 @@ namespace UnityEngine.UIElements
             var target = contentContainer;
             if (target != this) { target.Insert(index, element); return; }
             HierarchyInsert(index, element);
-        }
-
-        public void Remove(VisualElement element)
-        {
-            var target = contentContainer;
-            if (target != this) { target.Remove(element); return; }
-            if (element == null || element.parent != this) throw new ArgumentException("This VisualElement is not my child");
-            HierarchyRemoveAt(_children.IndexOf(element));
         }
 
         public void RemoveAt(int index)
@@ -131,7 +123,6 @@ namespace UnityEngine.UIElements
         // ---- identity and classes ----
         public string name { get; set; }
         public string tooltip { get; set; }
-        public object userData { get; set; }
         public PickingMode pickingMode { get; set; } = PickingMode.Position;
 
         public void AddToClassList(string className)
@@ -154,7 +145,6 @@ namespace UnityEngine.UIElements
 
         // ---- enabled state ----
         public void SetEnabled(bool value) { _enabledSelf = value; }
-        public bool enabledSelf => _enabledSelf;
         public bool enabledInHierarchy
         {
             get
@@ -374,7 +364,7 @@ namespace UnityEngine.UIElements
                 e.repaintDirty = false;
                 if (e.generateVisualContent != null)
                 {
-                    var ctx = new MeshGenerationContext(e);
+                    var ctx = new MeshGenerationContext();
                     e.lastPainter = ctx.painter2D;
                     foreach (Action<MeshGenerationContext> d in e.generateVisualContent.GetInvocationList())
                         Invoke(() => d(ctx));
@@ -405,9 +395,6 @@ namespace UnityEngine.UIElements
 
         public static UQueryBuilder<T> Query<T>(this VisualElement e, string name = null, string className = null) where T : VisualElement
             => new UQueryBuilder<T>(e, name, className);
-
-        public static UQueryBuilder<VisualElement> Query(this VisualElement e, string name = null, string className = null)
-            => new UQueryBuilder<VisualElement>(e, name, className);
 
         internal static bool Matches(VisualElement x, string name, string className)
             => (name == null || x.name == name) && (className == null || x.ClassListContains(className));
@@ -450,11 +437,6 @@ namespace UnityEngine.UIElements
             foreach (var x in UQueryExtensions.Walk(_root))
                 if (x is T t && UQueryExtensions.Matches(x, _name, _className)) return t;
             return null;
-        }
-
-        public void ForEach(Action<T> action)
-        {
-            foreach (var t in ToList()) action(t);
         }
     }
 }
