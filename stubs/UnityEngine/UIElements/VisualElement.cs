@@ -250,11 +250,7 @@ namespace UnityEngine.UIElements
         public override string ToString() => GetType().Name + (string.IsNullOrEmpty(name) ? "" : " #" + name);
     }
 
-    public interface IPanel
-    {
-        VisualElement visualTree { get; }
-        FocusController focusController { get; }
-    }
+    public interface IPanel { }
 
     public class FocusController
     {
