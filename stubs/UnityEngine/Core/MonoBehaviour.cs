@@ -28,20 +28,11 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine == null) return;
-            routine.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in m_Coroutines.ToArray()) c.Stop();
             m_Coroutines.Clear();
         }
-
-        public void Invoke(string methodName, float time) =>
-            StartCoroutine(InvokeLater(methodName, time));
 
         IEnumerator InvokeLater(string methodName, float time)
         {
@@ -49,7 +40,6 @@ namespace UnityEngine
             GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
         }
 
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }

@@ -36,11 +36,6 @@ namespace UnityEngine
         public RotationOverLifetimeModule rotationOverLifetime => new RotationOverLifetimeModule(this);
         public TextureSheetAnimationModule textureSheetAnimation => new TextureSheetAnimationModule(this);
 
-        public bool isPlaying => playing;
-        public bool isStopped => !playing;
-        public bool isEmitting => playing;
-        public int particleCount => 0;
-
         public void Play() => Play(true);
         public void Play(bool withChildren)
         {
@@ -49,18 +44,13 @@ namespace UnityEngine
         }
 
         public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
-        public void Stop(bool withChildren) => Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
             playing = false;
             if (withChildren) foreach (var ps in GetComponentsInChildren<ParticleSystem>(true)) if (ps != this) ps.playing = false;
         }
 
-        public void Clear() { }
-        public void Clear(bool withChildren) { }
-        public void Emit(int count) { }
         public void Simulate(float t, bool withChildren, bool restart) { }
-        public void Simulate(float t) { }
 
         public struct MinMaxCurve
         {
@@ -92,7 +82,6 @@ namespace UnityEngine
             public float time;
             public MinMaxCurve count;
             public Burst(float time, short count) { this.time = time; this.count = count; }
-            public Burst(float time, MinMaxCurve count) { this.time = time; this.count = count; }
         }
 
         public struct MainModule
@@ -117,7 +106,6 @@ namespace UnityEngine
         {
             readonly ParticleSystem ps;
             internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.Get("emission.enabled", true); set => ps.Set("emission.enabled", value); }
             public MinMaxCurve rateOverTime { get => ps.Get("emission.rateOverTime", new MinMaxCurve(10f)); set => ps.Set("emission.rateOverTime", value); }
             public void SetBursts(Burst[] bursts) => ps.Set("emission.bursts", bursts);
         }
@@ -198,7 +186,5 @@ namespace UnityEngine
         public float sortingFudge { get; set; }
         public float velocityScale { get; set; }
         public float lengthScale { get; set; } = 2f;
-        public float minParticleSize { get; set; }
-        public float maxParticleSize { get; set; } = 0.5f;
     }
 }

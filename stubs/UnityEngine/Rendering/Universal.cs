@@ -9,10 +9,7 @@ namespace UnityEngine.Rendering
     {
         public bool isGlobal = true;
         public float priority;
-        public float weight = 1f;
-        public float blendDistance;
         public VolumeProfile sharedProfile;
-        public VolumeProfile profile { get => sharedProfile; set => sharedProfile = value; }
     }
 
     public class VolumeProfile : ScriptableObject
@@ -37,12 +34,10 @@ namespace UnityEngine.Rendering
             return false;
         }
 
-        public void Remove<T>() where T : VolumeComponent => components.RemoveAll(c => c is T);
     }
 
     public class VolumeComponent : ScriptableObject
     {
-        public bool active = true;
 
         internal void SetAllOverrides(bool state)
         {
@@ -61,7 +56,6 @@ namespace UnityEngine.Rendering
         protected T m_Value;
         public VolumeParameter(T value = default, bool overrideState = false) { m_Value = value; this.overrideState = overrideState; }
         public virtual T value { get => m_Value; set => m_Value = value; }
-        public void Override(T x) { overrideState = true; value = x; }
     }
 
     public class FloatParameter : VolumeParameter<float> { public FloatParameter(float value, bool overrideState = false) : base(value, overrideState) { } }
@@ -82,7 +76,6 @@ namespace UnityEngine.Rendering
 
     public class ColorParameter : VolumeParameter<Color>
     {
-        public ColorParameter(Color value, bool overrideState = false) : base(value, overrideState) { }
         public ColorParameter(Color value, bool hdr, bool showAlpha, bool showEyeDropper, bool overrideState = false) : base(value, overrideState) { }
     }
 
@@ -110,7 +103,6 @@ namespace UnityEngine.Rendering.Universal
         public FloatParameter postExposure = new FloatParameter(0f);
         public ClampedFloatParameter contrast = new ClampedFloatParameter(0f, -100f, 100f);
         public ColorParameter colorFilter = new ColorParameter(Color.white, true, false, true);
-        public ClampedFloatParameter hueShift = new ClampedFloatParameter(0f, -180f, 180f);
         public ClampedFloatParameter saturation = new ClampedFloatParameter(0f, -100f, 100f);
     }
 
@@ -126,7 +118,6 @@ namespace UnityEngine.Rendering.Universal
         public MinFloatParameter threshold = new MinFloatParameter(0.9f, 0f);
         public MinFloatParameter intensity = new MinFloatParameter(0f, 0f);
         public ClampedFloatParameter scatter = new ClampedFloatParameter(0.7f, 0f, 1f);
-        public ColorParameter tint = new ColorParameter(Color.white, false, false, true);
         public TextureParameter dirtTexture = new TextureParameter(null);
         public MinFloatParameter dirtIntensity = new MinFloatParameter(0f, 0f);
     }
@@ -151,7 +142,6 @@ namespace UnityEngine.Rendering.Universal
     {
         public bool renderPostProcessing { get; set; }
         public AntialiasingMode antialiasing { get; set; } = AntialiasingMode.None;
-        public bool renderShadows { get; set; } = true;
     }
 
     public static class CameraExtensions
