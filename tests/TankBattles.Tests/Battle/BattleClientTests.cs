@@ -80,10 +80,13 @@ public sealed class BattleClientTests : IClassFixture<BattleMeta>
         InputInjection.PressMouse(0);
         run.Run(() => run.World.Popups.Any(p => p.Slot == enemy), "damage popup over the bot", 60);
         InputInjection.ReleaseMouse(0);
+        // under load a second shell may land before the first popup arrives: wait until every hit is shown
+        var popups = run.World.Popups.Where(p => p.Slot == enemy);
+        run.Run(() => state.OnFire || hpBefore - state.Hp <= popups.Sum(p => p.Amount) + popups.Count(), "popups of every hit", 60);
 
-        var popup = run.World.Popups.First(p => p.Slot == enemy);
-        // the server's hull points fell by the amount shown (and by a fire's ticks since, if the shot set it alight)
-        Assert.InRange(hpBefore - state.Hp, popup.Amount - 1f, state.OnFire ? hpBefore : popup.Amount + 1f);
+        var popup = popups.First();
+        // the server's hull points fell by the amounts shown (and by a fire's ticks since, if a shot set it alight)
+        Assert.InRange(hpBefore - state.Hp, popups.Sum(p => p.Amount) - popups.Count(), state.OnFire ? hpBefore : popups.Sum(p => p.Amount) + popups.Count());
         Assert.Contains(run.World.Messages, m => m.Tone == ClientBattleWorld.HudTone.Good && m.Text.Contains($"−{popup.Amount}"));
         Assert.Contains(run.World.ShotLog, e => e.Text.Contains("пробитие"));
     }

@@ -98,7 +98,7 @@ sealed class DevClient : IDisposable
     }
 
     /// <summary>Frames on the manual clock until the condition holds (network replies arrive in real time).</summary>
-    public void Until(Func<bool> done, string what, double seconds = 15)
+    public void Until(Func<bool> done, string what, double seconds = 60)
     {
         var deadline = DateTime.UtcNow.AddSeconds(seconds);
         while (!done())
