@@ -173,12 +173,9 @@ public sealed partial class Meta
         if (a.Vehicles.Any(x => x.VehicleId == tree.VehicleId)) throw new MetaError(409, "already_owned", "Машина уже в ангаре");
         if (a.Vehicles.Count >= a.Slots) throw Refuse("no_free_slot", "Нет свободного слота в ангаре");
         var course = r.Course ?? TrainingCourse.None;
-        var setup = VehicleConfig.Normalize(tree, tree.Stock);
-        var ammo = r.WithAmmo ? ServiceRules.AmmoCost(tree.Item<GunItem>(setup.Gun).Shells, null, setup.Ammo) : (0, 0);
         int seats = tree.CrewPrimary.Length;
-        Pay(a, tree.Price + (long)CrewRules.CourseCredits(course) * seats + ammo.Credits,
-            (long)CrewRules.CourseGold(course) * seats + ammo.Gold);
-        AddVehicle(a, tree, CrewRules.CourseLevel(course), r.WithAmmo);
+        Pay(a, tree.Price + (long)CrewRules.CourseCredits(course) * seats, (long)CrewRules.CourseGold(course) * seats);
+        AddVehicle(a, tree, CrewRules.CourseLevel(course), true);
         return "Куплено: " + Catalog.FindVehicle(tree.VehicleId).Name;
     }
 

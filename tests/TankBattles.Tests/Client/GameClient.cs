@@ -1,6 +1,7 @@
 using System.Reflection;
 using TankBattles.Client;
 using TankBattles.Core;
+using TankBattles.MetaServer;
 using TankBattles.Shared.Protocol;
 using TankBattles.Tests.Meta;
 using UnityEngine.UIElements;
@@ -20,10 +21,12 @@ public sealed class ClientCollection : ICollectionFixture<ClientMeta>
 public sealed class ClientMeta : IAsyncLifetime
 {
     public MetaTestServer Server { get; private set; }
+    public MetaOptions Options { get; private set; }
     public string Url => Server.Url;
 
     public async Task InitializeAsync() => Server = await MetaTestServer.Start(o =>
     {
+        Options = o;
         o.StartFreeXp = 200_000;
         o.BattleServerPath = Path.Combine(AppContext.BaseDirectory, "UnityPlayer.dll");
     });

@@ -1,4 +1,5 @@
 using TankBattles.Client.Audio;
+using TankBattles.Client.UI;
 using TankBattles.Shared.Content;
 using TankBattles.Shared.Economy;
 using TankBattles.Shared.Protocol;
@@ -18,7 +19,9 @@ public sealed class HangarTests : IDisposable
     public HangarTests(ClientMeta meta)
     {
         _c = GameClient.Start(meta.Url);
-        _c.Register();
+        var nick = GameClient.NewNick();
+        meta.Options.Admins.Add(nick); // the admin grant sets an exact balance
+        _c.Register(nick);
     }
 
     public void Dispose() => _c.Dispose();
@@ -186,14 +189,16 @@ public sealed class HangarTests : IDisposable
         _c.Click(Node());
         _c.Act(() => _c.Click("ИССЛЕДОВАТЬ"), a => a.Researched.Contains(Bt2), "vehicle researched");
 
-        long credits = Account.Credits;
+        long price = VehicleTrees.Find(Bt2).Price;
+        _c.App.SetAccount(_c.Await(() => _c.App.Meta.AdminGrant(new { credits = price - Account.Credits })));
         _c.Click(Node());
-        _c.Click(_c.ButtonStarting("КУПИТЬ ЗА"));
+        _c.Click(_c.ButtonStarting("КУПИТЬ ЗА " + UiKit.FormatNumber(price)));
         _c.Act(() => _c.Click("КУПИТЬ"), a => Owned(Bt2) != null, "bought");
-        Assert.True(Account.Credits <= credits - VehicleTrees.Find(Bt2).Price);
+        Assert.Equal(0, Account.Credits);
+        Assert.Equal(Owned(Bt2).Setup.Ammo, Owned(Bt2).AmmoStock);
 
         _c.Click("АНГАР");
-        credits = Account.Credits;
+        long credits = Account.Credits;
         Assert.True(UiInput.PointerDown(Tile(Bt2), default, button: 1));
         _c.Frames(1);
         _c.Act(() => _c.Click("ПРОДАТЬ"), a => Owned(Bt2) == null, "sold");
@@ -281,6 +286,15 @@ public sealed class HangarTests : IDisposable
         _c.Act(() => _c.Click(_c.All<Button>().First(b => b.text.EndsWith("/ 30 ДН."))),
             a => Owned(Ms1).Camos != null && Owned(Ms1).Camos.ContainsKey(season), "camo bought");
         Assert.Equal(credits - Outfit.CamoCredits(tier), Account.Credits);
+        Assert.True(_c.HasText($"до {Owned(Ms1).Camos[season]:dd.MM.yyyy}"));
+
+        long gold = Account.Gold;
+        VisualElement Row() => _c.All<VisualElement>("module-list__row").First();
+        _c.Act(() => _c.Click(Row().Query<Button>().ToList().Single(b => b.text.StartsWith("НАВСЕГДА"))),
+            a => Owned(Ms1).Camos[season] == null, "camo bought for good");
+        Assert.Equal(gold - Outfit.CamoGold(tier), Account.Gold);
+        Assert.Equal("куплен навсегда", Row().Query<Label>().ToList()[1].text);
+        Assert.Equal(new[] { "СНЯТЬ ПРИМЕРКУ" }, Row().Query<Button>().ToList().Select(b => b.text));
     }
 
     [Fact]

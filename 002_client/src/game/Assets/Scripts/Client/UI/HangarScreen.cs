@@ -284,6 +284,7 @@ namespace TankBattles.Client.UI
         // ---- Камуфляжи -------------------------------------------------------------------------------------
         private void ShowCamo(OwnedVehicleDto v)
         {
+            v = OwnedOf(v.VehicleId);
             var info = Catalog.FindVehicle(v.VehicleId);
             OpenModal("Внешний вид", body => HangarCamo(body, v, info), 760, false);
         }
