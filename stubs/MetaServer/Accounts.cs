@@ -73,7 +73,7 @@ public sealed partial class Meta
             BarracksCapacity = Prices.StartBarracks,
         };
         foreach (var id in Catalog.StarterVehicles)
-            AddVehicle(a.Dto, VehicleTrees.Find(id), CrewRules.MaxLevel, true);
+            AddVehicle(a.Dto, VehicleTrees.Find(id), CrewRules.MaxLevel);
         _accounts[a.Dto.Id] = a;
         return Issue(a);
     }
@@ -121,14 +121,14 @@ public sealed partial class Meta
     // ----- Машины и экипаж -----
 
     /// <summary>Новая машина в ангаре: стоковая комплектация, полный экипаж, опыт машины.</summary>
-    private OwnedVehicleDto AddVehicle(AccountDto a, VehicleTree tree, int crewLevel, bool withAmmo)
+    private OwnedVehicleDto AddVehicle(AccountDto a, VehicleTree tree, int crewLevel)
     {
         var setup = VehicleConfig.Normalize(tree, tree.Stock);
         var v = new OwnedVehicleDto
         {
             VehicleId = tree.VehicleId,
             Setup = setup,
-            AmmoStock = withAmmo ? (int[])setup.Ammo.Clone() : new int[setup.Ammo.Length],
+            AmmoStock = (int[])setup.Ammo.Clone(),
             Crew = new long[tree.CrewPrimary.Length],
             FirstWinAvailable = true,
             AutoRepair = true,

@@ -175,7 +175,7 @@ public sealed partial class Meta
         var course = r.Course ?? TrainingCourse.None;
         int seats = tree.CrewPrimary.Length;
         Pay(a, tree.Price + (long)CrewRules.CourseCredits(course) * seats, (long)CrewRules.CourseGold(course) * seats);
-        AddVehicle(a, tree, CrewRules.CourseLevel(course), true);
+        AddVehicle(a, tree, CrewRules.CourseLevel(course));
         return "Куплено: " + Catalog.FindVehicle(tree.VehicleId).Name;
     }
 
