@@ -102,13 +102,27 @@ public sealed class ShellTests
         using var c = GameClient.Start(_meta.Url);
         var me = c.Register();
         c.Click("КОМНАТЫ");
+        c.Type(c.All<TextField>().First(f => f.value.StartsWith("Комната ")), " custom");
+        var dropdowns = c.All<DropdownField>();
+        dropdowns[0].index = 1;
+        dropdowns[1].index = 2;
+        dropdowns[2].index = 3;
+        c.Click(c.All<Toggle>().Single());
+        c.Type(c.All<TextField>().Last(f => f.isPasswordField), "pw");
+
+        // Another room appears: the list is rebuilt, and the form keeps what was typed.
+        using var other = new OtherPlayer(c, _meta.Url);
+        var otherRoom = "Комната " + GameClient.NewNick();
+        other.Player.Meta.SendLobby("createRoom", new CreateRoomRequest { Name = otherRoom, MapId = Catalog.Maps[0].Id, TeamSize = 1 });
+        c.Until(() => c.HasText(otherRoom), "room list update");
+        other.Player.Meta.SendLobby("leaveRoom", null);
         c.Click("СОЗДАТЬ");
         c.Until(() => c.App.Room != null, "own room");
-        var roomId = c.App.Room.Id;
-        Assert.Equal(me.Id, c.App.Room.OwnerId);
+        var room = c.App.Room;
+        Assert.Equal(me.Id, room.OwnerId);
+        Assert.Equal(("Комната " + me.Nickname + " custom", Catalog.Maps[1].Id, BattleModes.Assault, 4, true, true), (room.Name, room.MapId, room.Mode, room.TeamSize, room.Bots, room.HasPassword));
 
-        using var other = new OtherPlayer(c, _meta.Url);
-        other.Player.Meta.SendLobby("joinRoom", new JoinRoomRequest { RoomId = roomId });
+        other.Player.Meta.SendLobby("joinRoom", new JoinRoomRequest { RoomId = room.Id, Password = "pw" });
         c.Until(() => c.App.Room.Members.Count == 2, "second member");
         Assert.True(c.HasTextStarting("КОМНАТЫ ·2"));
 
@@ -146,6 +160,11 @@ public sealed class ShellTests
 
         password = c.All<TextField>().First(f => f.isPasswordField);
         password.value = "tiger";
+        // A room appearing meanwhile keeps the typed password.
+        var otherRoom = "Комната " + GameClient.NewNick();
+        using var other = new OtherPlayer(c, _meta.Url);
+        other.Player.Meta.SendLobby("createRoom", new CreateRoomRequest { Name = otherRoom, MapId = Catalog.Maps[0].Id, TeamSize = 1 });
+        c.Until(() => c.HasText(otherRoom), "room list update");
         c.Click("ВОЙТИ В КОМНАТУ");
         c.Until(() => c.App.Room?.Name == name, "joined");
         Assert.Equal(owner.Account.Id, c.App.Room.OwnerId);

@@ -23,6 +23,7 @@ namespace TankBattles.Client.UI
         DropdownField _roomTeamSize;
         Toggle _roomBots;
         TextField _roomPassword;
+        TextField _joinPassword;
 
         public LobbyScreen(GameApp app) => _app = app;
 
@@ -148,6 +149,7 @@ namespace TankBattles.Client.UI
                 string id = r.Id;
                 row.RegisterCallback<ClickEvent>(e =>
                 {
+                    if (id != _selectedRoomId) _joinPassword = null;
                     _selectedRoomId = id;
                     if (e.clickCount >= 2) { Join(id); return; }
                     Refresh();
@@ -156,7 +158,7 @@ namespace TankBattles.Client.UI
             }
             var joinRow = UiKit.Row();
             joinRow.style.marginTop = 10;
-            var passwordField = new TextField { isPasswordField = true, maxLength = 64 };
+            var passwordField = _joinPassword = new TextField { isPasswordField = true, maxLength = 64, value = _joinPassword?.value ?? "" };
             passwordField.style.width = 180;
             var selected = rooms.FirstOrDefault(r => r.Id == _selectedRoomId);
             joinRow.Add(UiKit.Label("Пароль комнаты:", "text-2"));
@@ -184,21 +186,21 @@ namespace TankBattles.Client.UI
         {
             var panel = UiKit.Window("Новая комната", out var body);
             panel.style.width = 360;
-            _roomName = UiKit.Field(body, "Название", "Комната " + _app.Account?.Nickname, maxLength: 40);
+            _roomName = UiKit.Field(body, "Название", _roomName?.value ?? "Комната " + _app.Account?.Nickname, maxLength: 40);
             body.Add(UiKit.Label("Карта", "field-label"));
             var mapIds = UiKit.MapIds();
-            _roomMap = new DropdownField(mapIds.Select(UiKit.MapName).ToList(), 0);
+            _roomMap = new DropdownField(mapIds.Select(UiKit.MapName).ToList(), _roomMap?.index ?? 0);
             body.Add(_roomMap);
             body.Add(UiKit.Label("Режим", "field-label"));
-            _roomMode = new DropdownField(BattleModes.All.Select(BattleModes.Name).ToList(), 0);
+            _roomMode = new DropdownField(BattleModes.All.Select(BattleModes.Name).ToList(), _roomMode?.index ?? 0);
             body.Add(_roomMode);
             body.Add(UiKit.Label("Игроков в команде", "field-label"));
             var sizes = Enumerable.Range(1, 15).Select(i => i.ToString()).ToList();
-            _roomTeamSize = new DropdownField(sizes, 14);
+            _roomTeamSize = new DropdownField(sizes, _roomTeamSize?.index ?? 14);
             body.Add(_roomTeamSize);
-            _roomBots = new Toggle("Добить команды ботами") { value = false };
+            _roomBots = new Toggle("Добить команды ботами") { value = _roomBots?.value ?? false };
             body.Add(_roomBots);
-            _roomPassword = UiKit.Field(body, "Пароль (необязательно)", "", password: true, maxLength: 64);
+            _roomPassword = UiKit.Field(body, "Пароль (необязательно)", _roomPassword?.value ?? "", password: true, maxLength: 64);
             body.Add(UiKit.Spacer());
             var create = UiKit.Button("СОЗДАТЬ", () => _app.Meta.SendLobby("createRoom", new CreateRoomRequest
             {
