@@ -1,6 +1,7 @@
 using System.Reflection;
 using TankBattles.Client;
 using TankBattles.Core;
+using TankBattles.Shared.Battle;
 using TankBattles.Tests.Client;
 using UnityEngine.UIElements;
 using UnityStandIn;
@@ -22,12 +23,14 @@ public sealed class DevAutomationTests
     public void LoginRoomAndStartBattle_ReachTheBattle()
     {
         using var dev = DevClient.Start("-devLogin", GameClient.NewNick() + ":secret1", "-devServer", _meta.Url,
-            "-devCreateRoom", "-devBots", "1", "-devMap", "polygon", "-devStartBattle");
+            "-devCreateRoom", "-devBots", "1", "-devVehicle", "germany:ltraktor", "-devStartBattle");
         dev.Until(() => dev.App.InBattle, "battle screen", 90);
-        bool welcomed = false;
-        dev.App.Battle.Welcome += _ => welcomed = true;
-        dev.Until(() => welcomed, "welcome from the battle server", 30);
-        Assert.Equal("polygon", dev.App.Room.MapId);
+        ServerWelcomeMsg? welcome = null;
+        dev.App.Battle.Welcome += m => welcome = m;
+        dev.Until(() => welcome != null, "welcome from the battle server", 30);
+        Assert.Equal("himmelsdorf", welcome.Value.MapId);
+        var me = welcome.Value.Players.Single(p => p.AccountId == welcome.Value.YourAccountId);
+        Assert.Equal("germany:ltraktor", me.VehicleId);
     }
 
     [Fact]

@@ -114,7 +114,7 @@ namespace TankBattles.Client.Battle
         private uint _shellChangeSeq;
         private float _accumulator;
         private InputFlags _oneShotFlags;
-        private float _ownSince = -1f;
+        private float _playingSince = -1f;
         private int _waypoint;
 
         // Снимки.
@@ -422,7 +422,6 @@ namespace TankBattles.Client.Battle
             {
                 _hasOwn = true;
                 _predicted = server;
-                _ownSince = Time.unscaledTime;
                 own.Vehicle.State = server;
                 own.Vehicle.SyncCollider();
                 own.Visual.SetVisible(true);
@@ -701,7 +700,9 @@ namespace TankBattles.Client.Battle
                 flags |= InputFlags.Fire;
             bool route = DevDriveTo != null && _waypoint < DevDriveTo.Count;
             if (!DevDrive && !route) return;
-            if (DevDriveSeconds > 0f && Time.unscaledTime - _ownSince > DevDriveSeconds) return;
+            // Время езды считается с начала боя: на отсчёте танк стоит.
+            if (_phase != BattlePhase.Playing || _playingSince < 0f) _playingSince = Time.unscaledTime;
+            if (DevDriveSeconds > 0f && Time.unscaledTime - _playingSince > DevDriveSeconds) return;
             throttle = 1;
             if (DevDriveStraight && !route) { steer = 0; return; }
             Vector3 goal;

@@ -23,7 +23,9 @@ namespace TankBattles.Client
                 }
                 catch (MetaException ex) when (ex.Code == "invalid_credentials")
                 {
-                    resp = await Meta.Register(nick, password);
+                    // Имя занято — значит, неверен пароль: сообщается ошибка входа.
+                    try { resp = await Meta.Register(nick, password); }
+                    catch (MetaException taken) when (taken.Code == "nickname_taken") { throw ex; }
                 }
                 await EnterLobby(resp.Account);
             }

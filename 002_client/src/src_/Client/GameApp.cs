@@ -248,14 +248,15 @@ namespace TankBattles.Client
 
         private void SetRoom(RoomDto room)
         {
-            if (room?.Id != Room?.Id)
+            bool entered = room?.Id != Room?.Id;
+            if (entered)
             {
                 _chat.Clear();
                 _hangar?.Rooms.ClearChat();
             }
             Room = room;
             var me = room?.Members.FirstOrDefault(m => m.AccountId == Account?.Id);
-            if (me != null && SelectedVehicleId != null && me.VehicleId != SelectedVehicleId)
+            if (entered && me != null && SelectedVehicleId != null && me.VehicleId != SelectedVehicleId)
                 Meta.SendLobby("setVehicle", new SetVehicleRequest { VehicleId = SelectedVehicleId });
             if (_hangar == null) return;
             // Пересборка вкладки комнат стёрла бы набранный текст чата.
