@@ -102,6 +102,13 @@ public class ArmorTests
         Assert.Equal(0f, ShotPath.PenetrationChance(m, Origin, at + Vector3.UnitZ * 30f, dir, first, 0f, Ap(76, 10), new TraceResult()));
         Assert.Equal(1f, ShotPath.PenetrationChance(m, Origin, at + Vector3.UnitZ * 30f, dir, first, 0f, Ap(76, 1000), new TraceResult()));
 
+        // inside a patch the patch's own plate and thickness count
+        var (visorBody, visor) = m.Bodies.SelectMany(b => b.Faces.Where(f => f.Patches != null).Select(f => (b, f.Patches[0]))).First();
+        var visorCentre = visor.Polygon.Aggregate(Vector3.Zero, (a, p) => a + p) / visor.Polygon.Length;
+        var atVisor = Shoot(m, Origin.FrameToHull(m.Layout, visorBody.Frame, visorCentre), dir, shell, 1000f).Contacts[0];
+        Assert.True(atVisor.InZone);
+        Assert.Equal((visor.Name, visor.Thickness), (atVisor.PlateName, atVisor.Thickness));
+
         var miss = Shoot(m, at + new Vector3(0, 10, 0), dir, shell);
         Assert.Equal(ShotOutcome.Miss, miss.Outcome);
 
