@@ -209,6 +209,11 @@ public class BattleRulesTests
         enemy.Position = new Vector3(0, 0, 40);                          // within 50 m: seen without sight
         t.Update(7f, units, (_, _) => los);
         Assert.True(t.Spotted(0, 1));
+        eye.Alive = false;                                               // a dead observer's sight lingers, then ends
+        t.Update(8f, units, (_, _) => los);
+        Assert.True(t.Spotted(0, 1));
+        t.Update(13.1f, units, (_, _) => los);
+        Assert.False(t.Spotted(0, 1));
     }
 
     // Job 15

@@ -133,7 +133,12 @@ namespace TankBattles.Shared.Combat
                 if (o.Team == t.Team) continue;
                 int oi = o.Slot, ti = t.Slot;
                 // 死亡观察者停止新增/重排（已可见目标照常保留）。
-                if ((!o.Alive && !o.Observing) || !t.Alive) { _condition[oi, ti] = false; continue; }
+                if ((!o.Alive && !o.Observing) || !t.Alive)
+                {
+                    if (_condition[oi, ti] && t.Alive) _visibleUntil[oi, ti] = now + Linger();
+                    _condition[oi, ti] = false;
+                    continue;
+                }
                 if (now < _nextCheck[oi, ti]) continue;
                 float d = Vector3.Distance(o.Position, t.Position);
                 float interval = DetectionRules.CheckInterval(d);
@@ -154,8 +159,7 @@ namespace TankBattles.Shared.Combat
                 if (visNow) _visibleUntil[oi, ti] = float.PositiveInfinity;
                 else if (_condition[oi, ti])
                 {
-                    _visibleUntil[oi, ti] = now + DetectionRules.LingerMin +
-                                            (DetectionRules.LingerMax - DetectionRules.LingerMin) * _rng.Next01();
+                    _visibleUntil[oi, ti] = now + Linger();
                     if (o.DesignatedTarget && o.AimDirection.LengthSquared() > 0.5f &&
                         Vector3.Dot(Vector3.Normalize(t.Position - o.Position),
                             Vector3.Normalize(o.AimDirection)) >= (float)Math.Cos(10.0 * Math.PI / 180.0))
@@ -165,6 +169,8 @@ namespace TankBattles.Shared.Combat
                 _condition[oi, ti] = visNow;
             }
         }
+
+        float Linger() => DetectionRules.LingerMin + (DetectionRules.LingerMax - DetectionRules.LingerMin) * _rng.Next01();
 
         static float Phase(int obs, int target) =>
             ((obs * 7 + target * 13) % 16 + 1) / 16f;
