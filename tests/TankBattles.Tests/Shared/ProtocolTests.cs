@@ -240,7 +240,8 @@ public class ProtocolTests
         Assert.Equal(2, a2.Depot["ussr:gun:76_mm_zis_5"]);
         Assert.Contains("\"credits\":1000000", aj);
 
-        Assert.True(AccountRules.IsValidNickname("Tank_01") && !AccountRules.IsValidNickname("ab") && !AccountRules.IsValidNickname("танк"));
+        Assert.True(AccountRules.IsValidNickname("Tank_01") && !AccountRules.IsValidNickname("ab") && !AccountRules.IsValidNickname("танк")
+            && !AccountRules.IsValidNickname("Tank_01\n"));
         Assert.True(AccountRules.IsValidPassword("secret") && !AccountRules.IsValidPassword("12345"));
         Assert.Equal(600, BattleModes.DurationSec(BattleModes.Assault));
         Assert.False(BattleModes.IsKnown("deathmatch"));

@@ -19,7 +19,7 @@ public static class AccountRules
     public const int MaxTeamSize = 15;
 
     private static readonly System.Text.RegularExpressions.Regex NicknameRegex =
-        new("^[A-Za-z0-9_]+$");
+        new(@"^[A-Za-z0-9_]+\z");
 
     public static bool IsValidNickname(string nickname)
         => nickname is not null
