@@ -186,7 +186,7 @@ public class ContentTests
         Assert.Equal(1.5f, With("cyclone").Modules.Engine / d0.Modules.Engine, 3);
         var susp = With("suspension");
         Assert.Equal(1.3f, susp.Modules.Track / d0.Modules.Track, 3);
-        Assert.Equal(0.8f, susp.ChassisMoveFactor / d0.ChassisMoveFactor, 3);
+        Assert.Equal(d0.ChassisMoveFactor, susp.ChassisMoveFactor);
         Assert.Equal(0.9f, With("rammerMedium").Gun.ReloadS / d0.Gun.ReloadS, 3);
         Assert.Equal(1f / 1.1f, With("gld").Gun.AimTimeS / d0.Gun.AimTimeS, 3);
         var optics = With("optics");
@@ -210,6 +210,11 @@ public class ContentTests
         Assert.Equal(1.1f, fuel.TurretTraverseDegS / p0.TurretTraverseDegS, 3);
         var grousers = VehicleConfig.Build(pz4.VehicleId, Kit.With(pz4, new[] { "grousers" }), null);
         Assert.Equal(0.909f, grousers.TerrainResistance[2] / p0.TerrainResistance[2], 3);
+        var is3 = VehicleTrees.Find("ussr:is3");                 // heavy, tier 8
+        var i0 = VehicleConfig.Build(is3.VehicleId, is3.Stock, null);
+        var stab = VehicleConfig.Build(is3.VehicleId, Kit.With(is3, new[] { "stabMk2" }), null);
+        Assert.Equal(0.8f, stab.ChassisMoveFactor / i0.ChassisMoveFactor, 3);
+        Assert.Equal(0.8f, stab.Gun.TurretRotationFactor / i0.Gun.TurretRotationFactor, 3);
     }
 
     [Fact]

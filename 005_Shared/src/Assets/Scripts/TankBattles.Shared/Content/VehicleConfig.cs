@@ -118,7 +118,7 @@ namespace TankBattles.Shared.Content
                 d.TerrainResistance[1] = d.TerrainResistance[1] * (1f - 0.025f * crew.S("offRoad")) * (eq.Contains(EquipmentKind.Grousers) ? 0.952f : 1f);
                 d.TerrainResistance[2] = d.TerrainResistance[2] * (1f - 0.1f * crew.S("offRoad")) * (eq.Contains(EquipmentKind.Grousers) ? 0.909f : 1f);
             }
-            float tune = eq.Contains(EquipmentKind.EnhancedSuspension) || eq.Contains(EquipmentKind.ImprovedSuspension) ? 0.8f : 1f;
+            float tune = eq.Contains(EquipmentKind.StabilizerMk1) || eq.Contains(EquipmentKind.StabilizerMk2) ? 0.8f : 1f;
             d.ChassisMoveFactor = d.ChassisMoveFactor * tune * (1f - 0.04f * crew.S("smoothRide"));
             d.ChassisRotationFactor = d.ChassisRotationFactor * tune;
 
