@@ -580,7 +580,7 @@ namespace TankBattles.Simulation
                 float impulse = Mathf.Min(k * Mathf.Min(compression, HullSlop) - b * rel, maxNormal);
                 if (compression > HullSlop)
                 {
-                    nearCorrection += rawNormal * ((compression - HullSlop) * Mathf.Max(0f, Vector3.Dot(rawNormal, dir)));
+                    nearCorrection += rawNormal * ((compression - HullSlop) * Mathf.Max(0f, -Vector3.Dot(rawNormal, dir)));
                     nearCount++;
                 }
 

@@ -88,6 +88,20 @@ public sealed class VehicleSimTests
     }
 
     [Fact]
+    public void Vehicle_SunkIntoTheGround_IsLiftedOutByItsHullProbes()
+    {
+        _worlds.Map("polygon");
+        var v = _worlds.Vehicle(0, Tank, new Vector3(0f, SimWorlds.GroundY(0f, -100f) - 0.5f, -100f), 0f);
+        try
+        {
+            float y = v.State.Position.y;
+            SimWorlds.Run(v, 0.02f);
+            Assert.True(v.State.Position.y - y - v.State.Velocity.y * 0.02f > 0.02f);   // moved beyond its velocity
+        }
+        finally { SimWorlds.Remove(v); }
+    }
+
+    [Fact]
     public void Vehicles_ThatMeet_ArePushedApart()
     {
         _worlds.Map("polygon");

@@ -366,7 +366,7 @@ namespace TankBattles.Simulation.Maps
                         float a = Mathf.PI * i / 8;
                         var p = new Vector3((w + e) * 0.5f - Mathf.Cos(a) * span * 0.5f, deck + Mathf.Sin(a) * 14, z);
                         mb.Box(15, p, new Vector3(span / 8, 0.6f, 0.6f),
-                            Quaternion.Euler(0, 0, -Mathf.Rad2Deg * Mathf.Atan2(Mathf.Cos(a) * 14, Mathf.Sin(a) * span * 0.5f)), 2f);
+                            Quaternion.Euler(0, 0, Mathf.Rad2Deg * Mathf.Atan2(Mathf.Cos(a) * 14, Mathf.Sin(a) * span * 0.5f)), 2f);
                     }
             }
 
