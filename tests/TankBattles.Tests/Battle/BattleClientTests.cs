@@ -136,6 +136,8 @@ public sealed class BattleClientTests : IClassFixture<BattleMeta>
         using var run = new BattleRun(_meta);
         run.UntilPlaying();
         var c = run.Client;
+        double played = Time.realtimeSinceStartup + 8;
+        run.Run(() => Time.realtimeSinceStartup > played, "8 s of the battle");
 
         InputInjection.Tap(Key.Escape);
         run.Run(() => c.Button("ПОКИНУТЬ БОЙ") != null, "menu");
@@ -150,6 +152,12 @@ public sealed class BattleClientTests : IClassFixture<BattleMeta>
         c.Click("ВЕРНУТЬСЯ В БОЙ");
         run.Run(() => c.App.InBattle && run.World is { Ready: true }, "back in the battle");
         Assert.Equal(run.Battle.Roster.Players.First(p => p.AccountId == run.Me.Id).Nickname, run.World.Name(run.OwnSlot));
+        // the rejoined tank drives: its commands go on from what the server has processed
+        var server = run.Battle.Slot(run.OwnSlot).Vehicle;
+        var start = server.State.Position;
+        InputInjection.Press(Key.W);
+        run.Run(() => Vector3.Distance(server.State.Position, start) > 3f, "driven after the rejoin", 4);
+        InputInjection.Release(Key.W);
     }
 
     [Fact]

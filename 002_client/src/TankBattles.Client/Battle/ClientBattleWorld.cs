@@ -421,6 +421,7 @@ namespace TankBattles.Client.Battle
             if (!_hasOwn)
             {
                 _hasOwn = true;
+                _seq = ack;   // при возвращении в бой сервер уже обработал команды до этого номера
                 _predicted = server;
                 own.Vehicle.State = server;
                 own.Vehicle.SyncCollider();
