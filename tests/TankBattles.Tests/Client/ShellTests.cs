@@ -133,6 +133,10 @@ public sealed class ShellTests
         Assert.Equal(me.Nickname, line.Nickname);
         other.Player.Meta.SendLobby("chat", new ChatRequest { Text = "к бою" });
         c.Until(() => c.All<Label>("chat__line").Any(l => l.text.EndsWith("к бою")), "chat line");
+        // an account update rebuilds the tab: a draft in the chat field stays
+        c.Type(c.All<TextField>().Last(), "черновик");
+        c.App.SetAccount(c.App.Account);
+        Assert.Equal("черновик", c.All<TextField>().Last().value);
 
         c.Click("ПОКИНУТЬ КОМНАТУ");
         c.Until(() => c.App.Room == null, "room left");

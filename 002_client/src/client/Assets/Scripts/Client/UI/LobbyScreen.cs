@@ -57,7 +57,7 @@ namespace TankBattles.Client.UI
 
             var input = UiKit.Row();
             input.style.marginTop = 6;
-            _chatInput = new TextField { maxLength = 200 };
+            _chatInput = new TextField { maxLength = 200, value = _chatInput?.value ?? "" };
             _chatInput.style.flexGrow = 1;
             _chatInput.RegisterCallback<KeyDownEvent>(e =>
             {
