@@ -198,11 +198,13 @@ public sealed class HangarTests : IDisposable
         Assert.Equal(Owned(Bt2).Setup.Ammo, Owned(Bt2).AmmoStock);
 
         _c.Click("АНГАР");
+        Select("germany:ltraktor");
         long credits = Account.Credits;
         Assert.True(UiInput.PointerDown(Tile(Bt2), default, button: 1));
         _c.Frames(1);
         _c.Act(() => _c.Click("ПРОДАТЬ"), a => Owned(Bt2) == null, "sold");
         Assert.True(Account.Credits >= credits + Prices.Sell(VehicleTrees.Find(Bt2).Price));
+        Assert.Equal("germany:ltraktor", _c.App.SelectedVehicleId);   // selling another vehicle keeps the selection
     }
 
     [Fact]
@@ -283,7 +285,7 @@ public sealed class HangarTests : IDisposable
 
         long credits = Account.Credits;
         var tier = Catalog.FindVehicle(Ms1).Tier;
-        _c.Act(() => _c.Click(_c.All<Button>().First(b => b.text.EndsWith("/ 30 ДН."))),
+        _c.Act(() => _c.Click(_c.All<Button>().First(b => b.text == $"{Outfit.CamoCredits(tier) / 1000f:0.#} ТЫС. КР. / 30 ДН.")),
             a => Owned(Ms1).Camos != null && Owned(Ms1).Camos.ContainsKey(season), "camo bought");
         Assert.Equal(credits - Outfit.CamoCredits(tier), Account.Credits);
         Assert.True(_c.HasText($"до {Owned(Ms1).Camos[season]:dd.MM.yyyy}"));

@@ -94,7 +94,7 @@ namespace TankBattles.Client.UI
                 row.Add(preview);
                 if (until != null)
                 {
-                    row.Add(UiKit.Button($"{Outfit.CamoCredits(info.Tier) / 1000} ТЫС. КР. / {30} ДН.",
+                    row.Add(UiKit.Button($"{Outfit.CamoCredits(info.Tier) / 1000f:0.#} ТЫС. КР. / {30} ДН.",
                         () => Act(new HangarRequest { Action = "buyCamo", VehicleId = v.VehicleId, Season = season, Course = TrainingCourse.Standard }, () => ShowCamo(v)), "btn--small"));
                     row.Add(UiKit.Button($"НАВСЕГДА · {Outfit.CamoGold(info.Tier)} ЗОЛ.",
                         () => Act(new HangarRequest { Action = "buyCamo", VehicleId = v.VehicleId, Season = season, Course = TrainingCourse.Intensive }, () => ShowCamo(v)), "btn--small"));

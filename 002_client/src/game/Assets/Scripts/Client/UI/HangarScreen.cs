@@ -161,7 +161,6 @@ namespace TankBattles.Client.UI
                     Act(new HangarRequest { Action = "sellVehicle", VehicleId = v.VehicleId }, () =>
                     {
                         CloseModal();
-                        _app.SelectVehicle(_app.Account.Vehicles.FirstOrDefault()?.VehicleId);
                         Refresh();
                     });
                 }, "Отмена");
