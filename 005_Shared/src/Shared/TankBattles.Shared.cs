@@ -35,9 +35,9 @@ namespace TankBattles.Shared.Content
 
         // --- the trees -----------------------------------------------------------------
 
-        static VehicleTree[] Build() => new[] { VehicleTree0(), VehicleTree1(), VehicleTree2(), VehicleTree3(), VehicleTree4(), VehicleTree5(), VehicleTree6(), VehicleTree7(), VehicleTree8(), VehicleTree9(), VehicleTree10(), VehicleTree11(), VehicleTree12(), VehicleTree13(), VehicleTree14(), VehicleTree15(), VehicleTree16(), VehicleTree17(), VehicleTree18(), VehicleTree19(), VehicleTree20() };
+        static VehicleTree[] Build() => new[] { MS1(), BT2(), BT7(), T28(), KV(), KV3(), IS(), IS3(), IS4(), IS7(), LTraktor(), Pz2(), Pz3A(), Pz3(), Pz3_4(), Pz4(), VK3601H(), Tiger(), Tiger2(), E75(), E100() };
 
-        static VehicleTree VehicleTree0()
+        static VehicleTree MS1()
         {
             var v = new VehicleTree { VehicleId = "ussr:ms1", Price = 0, HullWeightKg = 2949, RepairPerHp = 0.0f, BattleTierMin = 1, BattleTierMax = 2 };
             v.Turrets = new TurretItem[]

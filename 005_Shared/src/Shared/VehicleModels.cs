@@ -9,7 +9,7 @@ namespace TankBattles.Shared.Content
     public static partial class VehicleModels
     {
         /// <summary>Лобовой блок башни: скругленный лоб, крыша, борта, корма и днище.</summary>
-        private static ArmorBodyDef TigerB73()
+        private static ArmorBodyDef TigerH2TurretFront()
         {
             return new ArmorBodyDef
             {
@@ -74,7 +74,7 @@ namespace TankBattles.Shared.Content
         }
 
         /// <summary>Командирская башенка: шестнадцатигранная стенка, дно и крыша.</summary>
-        private static ArmorBodyDef TigerB74()
+        private static ArmorBodyDef TigerH2Cupola()
         {
             return new ArmorBodyDef
             {
@@ -142,7 +142,7 @@ namespace TankBattles.Shared.Content
         }
 
         /// <summary>Маска орудия: экранная броня, связанная с орудием.</summary>
-        private static ArmorBodyDef TigerB75()
+        private static ArmorBodyDef TigerH2Mantlet()
         {
             return new ArmorBodyDef
             {
@@ -217,7 +217,7 @@ namespace TankBattles.Shared.Content
         }
 
         /// <summary>Коробка башни: лоб, борта, корма, крыша, днище и два люка.</summary>
-        private static ArmorBodyDef TigerB76()
+        private static ArmorBodyDef TigerPTurret()
         {
             return new ArmorBodyDef
             {
@@ -352,7 +352,7 @@ namespace TankBattles.Shared.Content
         }
 
         /// <summary>Передний блок башни: лобовая плита, борта, крыша, корма и днище.</summary>
-        private static ArmorBodyDef TigerB77()
+        private static ArmorBodyDef TigerPTurretFront()
         {
             return new ArmorBodyDef
             {

@@ -11,9 +11,9 @@ public class VehicleBodiesTests
     // The builders that VehicleModels.Bodies.cs supplies (D7).
     static readonly string[] Builders =
     {
-        "KvB4", "KvB5", "KvB6", "KvB7", "KvB8", "KvB9", "KvB10", "KvB11", "KvB12", "IsB55", "IsB59", "IsB60",
-        "Is3B121", "Is3B122", "Is3B123", "Is3B124", "Is3B130", "Is3B131", "Is3B132", "Is3B133", "Is3B134",
-        "Is4B135", "Is4B136", "Is4B137", "Is4B138",
+        "KvKV1Turret", "KvKV1TurretRing", "KvKV1Mantlet", "KvKV1CupolaZone", "KvKV2Turret", "KvKV2TurretRing", "KvKV2Mantlet", "KvKV2CupolaZone", "KvZiS5Barrel", "IsIS85TurretRing", "IsIS122TurretRing", "IsIS122Turret",
+        "Is3KIR1Turret", "Is3KIR1TurretRoof", "Is3KIR1Mantlet", "Is3KIR1TurretRing", "Is3IS3TurretRing", "Is3D10TBarrel", "Is3D25Barrel", "Is3D25TBarrel", "Is3BL9Barrel",
+        "Is4HullLower", "Is4HullUpper", "Is4EngineDeck", "Is4SideSkirtLeft",
     };
 
     [Fact]

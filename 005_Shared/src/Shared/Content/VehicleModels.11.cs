@@ -4,7 +4,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels
 {
-    private static ArmorBodyDef Is7B156()
+    private static ArmorBodyDef Is7IS7TurretRing()
     {
         var ring = new ArmorBodyDef
         {
@@ -93,9 +93,9 @@ public static partial class VehicleModels
         return ring;
     }
 
-    private static ArmorBodyDef Is7B157()
+    private static ArmorBodyDef Is7IS7Mantlet()
     {
-        var ewl = new ArmorBodyDef
+        var mantlet = new ArmorBodyDef
         {
             Name = "Mantlet", Kind = ArmorKind.Spaced, Frame = ArmorFrame.Gun, Linked = ModuleKind.Gun,
             Points = new[]
@@ -210,10 +210,10 @@ public static partial class VehicleModels
                 new ArmorPlateDef(name: "Маска орудия", mm: 240f, normal: new System.Numerics.Vector3(0.000000f, -0.029837f, -0.999555f), planeOffset: -0.127409f),
             },
         };
-        return ewl;
+        return mantlet;
     }
 
-    private static ArmorBodyDef Is7B158()
+    private static ArmorBodyDef Is7IS7CupolaZone()
     {
         var cupola = new ArmorBodyDef
         {

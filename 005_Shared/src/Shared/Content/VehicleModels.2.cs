@@ -6,7 +6,7 @@ namespace TankBattles.Shared.Content;
 public static partial class VehicleModels
 {
     // ----- Gun module bodies -----
-    private static ArmorBodyDef KvB13()
+    private static ArmorBodyDef KvS54Barrel()
     {
         return new ArmorBodyDef
         {
@@ -47,7 +47,7 @@ new ArmorPlateDef("Ствол", 20f, new(0.9238796f, -0.3826834f, 0f), 0.0171569
         };
     }
 
-    private static ArmorBodyDef KvB14()
+    private static ArmorBodyDef KvU11Barrel()
     {
         return new ArmorBodyDef
         {
@@ -88,7 +88,7 @@ new ArmorPlateDef("Ствол", 20f, new(0.9238796f, -0.3826834f, 0f), 0.0693581
         };
     }
 
-    private static ArmorBodyDef KvB15()
+    private static ArmorBodyDef KvU11K2Barrel()
     {
         return new ArmorBodyDef
         {
@@ -129,7 +129,7 @@ new ArmorPlateDef("Ствол", 20f, new(0.9238796f, -0.3826834f, 0f), 0.1026946
         };
     }
 
-    private static ArmorBodyDef KvB16()
+    private static ArmorBodyDef KvM10Barrel()
     {
         return new ArmorBodyDef
         {
@@ -170,7 +170,7 @@ new ArmorPlateDef("Ствол", 30f, new(0.9238796f, -0.3826834f, 0f), 0.1269196
         };
     }
 
-    private static ArmorBodyDef KvB17()
+    private static ArmorBodyDef KvZiS6Barrel()
     {
         return new ArmorBodyDef
         {
@@ -211,7 +211,7 @@ new ArmorPlateDef("Ствол", 25f, new(0.9238796f, -0.3826834f, 0f), 0.0957076
         };
     }
 
-    private static ArmorBodyDef KvB18()
+    private static ArmorBodyDef KvZiS5K2Barrel()
     {
         return new ArmorBodyDef
         {
@@ -252,7 +252,7 @@ new ArmorPlateDef("Ствол", 20f, new(0.9238796f, -0.3826834f, 0f), 0.0651f),
         };
     }
 
-    private static ArmorBodyDef KvB19()
+    private static ArmorBodyDef KvS54K2Barrel()
     {
         return new ArmorBodyDef
         {
@@ -294,7 +294,7 @@ new ArmorPlateDef("Ствол", 20f, new(0.9238796f, -0.3826834f, 0f), 0.0703499
     }
 
     // ----- Panzer IV hull bodies -----
-    private static ArmorBodyDef Pz4B20()
+    private static ArmorBodyDef Pz4HullLower()
     {
         return new ArmorBodyDef
         {
@@ -332,7 +332,7 @@ new ArmorPlateDef("Нижняя корма", 20f, new(0f, -0.9620134f, -0.273004
         };
     }
 
-    private static ArmorBodyDef Pz4B21()
+    private static ArmorBodyDef Pz4HullUpper()
     {
         return new ArmorBodyDef
         {
@@ -407,7 +407,7 @@ new ArmorPlateDef("Корма", 20f, new(0f, -0.1549834f, -0.9879174f), 2.205372
         };
     }
 
-    private static ArmorBodyDef Pz4B22()
+    private static ArmorBodyDef Pz4TrackLeft()
     {
         return new ArmorBodyDef
         {

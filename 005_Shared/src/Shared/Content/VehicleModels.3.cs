@@ -8,7 +8,7 @@ namespace TankBattles.Shared.Content;
 /// </summary>
 public static partial class VehicleModels
 {
-    private static ArmorBodyDef IsB56()
+    private static ArmorBodyDef IsIS85Turret()
     {
         var turret = new ArmorBodyDef();
         turret.Name = "Turret";

@@ -9,7 +9,7 @@ namespace TankBattles.Shared.Content
     /// </summary>
     public static partial class VehicleModels
     {
-        private static ArmorBodyDef IsB66()
+        private static ArmorBodyDef IsD25Barrel()
         {
             var b = new ArmorBodyDef();
             b.Name = "Barrel";
@@ -49,7 +49,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef IsB67()
+        private static ArmorBodyDef IsD25TBarrel()
         {
             var b = new ArmorBodyDef();
             b.Name = "Barrel";
@@ -89,7 +89,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef TigerB68()
+        private static ArmorBodyDef TigerD25THullLower()
         {
             var b = new ArmorBodyDef();
             b.Name = "Hull lower";
@@ -126,7 +126,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef TigerB69()
+        private static ArmorBodyDef TigerD25THullUpper()
         {
             var b = new ArmorBodyDef();
             b.Name = "Hull upper";
@@ -182,7 +182,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef TigerB70()
+        private static ArmorBodyDef TigerD25TTrackLeft()
         {
             var b = new ArmorBodyDef();
             b.Name = "Track left";
@@ -210,7 +210,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef TigerB71()
+        private static ArmorBodyDef TigerD25TTrackRight()
         {
             var b = new ArmorBodyDef();
             b.Name = "Track right";
@@ -238,7 +238,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef TigerB72()
+        private static ArmorBodyDef TigerH2Turret()
         {
             var b = new ArmorBodyDef();
             b.Name = "Turret";

@@ -8,7 +8,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels
 {
-    private static ArmorBodyDef TigerB87()
+    private static ArmorBodyDef TigerKwK36PBarrel()
     {
         var b = new ArmorBodyDef();
         b.Name = "Barrel";
@@ -24,7 +24,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef TigerB88()
+    private static ArmorBodyDef TigerKwK43Barrel()
     {
         var b = new ArmorBodyDef();
         b.Name = "Barrel";
@@ -40,7 +40,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Kv3B89()
+    private static ArmorBodyDef Kv3HullLower()
     {
         var b = new ArmorBodyDef();
         b.Name = "Hull lower";
@@ -56,7 +56,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Kv3B90()
+    private static ArmorBodyDef Kv3HullUpper()
     {
         var b = new ArmorBodyDef();
         b.Name = "Hull upper";
@@ -75,7 +75,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Kv3B91()
+    private static ArmorBodyDef Kv3HullRearOverhang()
     {
         var b = new ArmorBodyDef();
         b.Name = "Hull rear overhang";
@@ -91,7 +91,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Kv3B92()
+    private static ArmorBodyDef Kv3TrackLeft()
     {
         var b = new ArmorBodyDef();
         b.Name = "Track left";
@@ -107,7 +107,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Kv3B93()
+    private static ArmorBodyDef Kv3TrackRight()
     {
         var b = new ArmorBodyDef();
         b.Name = "Track right";

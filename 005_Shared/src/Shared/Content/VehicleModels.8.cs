@@ -6,7 +6,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels {
 
-    private static ArmorBodyDef Is3B125() => new()
+    private static ArmorBodyDef Is3KIR1CupolaZone() => new()
     {
         Name   = "Cupola zone",
         Kind   = ArmorKind.Primary,

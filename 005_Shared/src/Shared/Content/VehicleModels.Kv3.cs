@@ -8,7 +8,7 @@ namespace TankBattles.Shared.Content
     /// </summary>
     public static partial class VehicleModels
     {
-        private static ArmorBodyDef Kv3B102()
+        private static ArmorBodyDef Kv3KV3TurretCheekLeft()
         {
             var body = new ArmorBodyDef();
             body.Name = "Turret cheek";
@@ -113,7 +113,7 @@ namespace TankBattles.Shared.Content
             return body;
         }
 
-        private static ArmorBodyDef Kv3B103()
+        private static ArmorBodyDef Kv3KV3TurretCheekRight()
         {
             var body = new ArmorBodyDef();
             body.Name = "Turret cheek";
@@ -218,7 +218,7 @@ namespace TankBattles.Shared.Content
             return body;
         }
 
-        private static ArmorBodyDef Kv3B104()
+        private static ArmorBodyDef Kv3KV3TurretEmbrasure()
         {
             var body = new ArmorBodyDef();
             body.Name = "Turret embrasure";

@@ -21,25 +21,25 @@ public static partial class VehicleModels
         lock (Composed)
         {
             VehicleModelDef d; if (Composed.TryGetValue(key, out d)) return d;
-            var t0 = src.Turrets.First(x => x.Key == tKey);
-            var g0 = src.Guns.First(x => x.Key == gKey);
+            var turret = src.Turrets.First(x => x.Key == tKey);
+            var gun = src.Guns.First(x => x.Key == gKey);
             d = new VehicleModelDef
             {
                 Name = src.Name,
-                TurretNode = t0.Node, GunNode = t0.GunNode,
-                BarrelNode = g0.Node, MuzzleNode = g0.Muzzle,
-                HiddenNodes = src.Turrets.Where(x => x != t0).Select(x => x.Node)
-                    .Concat(src.Guns.Where(x => x != g0).Select(x => x.Node)).ToArray(),
-                TurretPivot = src.TurretPivot, GunPivotInTurret = t0.GunPivotInTurret,
-                BarrelLength = g0.BarrelLength, BarrelRadius = g0.BarrelRadius,
+                TurretNode = turret.Node, GunNode = turret.GunNode,
+                BarrelNode = gun.Node, MuzzleNode = gun.Muzzle,
+                HiddenNodes = src.Turrets.Where(x => x != turret).Select(x => x.Node)
+                    .Concat(src.Guns.Where(x => x != gun).Select(x => x.Node)).ToArray(),
+                TurretPivot = src.TurretPivot, GunPivotInTurret = turret.GunPivotInTurret,
+                BarrelLength = gun.BarrelLength, BarrelRadius = gun.BarrelRadius,
                 WheelZ = src.WheelZ, WheelRadius = src.WheelRadius,
                 TrackGauge = src.TrackGauge, TrackWidth = src.TrackWidth, TrackHeight = src.TrackHeight,
                 RoofY = src.RoofY, SponsonY = src.SponsonY, LowerHalfWidth = src.LowerHalfWidth, HullHalfWidth = src.HullHalfWidth,
-                TurretHeight = t0.TurretHeight, TurretRadius = t0.TurretRadius,
-                Bodies = src.Bodies.Concat(t0.Bodies).Concat(g0.Bodies).ToArray(),
-                Modules = src.Modules.Concat(t0.Modules).ToArray(),
+                TurretHeight = turret.TurretHeight, TurretRadius = turret.TurretRadius,
+                Bodies = src.Bodies.Concat(turret.Bodies).Concat(gun.Bodies).ToArray(),
+                Modules = src.Modules.Concat(turret.Modules).ToArray(),
                 DriverSlot = src.DriverSlot, RadioSlot = src.RadioSlot,
-                TurretSlots = t0.TurretSlots
+                TurretSlots = turret.TurretSlots
             };
             Composed[key] = d;
             return d;
@@ -73,7 +73,7 @@ public static partial class VehicleModels
         s.SponsonY = 1.28f;
         s.LowerHalfWidth = 0.94f;
         s.HullHalfWidth = 0.94f;
-        s.Bodies = new ArmorBodyDef[] { KvB0(), KvB1(), KvB2(), KvB3() };
+        s.Bodies = new ArmorBodyDef[] { KvHullLower(), KvHullUpper(), KvTrackLeft(), KvTrackRight() };
             s.Modules = new ModuleBoxDef[] {
             new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.75f, 0.482f, -2.7f), new Vector3(0.75f, 1.5f, -1.15f)),
             new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.75f, 0.522f, -3.05f), new Vector3(0.75f, 1.05f, -2.7f)),
@@ -90,23 +90,23 @@ public static partial class VehicleModels
         s.Turrets = new TurretVariantDef[] {
             new TurretVariantDef { Key="KV1", Node="Turret@KV1", GunNode="Gun@KV1", GunPivotInTurret=new Vector3(0f,0.3933f,0.8146f), TurretHeight=0.8166f, TurretRadius=0.92f,
                 TurretSlots=new Vector3[]{new Vector3(-0.42f,0.2591f,0.2138f),new Vector3(0.42f,0.2591f,0.0138f),new Vector3(-0.35f,0.3091f,-0.5862f),new Vector3(0.3f,0.3091f,-0.6362f)},
-                Bodies=new ArmorBodyDef[]{ KvB4(), KvB5(), KvB6(), KvB7() },
+                Bodies=new ArmorBodyDef[]{ KvKV1Turret(), KvKV1TurretRing(), KvKV1Mantlet(), KvKV1CupolaZone() },
                 Modules=new ModuleBoxDef[]{ new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.6f,0.5091f,-0.2362f), new Vector3(-0.2f,0.7891f,0.2638f)),
                     new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.18f,0.2591f,-0.1362f), new Vector3(0.18f,0.6091f,0.8138f)) } },
             new TurretVariantDef { Key="KV2", Node="Turret@KV2", GunNode="Gun@KV2", GunPivotInTurret=new Vector3(0f,0.8711f,1.0236f), TurretHeight=1.3645f, TurretRadius=1f,
                 TurretSlots=new Vector3[]{new Vector3(-0.45f,0.4091f,0.2138f),new Vector3(0.45f,0.4091f,0.0138f),new Vector3(-0.4f,0.5091f,-0.8362f),new Vector3(0.35f,0.5091f,-0.9362f)},
-                Bodies=new ArmorBodyDef[]{ KvB8(), KvB9(), KvB10(), KvB11() },
+                Bodies=new ArmorBodyDef[]{ KvKV2Turret(), KvKV2TurretRing(), KvKV2Mantlet(), KvKV2CupolaZone() },
                 Modules=new ModuleBoxDef[]{ new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.65f,1.0591f,-0.4362f), new Vector3(-0.25f,1.3391f,0.0138f)),
                     new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.22f,0.6591f,0.0638f), new Vector3(0.22f,1.1091f,0.9138f)) } } };
         s.Guns = new GunVariantDef[] {
-            new GunVariantDef { Key="ZiS5", Node="Barrel@ZiS5", Muzzle="Muzzle@ZiS5", BarrelLength=2.278f, BarrelRadius=0.0651f, Bodies=new ArmorBodyDef[]{ KvB12() } },
-            new GunVariantDef { Key="S54", Node="Barrel@S54", Muzzle="Muzzle@S54", BarrelLength=2.79f, BarrelRadius=0.0704f, Bodies=new ArmorBodyDef[]{ KvB13() } },
-            new GunVariantDef { Key="U11", Node="Barrel@U11", Muzzle="Muzzle@U11", BarrelLength=1.707f, BarrelRadius=0.0945f, Bodies=new ArmorBodyDef[]{ KvB14() } },
-            new GunVariantDef { Key="U11K2", Node="Barrel@U11K2", Muzzle="Muzzle@U11K2", BarrelLength=1.854f, BarrelRadius=0.0945f, Bodies=new ArmorBodyDef[]{ KvB15() } },
-            new GunVariantDef { Key="M10", Node="Barrel@M10", Muzzle="Muzzle@M10", BarrelLength=2.231f, BarrelRadius=0.1292f, Bodies=new ArmorBodyDef[]{ KvB16() } },
-            new GunVariantDef { Key="ZiS6", Node="Barrel@ZiS6", Muzzle="Muzzle@ZiS6", BarrelLength=4.496f, BarrelRadius=0.0955f, Bodies=new ArmorBodyDef[]{ KvB17() } },
-            new GunVariantDef { Key="ZiS5K2", Node="Barrel@ZiS5K2", Muzzle="Muzzle@ZiS5K2", BarrelLength=2.425f, BarrelRadius=0.0651f, Bodies=new ArmorBodyDef[]{ KvB18() } },
-            new GunVariantDef { Key="S54K2", Node="Barrel@S54K2", Muzzle="Muzzle@S54K2", BarrelLength=2.937f, BarrelRadius=0.0704f, Bodies=new ArmorBodyDef[]{ KvB19() } } };
+            new GunVariantDef { Key="ZiS5", Node="Barrel@ZiS5", Muzzle="Muzzle@ZiS5", BarrelLength=2.278f, BarrelRadius=0.0651f, Bodies=new ArmorBodyDef[]{ KvZiS5Barrel() } },
+            new GunVariantDef { Key="S54", Node="Barrel@S54", Muzzle="Muzzle@S54", BarrelLength=2.79f, BarrelRadius=0.0704f, Bodies=new ArmorBodyDef[]{ KvS54Barrel() } },
+            new GunVariantDef { Key="U11", Node="Barrel@U11", Muzzle="Muzzle@U11", BarrelLength=1.707f, BarrelRadius=0.0945f, Bodies=new ArmorBodyDef[]{ KvU11Barrel() } },
+            new GunVariantDef { Key="U11K2", Node="Barrel@U11K2", Muzzle="Muzzle@U11K2", BarrelLength=1.854f, BarrelRadius=0.0945f, Bodies=new ArmorBodyDef[]{ KvU11K2Barrel() } },
+            new GunVariantDef { Key="M10", Node="Barrel@M10", Muzzle="Muzzle@M10", BarrelLength=2.231f, BarrelRadius=0.1292f, Bodies=new ArmorBodyDef[]{ KvM10Barrel() } },
+            new GunVariantDef { Key="ZiS6", Node="Barrel@ZiS6", Muzzle="Muzzle@ZiS6", BarrelLength=4.496f, BarrelRadius=0.0955f, Bodies=new ArmorBodyDef[]{ KvZiS6Barrel() } },
+            new GunVariantDef { Key="ZiS5K2", Node="Barrel@ZiS5K2", Muzzle="Muzzle@ZiS5K2", BarrelLength=2.425f, BarrelRadius=0.0651f, Bodies=new ArmorBodyDef[]{ KvZiS5K2Barrel() } },
+            new GunVariantDef { Key="S54K2", Node="Barrel@S54K2", Muzzle="Muzzle@S54K2", BarrelLength=2.937f, BarrelRadius=0.0704f, Bodies=new ArmorBodyDef[]{ KvS54K2Barrel() } } };
         s.TurretKeys = new Dictionary<string,string> {
             {"ussr:kv:turret:kv_1","KV1"}, {"ussr:kv:turret:kv_2","KV2"} };
         s.GunKeys = new Dictionary<string,string> {
@@ -136,7 +136,7 @@ public static partial class VehicleModels
         s.SponsonY = 1.25f;
         s.LowerHalfWidth = 0.95f;
         s.HullHalfWidth = 1.2335f;
-        s.Bodies = new ArmorBodyDef[] { Pz4B20(), Pz4B21(), Pz4B22(), Pz4B23() };
+        s.Bodies = new ArmorBodyDef[] { Pz4HullLower(), Pz4HullUpper(), Pz4TrackLeft(), Pz4TrackRight() };
         s.Modules = new ModuleBoxDef[] {
             new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.7f, 0.47f, -2.2f), new Vector3(0.7f, 1.55f, -1.05f)),
             new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.6f, 0.51f, 1.95f), new Vector3(0.6f, 0.95f, 2.55f)),
@@ -152,20 +152,20 @@ public static partial class VehicleModels
         s.Turrets = new TurretVariantDef[] {
             new TurretVariantDef { Key="G", Node="Turret@G", GunNode="Gun@G", GunPivotInTurret=new Vector3(0.0007f,0.3113f,0.7177f), TurretHeight=0.6498f, TurretRadius=1f,
                 TurretSlots=new Vector3[]{new Vector3(-0.4f,0.1478f,0.3204f),new Vector3(0.42f,0.1478f,0.1704f),new Vector3(0f,0.2478f,-0.5796f),new Vector3(0.3f,0.1978f,-0.2796f)},
-                Bodies=new ArmorBodyDef[]{ Pz4B24(), Pz4B25(), Pz4B26() },
+                Bodies=new ArmorBodyDef[]{ Pz4GTurret(), Pz4GCupola(), Pz4GMantlet() },
                 Modules=new ModuleBoxDef[]{ new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.2f,0.5198f,-0.8146f), new Vector3(0.2f,0.8198f,-0.4146f)),
                     new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.2f,0.1778f,0.1704f), new Vector3(0.2f,0.4378f,0.8904f)) } },
             new TurretVariantDef { Key="H", Node="Turret@H", GunNode="Gun@H", GunPivotInTurret=new Vector3(0.0007f,0.3113f,0.7177f), TurretHeight=0.6498f, TurretRadius=1f,
                 TurretSlots=new Vector3[]{new Vector3(-0.4f,0.1478f,0.3204f),new Vector3(0.42f,0.1478f,0.1704f),new Vector3(0f,0.2478f,-0.5796f),new Vector3(0.3f,0.1978f,-0.2796f)},
-                Bodies=new ArmorBodyDef[]{ Pz4B27(), Pz4B28(), Pz4B29(), Pz4B30(), Pz4B31(), Pz4B32(), Pz4B33(), Pz4B34(), Pz4B35(), Pz4B36(), Pz4B37(), Pz4B38(), Pz4B39(), Pz4B40(), Pz4B41(), Pz4B42(), Pz4B43(), Pz4B44() },
+                Bodies=new ArmorBodyDef[]{ Pz4HTurret(), Pz4HCupola(), Pz4HTurretSkirt0(), Pz4HTurretSkirt1(), Pz4HTurretSkirt2(), Pz4HTurretSkirt3(), Pz4HTurretSkirt4(), Pz4HTurretSkirt5(), Pz4HTurretSkirt6(), Pz4HTurretSkirt7(), Pz4HTurretSkirt8(), Pz4HTurretSkirt9(), Pz4HTurretSkirt10(), Pz4HTurretSkirt11(), Pz4HTurretSkirt12(), Pz4HTurretSkirt13(), Pz4HTurretSkirt14(), Pz4HMantlet() },
                 Modules=new ModuleBoxDef[]{ new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.2f,0.5198f,-0.8146f), new Vector3(0.2f,0.8198f,-0.4146f)),
                     new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.2f,0.1778f,0.1704f), new Vector3(0.2f,0.4378f,0.8904f)) } } };
         s.Guns = new GunVariantDef[] {
-            new GunVariantDef { Key="L24", Node="Barrel@L24", Muzzle="Muzzle@L24", BarrelLength=1.273f, BarrelRadius=0.0935f, Bodies=new ArmorBodyDef[]{ Pz4B45() } },
-            new GunVariantDef { Key="L60", Node="Barrel@L60", Muzzle="Muzzle@L60", BarrelLength=2.698f, BarrelRadius=0.0945f, Bodies=new ArmorBodyDef[]{ Pz4B46() } },
-            new GunVariantDef { Key="L43", Node="Barrel@L43", Muzzle="Muzzle@L43", BarrelLength=2.83f, BarrelRadius=0.0735f, Bodies=new ArmorBodyDef[]{ Pz4B47() } },
-            new GunVariantDef { Key="L48", Node="Barrel@L48", Muzzle="Muzzle@L48", BarrelLength=3.074f, BarrelRadius=0.075f, Bodies=new ArmorBodyDef[]{ Pz4B48() } },
-            new GunVariantDef { Key="L28", Node="Barrel@L28", Muzzle="Muzzle@L28", BarrelLength=1.574f, BarrelRadius=0.0919f, Bodies=new ArmorBodyDef[]{ Pz4B49() } } };
+            new GunVariantDef { Key="L24", Node="Barrel@L24", Muzzle="Muzzle@L24", BarrelLength=1.273f, BarrelRadius=0.0935f, Bodies=new ArmorBodyDef[]{ Pz4L24Barrel() } },
+            new GunVariantDef { Key="L60", Node="Barrel@L60", Muzzle="Muzzle@L60", BarrelLength=2.698f, BarrelRadius=0.0945f, Bodies=new ArmorBodyDef[]{ Pz4L60Barrel() } },
+            new GunVariantDef { Key="L43", Node="Barrel@L43", Muzzle="Muzzle@L43", BarrelLength=2.83f, BarrelRadius=0.0735f, Bodies=new ArmorBodyDef[]{ Pz4L43Barrel() } },
+            new GunVariantDef { Key="L48", Node="Barrel@L48", Muzzle="Muzzle@L48", BarrelLength=3.074f, BarrelRadius=0.075f, Bodies=new ArmorBodyDef[]{ Pz4L48Barrel() } },
+            new GunVariantDef { Key="L28", Node="Barrel@L28", Muzzle="Muzzle@L28", BarrelLength=1.574f, BarrelRadius=0.0919f, Bodies=new ArmorBodyDef[]{ Pz4L28Barrel() } } };
         s.TurretKeys = new Dictionary<string,string> {
             {"germany:pz4:turret:turm_ausf_g","G"}, {"germany:pz4:turret:turm_ausf_h","H"} };
         s.GunKeys = new Dictionary<string,string> {

@@ -5,7 +5,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleModels
     {
-        private static ArmorBodyDef Is7B152()
+        private static ArmorBodyDef Is7HullUpper()
         {
             var body = new ArmorBodyDef
             {
@@ -51,7 +51,7 @@ namespace TankBattles.Shared.Content
             };
             return body;
         }
-        private static ArmorBodyDef Is7B153()
+        private static ArmorBodyDef Is7TrackLeft()
         {
             var body = new ArmorBodyDef
             {
@@ -82,7 +82,7 @@ namespace TankBattles.Shared.Content
             };
             return body;
         }
-        private static ArmorBodyDef Is7B154()
+        private static ArmorBodyDef Is7TrackRight()
         {
             var body = new ArmorBodyDef
             {

@@ -2,7 +2,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleTrees
     {
-        static VehicleTree VehicleTree3()
+        static VehicleTree T28()
         {
             return new VehicleTree
             {

@@ -2,7 +2,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleTrees
 {
-    private static VehicleTree VehicleTree4()
+    private static VehicleTree KV()
     {
         var tree = new VehicleTree
         {

@@ -4,7 +4,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleTrees
 {
-    private static VehicleTree VehicleTree7()
+    private static VehicleTree IS3()
     {
         return new VehicleTree
         {
@@ -144,7 +144,7 @@ public static partial class VehicleTrees
         };
     }
 
-    private static VehicleTree VehicleTree8()
+    private static VehicleTree IS4()
     {
         return new VehicleTree
         {
@@ -229,7 +229,7 @@ public static partial class VehicleTrees
         };
     }
 
-    private static VehicleTree VehicleTree9()
+    private static VehicleTree IS7()
     {
         return new VehicleTree
         {

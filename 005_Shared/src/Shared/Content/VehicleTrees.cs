@@ -4,7 +4,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleTrees
     {
-        private static VehicleTree VehicleTree1()
+        private static VehicleTree BT2()
         {
             return new VehicleTree
             {
@@ -118,7 +118,7 @@ namespace TankBattles.Shared.Content
             };
         }
 
-        private static VehicleTree VehicleTree2()
+        private static VehicleTree BT7()
         {
             return new VehicleTree
             {

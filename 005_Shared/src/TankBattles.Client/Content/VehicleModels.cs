@@ -4,7 +4,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels
 	{
-		private static ArmorBodyDef E100B232( )
+		private static ArmorBodyDef E100KwK44SkirtR0B( )
 		{
 			ArmorBodyDef body = new ArmorBodyDef( );
 			body.Name = "Skirt R0B";
@@ -72,7 +72,7 @@ public static partial class VehicleModels
 			return body;
 		}
 
-		private static ArmorBodyDef E100B233( )
+		private static ArmorBodyDef E100KwK44SkirtR1B( )
 		{
 			ArmorBodyDef body = new ArmorBodyDef( );
 			body.Name = "Skirt R1B";
@@ -149,7 +149,7 @@ public static partial class VehicleModels
 			return body;
 		}
 
-		private static ArmorBodyDef E100B234( )
+		private static ArmorBodyDef E100KwK44SkirtR2B( )
 		{
 			ArmorBodyDef body = new ArmorBodyDef( );
 			body.Name = "Skirt R2B";
@@ -224,7 +224,7 @@ public static partial class VehicleModels
 			return body;
 		}
 
-		private static ArmorBodyDef E100B235( )
+		private static ArmorBodyDef E100BTurret( )
 		{
 			ArmorBodyDef body = new ArmorBodyDef( );
 			body.Name = "Turret";
@@ -291,7 +291,7 @@ public static partial class VehicleModels
 			return body;
 		}
 
-		private static ArmorBodyDef E100B236( )
+		private static ArmorBodyDef E100BMantletCollar( )
 		{
 			ArmorBodyDef body = new ArmorBodyDef( );
 			body.Name = "Mantlet collar";

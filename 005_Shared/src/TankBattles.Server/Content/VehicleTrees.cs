@@ -11,7 +11,7 @@ namespace TankBattles.Shared.Content
         // Germany:LtTraktor (Leichttraktor). Battle tiers 1-2, hull weight 4 499 kg, no repair cost.
         // Turrets: Turm Schwedisch Bofors (tier 1) with upgrade Verbesserter Turm (tier 2).
         // Crew 3: Commander / Driver / Loader.
-        private static VehicleTree VehicleTree10()
+        private static VehicleTree LTraktor()
         {
             VehicleTree t = new VehicleTree
             {
@@ -163,7 +163,7 @@ namespace TankBattles.Shared.Content
         // Germany:PzII. Battle tiers 2-3, hull weight 4 800 kg, repair 4.58 silver/hp.
         // Turrets: PzKpfw-II-Turm Ausf. B (tier 2) with upgrade PzKpfw-II-Turm Ausf. F (tier 3, armour 30/15/15).
         // Guns: 2 cm KwK 30 L/55 -> 2 cm KwK 38 L/55 -> 2 cm Flak 38 L/112.
-        private static VehicleTree VehicleTree11()
+        private static VehicleTree Pz2()
         {
             VehicleTree t = new VehicleTree
             {

@@ -93,7 +93,7 @@ public struct BattlePlayerInfo
         }
     }
 
-    private static string? Nz(string? s) => string.IsNullOrEmpty(s) ? null : s;
+    private static string? NullIfEmpty(string? s) => string.IsNullOrEmpty(s) ? null : s;
 
     public static BattlePlayerInfo Read(NetDataReader r)
     {
@@ -110,10 +110,10 @@ public struct BattlePlayerInfo
                                        Chassis = r.GetString(), Radio = r.GetString() },
         };
         p.Setup.Equipment = new string[3];
-        for (int i = 0; i < 3; i++) p.Setup.Equipment[i] = Nz(r.GetString());
+        for (int i = 0; i < 3; i++) p.Setup.Equipment[i] = NullIfEmpty(r.GetString());
         p.Setup.Consumables = new string[3];
-        for (int i = 0; i < 3; i++) p.Setup.Consumables[i] = Nz(r.GetString());
-        p.Setup.Camo = Nz(r.GetString());
+        for (int i = 0; i < 3; i++) p.Setup.Consumables[i] = NullIfEmpty(r.GetString());
+        p.Setup.Camo = NullIfEmpty(r.GetString());
         p.Crew = new CrewSkills { Commander = r.GetFloat(), Gunner = r.GetFloat(), Driver = r.GetFloat(),
                                   Radio = r.GetFloat(), Loader = r.GetFloat() };
         {

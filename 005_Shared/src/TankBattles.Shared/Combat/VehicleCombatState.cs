@@ -95,18 +95,18 @@ namespace TankBattles.Shared.Combat
                 EngineFireChance = 0.2f,
             };
             // radio, rotator and surveying health grow with the vehicle's tier
-            float crewMax = 40f + 10f * (Content.Catalog.FindVehicle(def.Id)?.Tier ?? 5);
+            float tierModuleHealth = 40f + 10f * (Content.Catalog.FindVehicle(def.Id)?.Tier ?? 5);
             Modules = new[]
             {
                 NewModule(ModuleKind.Engine, m.Engine, ModuleRepairTime),
                 NewModule(ModuleKind.AmmoRack, m.AmmoRack, ModuleRepairTime),
                 NewModule(ModuleKind.FuelTank, m.FuelTank, ModuleRepairTime),
-                NewModule(ModuleKind.Radio, crewMax, ModuleRepairTime),
+                NewModule(ModuleKind.Radio, tierModuleHealth, ModuleRepairTime),
                 NewModule(ModuleKind.TrackLeft, m.Track, TrackRepairTime),
                 NewModule(ModuleKind.TrackRight, m.Track, TrackRepairTime),
                 NewModule(ModuleKind.Gun, m.Gun, ModuleRepairTime),
-                NewModule(ModuleKind.TurretRotator, crewMax * 1.5f, ModuleRepairTime),
-                NewModule(ModuleKind.Surveying, crewMax, ModuleRepairTime),
+                NewModule(ModuleKind.TurretRotator, tierModuleHealth * 1.5f, ModuleRepairTime),
+                NewModule(ModuleKind.Surveying, tierModuleHealth, ModuleRepairTime),
             };
 
             Crew = new CrewMember[Model.Crew.Length];
@@ -197,13 +197,13 @@ namespace TankBattles.Shared.Combat
                     commanderDown = true;
             // the jack-of-all-trades relief spreads over the knocked-out members
             float relief = 0f;
-            float rot = Def.Traits?.JackOfAllTrades ?? 0f;
-            if (rot > 0 && !commanderDown)
+            float jackOfAllTrades = Def.Traits?.JackOfAllTrades ?? 0f;
+            if (jackOfAllTrades > 0 && !commanderDown)
             {
                 int down = 0;
                 for (int i = 0; i < Crew.Length; i++)
                     if (Crew[i].KnockedOut) down++;
-                if (down > 0) relief = 100f * rot / down;
+                if (down > 0) relief = 100f * jackOfAllTrades / down;
             }
             for (int i = 0; i < Crew.Length; i++)
             {
@@ -235,11 +235,11 @@ namespace TankBattles.Shared.Combat
 
             // the driver's skill directly scales engine power, and the
             // gunner's skill the turret traverse
-            float driverSkill = ProgressiveFactor(RoleSkill(CrewRoles.Driver));
+            float driverFactor = ProgressiveFactor(RoleSkill(CrewRoles.Driver));
             float gunnerSkill = RoleSkill(CrewRoles.Gunner);
             EnginePowerFactor = (engine == ModuleCondition.Damaged ? 0.5f : 1f)
-                                * driverSkill;
-            HullTraverseFactor = driverSkill;
+                                * driverFactor;
+            HullTraverseFactor = driverFactor;
             Immobilized = IsDestroyed || engine == ModuleCondition.Destroyed
                           || Module(ModuleKind.TrackLeft).Condition == ModuleCondition.Destroyed
                           || Module(ModuleKind.TrackRight).Condition == ModuleCondition.Destroyed;

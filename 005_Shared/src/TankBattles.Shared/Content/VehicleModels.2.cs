@@ -16,7 +16,7 @@ namespace TankBattles.Shared.Content
                 WheelRadius = 0.49f,
                 TrackGauge = 2.7517943f, TrackWidth = 0.7818073f, TrackHeight = 1.4088926f, RoofY = 1.8685275f, SponsonY = 1.45114f,
                 LowerHalfWidth = 0.9440001f, HullHalfWidth = 1.5416f,
-                Bodies = new[] { E75B196(), E75B197(), E75B198(), E75B199() },
+                Bodies = new[] { E75HullLower(), E75HullUpper(), E75TrackLeft(), E75TrackRight() },
                 Modules = new[]
                 {
                     new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.9f, 0.661499977f, -2.84999f), new Vector3(0.9f, 1.8f, -1.7f)),
@@ -37,7 +37,7 @@ namespace TankBattles.Shared.Content
                         GunPivotInTurret = new Vector3(0.0627314448f, 0.415681541f, 1.45302391f),
                         TurretHeight = 1.00306535f, TurretRadius = 1.35f,
                         TurretSlots = new Vector3[] { new Vector3(-0.489606738f, 0.2181406f, 0.472222328f), new Vector3(0.510393232f, 0.218140602f, 0.272222161f), new Vector3(-0.439606726f, 0.3681f, -0.327777684f) },
-                        Bodies = new[] { E75B200(), E75B201(), E75B202() },
+                        Bodies = new[] { E75ATurret(), E75ACupola(), E75AMantlet() },
                         Modules = new[] { new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.789606738f, 0.718140244f, -0.577776849f), new Vector3(-0.0896068215f, 1.11814022f, 0.122222471f)), new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.23960653f, 0.218140602f, -0.427777827f), new Vector3(0.3103934f, 0.6681406f, 1.37222207f)) },
                     },
                     new TurretVariantDef
@@ -46,7 +46,7 @@ namespace TankBattles.Shared.Content
                         GunPivotInTurret = new Vector3(0.0627314448f, 0.415681541f, 1.45302391f),
                         TurretHeight = 1.01611018f, TurretRadius = 1.35f,
                         TurretSlots = new Vector3[] { new Vector3(-0.489606738f, 0.2181406f, 0.472222328f), new Vector3(0.510393232f, 0.218140602f, 0.272222161f), new Vector3(-0.439606726f, 0.3681f, -0.327777684f) },
-                        Bodies = new[] { E75B203(), E75B204(), E75B205() },
+                        Bodies = new[] { E75FTurret(), E75FCupola(), E75FMantlet() },
                         Modules = new[] { new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.789606738f, 0.718140244f, -0.577776849f), new Vector3(-0.0896068215f, 1.11814022f, 0.122222471f)), new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.23960653f, 0.218140602f, -0.427777827f), new Vector3(0.3103934f, 0.6681406f, 1.37222207f)) },
                     },
                 },
@@ -56,37 +56,37 @@ namespace TankBattles.Shared.Content
                     {
                         Key = "KwK43A", Node = "Barrel@KwK43A", Muzzle = "Muzzle@KwK43A",
                         BarrelLength = 4.875696f, BarrelRadius = 0.179630607f,
-                        Bodies = new[] { E75B206() },
+                        Bodies = new[] { E75KwK43ABarrel() },
                     },
                     new GunVariantDef
                     {
                         Key = "KwK43F", Node = "Barrel@KwK43F", Muzzle = "Muzzle@KwK43F",
                         BarrelLength = 4.926267f, BarrelRadius = 0.179630607f,
-                        Bodies = new[] { E75B207() },
+                        Bodies = new[] { E75KwK43FBarrel() },
                     },
                     new GunVariantDef
                     {
                         Key = "KwK45A", Node = "Barrel@KwK45A", Muzzle = "Muzzle@KwK45A",
                         BarrelLength = 5.184486f, BarrelRadius = 0.1851361f,
-                        Bodies = new[] { E75B208() },
+                        Bodies = new[] { E75KwK45ABarrel() },
                     },
                     new GunVariantDef
                     {
                         Key = "KwK45F", Node = "Barrel@KwK45F", Muzzle = "Muzzle@KwK45F",
                         BarrelLength = 5.233033f, BarrelRadius = 0.1851361f,
-                        Bodies = new[] { E75B209() },
+                        Bodies = new[] { E75KwK45FBarrel() },
                     },
                     new GunVariantDef
                     {
                         Key = "KwK46", Node = "Barrel@KwK46", Muzzle = "Muzzle@KwK46",
                         BarrelLength = 6.12450361f, BarrelRadius = 0.225826472f,
-                        Bodies = new[] { E75B210() },
+                        Bodies = new[] { E75KwK46Barrel() },
                     },
                     new GunVariantDef
                     {
                         Key = "KwK44", Node = "Barrel@KwK44", Muzzle = "Muzzle@KwK44",
                         BarrelLength = 5.46331072f, BarrelRadius = 0.2047652f,
-                        Bodies = new[] { E75B211() },
+                        Bodies = new[] { E75KwK44Barrel() },
                     },
                 },
                 TurretKeys = new Dictionary<string, string>
@@ -121,7 +121,7 @@ namespace TankBattles.Shared.Content
                 WheelRadius = 0.539f,
                 TrackGauge = 3.05339813f, TrackWidth = 0.9907318f, TrackHeight = 1.377918f, RoofY = 1.80257595f, SponsonY = 1.44492543f,
                 LowerHalfWidth = 0.999999f, HullHalfWidth = 1.58550823f,
-                Bodies = new[] { E100B212(), E100B213(), E100B214(), E100B215(), E100B216(), E100B217(), E100B218(), E100B219(), E100B220(), E100B221(), E100B222(), E100B223(), E100B224(), E100B225(), E100B226(), E100B227(), E100B228(), E100B229(), E100B230(), E100B231(), E100B232(), E100B233(), E100B234() },
+                Bodies = new[] { E100KwK44HullLower(), E100KwK44HullUpper(), E100KwK44HullNose(), E100KwK44TrackLeft(), E100KwK44TrackRight(), E100KwK44SkirtL0(), E100KwK44SkirtL1(), E100KwK44SkirtL2(), E100KwK44SkirtL0F(), E100KwK44SkirtL1F(), E100KwK44SkirtL2F(), E100KwK44SkirtL0B(), E100KwK44SkirtL1B(), E100KwK44SkirtL2B(), E100KwK44SkirtR0(), E100KwK44SkirtR1(), E100KwK44SkirtR2(), E100KwK44SkirtR0F(), E100KwK44SkirtR1F(), E100KwK44SkirtR2F(), E100KwK44SkirtR0B(), E100KwK44SkirtR1B(), E100KwK44SkirtR2B() },
                 Modules = new[]
                 {
                     new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.9500005f, 0.5519979f, -3.0500313f), new Vector3(0.9500005f, 1.74999094f, -1.80002952f)),
@@ -142,7 +142,7 @@ namespace TankBattles.Shared.Content
                         GunPivotInTurret = new Vector3(-0.08044642f, 0.631221843f, 1.2908926f),
                         TurretHeight = 1.32421994f, TurretRadius = 1.5f,
                         TurretSlots = new Vector3[] { new Vector3(-0.850000143f, 0.4502195f, 0.423692942f), new Vector3(0.850000143f, 0.450219542f, 0.223692924f), new Vector3(-0.800000131f, 0.550219536f, -0.576307118f), new Vector3(0.850000143f, 0.4502195f, -0.776307166f) },
-                        Bodies = new[] { E100B235(), E100B236(), E100B237() },
+                        Bodies = new[] { E100BTurret(), E100BMantletCollar(), E100BMantlet() },
                         Modules = new[] { new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.8f, 0.900219679f, -0.626307607f), new Vector3(-0.100000069f, 1.25021958f, 0.0736924112f)), new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.300000042f, 0.400219917f, -0.476307631f), new Vector3(0.399999976f, 0.850219727f, 1.32369232f)) },
                     },
                 },
@@ -152,13 +152,13 @@ namespace TankBattles.Shared.Content
                     {
                         Key = "KwK44", Node = "Barrel@KwK44", Muzzle = "Muzzle@KwK44",
                         BarrelLength = 5.966276f, BarrelRadius = 0.2162889f,
-                        Bodies = new[] { E100B238() },
+                        Bodies = new[] { E100KwK44Barrel() },
                     },
                     new GunVariantDef
                     {
                         Key = "KwK44L38", Node = "Barrel@KwK44L38", Muzzle = "Muzzle@KwK44L38",
                         BarrelLength = 4.8526f, BarrelRadius = 0.2162889f,
-                        Bodies = new[] { E100B239() },
+                        Bodies = new[] { E100KwK44L38Barrel() },
                     },
                 },
                 TurretKeys = new Dictionary<string, string>
@@ -174,7 +174,7 @@ namespace TankBattles.Shared.Content
             return s;
         }
 
-        private static ArmorBodyDef KvB0()
+        private static ArmorBodyDef KvHullLower()
         {
             var b = new ArmorBodyDef();
             b.Name = "Hull lower"; b.Kind = ArmorKind.Primary; b.Frame = ArmorFrame.Hull; b.Linked = ModuleKind.None;
@@ -192,7 +192,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef KvB1()
+        private static ArmorBodyDef KvHullUpper()
         {
             var b = new ArmorBodyDef();
             b.Name = "Hull upper"; b.Kind = ArmorKind.Primary; b.Frame = ArmorFrame.Hull; b.Linked = ModuleKind.None;
@@ -214,7 +214,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef KvB2()
+        private static ArmorBodyDef KvTrackLeft()
         {
             var b = new ArmorBodyDef();
             b.Name = "Track left"; b.Kind = ArmorKind.Track; b.Frame = ArmorFrame.Hull; b.Linked = ModuleKind.TrackLeft;
@@ -230,7 +230,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef KvB3()
+        private static ArmorBodyDef KvTrackRight()
         {
             var b = new ArmorBodyDef();
             b.Name = "Track right"; b.Kind = ArmorKind.Track; b.Frame = ArmorFrame.Hull; b.Linked = ModuleKind.TrackRight;

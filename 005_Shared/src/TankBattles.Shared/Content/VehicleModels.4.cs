@@ -5,7 +5,7 @@ using TankBattles.Shared.Combat;
 
 public static partial class VehicleModels
 {
-    private static ArmorBodyDef Pz4B46() => new()
+    private static ArmorBodyDef Pz4L60Barrel() => new()
     {
         Name = "Barrel", Kind = ArmorKind.GunModule, Frame = ArmorFrame.Gun, Linked = ModuleKind.Gun,
         Points = new[]
@@ -27,7 +27,7 @@ public static partial class VehicleModels
             new ArmorPlateDef("Ствол", 10f, new Vector3(0.923880f, -0.382683f, 0.000000f), 0.112436f),
         },
     };
-    private static ArmorBodyDef Pz4B47() => new()
+    private static ArmorBodyDef Pz4L43Barrel() => new()
     {
         Name = "Barrel", Kind = ArmorKind.GunModule, Frame = ArmorFrame.Gun, Linked = ModuleKind.Gun,
         Points = new[]
@@ -49,7 +49,7 @@ public static partial class VehicleModels
             new ArmorPlateDef("Ствол", 10f, new Vector3(0.923880f, -0.382683f, 0.000000f), 0.073500f),
         },
     };
-    private static ArmorBodyDef Pz4B48() => new()
+    private static ArmorBodyDef Pz4L48Barrel() => new()
     {
         Name = "Barrel", Kind = ArmorKind.GunModule, Frame = ArmorFrame.Gun, Linked = ModuleKind.Gun,
         Points = new[]
@@ -71,7 +71,7 @@ public static partial class VehicleModels
             new ArmorPlateDef("Ствол", 10f, new Vector3(0.923880f, -0.382683f, 0.000000f), 0.080740f),
         },
     };
-    private static ArmorBodyDef Pz4B49() => new()
+    private static ArmorBodyDef Pz4L28Barrel() => new()
     {
         Name = "Barrel", Kind = ArmorKind.GunModule, Frame = ArmorFrame.Gun, Linked = ModuleKind.Gun,
         Points = new[]
@@ -93,7 +93,7 @@ public static partial class VehicleModels
             new ArmorPlateDef("Ствол", 10f, new Vector3(0.923880f, -0.382683f, 0.000000f), 0.095319f),
         },
     };
-    private static ArmorBodyDef IsB50() => new()
+    private static ArmorBodyDef IsHullLower() => new()
     {
         Name = "Hull lower", Kind = ArmorKind.Primary, Frame = ArmorFrame.Hull, Linked = ModuleKind.None,
         Points = new[]
@@ -112,7 +112,7 @@ public static partial class VehicleModels
             new ArmorPlateDef("Корма", 60f, new Vector3(0.000000f, 0.804366f, -0.594134f), 2.700019f),
         },
     };
-    private static ArmorBodyDef IsB51() => new()
+    private static ArmorBodyDef IsHullUpper() => new()
     {
         Name = "Hull upper", Kind = ArmorKind.Primary, Frame = ArmorFrame.Hull, Linked = ModuleKind.None,
         Points = new[]
@@ -133,7 +133,7 @@ public static partial class VehicleModels
             new ArmorPlateDef("Корма рубки", 60f, new Vector3(-0.000000f, 0.789704f, -0.613489f), 2.740571f),
         },
     };
-    private static ArmorBodyDef IsB52() => new()
+    private static ArmorBodyDef IsEngineDeck() => new()
     {
         Name = "Engine deck", Kind = ArmorKind.Spaced, Frame = ArmorFrame.Hull, Linked = ModuleKind.None,
         Points = new[]
@@ -151,7 +151,7 @@ public static partial class VehicleModels
             new ArmorPlateDef("Крыша МТО", 20f, new Vector3(-0.164399f, 0.986394f, 0.000000f), 1.648264f),
         },
     };
-    private static ArmorBodyDef IsB53() => new()
+    private static ArmorBodyDef IsTrackLeft() => new()
     {
         Name = "Track left", Kind = ArmorKind.Track, Frame = ArmorFrame.Hull, Linked = ModuleKind.TrackLeft,
         Points = new[]
@@ -168,7 +168,7 @@ public static partial class VehicleModels
             new ArmorPlateDef("Гусеница", 20f, new Vector3(0.000000f, -1.000000f, 0.000000f), -0.020000f),
         },
     };
-    private static ArmorBodyDef IsB54() => new()
+    private static ArmorBodyDef IsTrackRight() => new()
     {
         Name = "Track right", Kind = ArmorKind.Track, Frame = ArmorFrame.Hull, Linked = ModuleKind.TrackRight,
         Points = new[]

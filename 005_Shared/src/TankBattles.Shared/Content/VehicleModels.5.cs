@@ -6,7 +6,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleModels
     {
-        private static ArmorBodyDef Kv3B97()
+        private static ArmorBodyDef Kv3KV220TurretCheekRight()
         {
             ArmorBodyDef body = new ArmorBodyDef();
             body.Name = "Turret cheek";
@@ -120,7 +120,7 @@ namespace TankBattles.Shared.Content
             return body;
         }
 
-        private static ArmorBodyDef Kv3B98()
+        private static ArmorBodyDef Kv3KV220TurretEmbrasure()
         {
             ArmorBodyDef body = new ArmorBodyDef();
             body.Name = "Turret embrasure";
@@ -180,7 +180,7 @@ namespace TankBattles.Shared.Content
             return body;
         }
 
-        private static ArmorBodyDef Kv3B99()
+        private static ArmorBodyDef Kv3KV220Mantlet()
         {
             ArmorBodyDef body = new ArmorBodyDef();
             body.Name = "Mantlet";

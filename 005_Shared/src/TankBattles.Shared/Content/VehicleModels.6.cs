@@ -6,7 +6,7 @@ namespace TankBattles.Shared.Content;
 public static partial class VehicleModels
 {
     // === КВ-3 Маска орудия ===
-    private static ArmorBodyDef Kv3B105() => new ArmorBodyDef
+    private static ArmorBodyDef Kv3KV3Mantlet() => new ArmorBodyDef
     {
         Name = "Mantlet",
         Kind = ArmorKind.Spaced,
@@ -106,7 +106,7 @@ public static partial class VehicleModels
         },
     };
     // === КВ-3 Командирская башенка ===
-    private static ArmorBodyDef Kv3B106() => new ArmorBodyDef
+    private static ArmorBodyDef Kv3KV3CupolaZone() => new ArmorBodyDef
     {
         Name = "Cupola zone",
         Kind = ArmorKind.Primary,
@@ -162,7 +162,7 @@ public static partial class VehicleModels
         },
     };
     // === КВ-3 Ствол ===
-    private static ArmorBodyDef Kv3B107() => new ArmorBodyDef
+    private static ArmorBodyDef Kv3F30Barrel() => new ArmorBodyDef
     {
         Name = "Barrel",
         Kind = ArmorKind.GunModule,
@@ -194,7 +194,7 @@ public static partial class VehicleModels
         },
     };
     // === КВ-3 Ствол ===
-    private static ArmorBodyDef Kv3B108() => new ArmorBodyDef
+    private static ArmorBodyDef Kv3ZiS6Barrel() => new ArmorBodyDef
     {
         Name = "Barrel",
         Kind = ArmorKind.GunModule,
@@ -226,7 +226,7 @@ public static partial class VehicleModels
         },
     };
     // === КВ-3 Ствол ===
-    private static ArmorBodyDef Kv3B109() => new ArmorBodyDef
+    private static ArmorBodyDef Kv3S31Barrel() => new ArmorBodyDef
     {
         Name = "Barrel",
         Kind = ArmorKind.GunModule,

@@ -5,7 +5,7 @@ namespace TankBattles.Shared.Content
 {
 	public static partial class VehicleModels
 	{
-		private static ArmorBodyDef Is4B147()
+		private static ArmorBodyDef Is4T701Mantlet()
 		{
 			ArmorBodyDef b = new ArmorBodyDef();
 			b.Name = "Mantlet";
@@ -85,7 +85,7 @@ namespace TankBattles.Shared.Content
 			return b;
 		}
 
-		private static ArmorBodyDef Is4B148()
+		private static ArmorBodyDef Is4T701CupolaZone()
 		{
 			ArmorBodyDef b = new ArmorBodyDef();
 			b.Name = "Cupola zone";
@@ -139,7 +139,7 @@ namespace TankBattles.Shared.Content
 			return b;
 		}
 
-		private static ArmorBodyDef Is4B149()
+		private static ArmorBodyDef Is4D25TBarrel()
 		{
 			ArmorBodyDef b = new ArmorBodyDef();
 			b.Name = "Barrel";
@@ -169,7 +169,7 @@ namespace TankBattles.Shared.Content
 			return b;
 		}
 
-		private static ArmorBodyDef Is4B150()
+		private static ArmorBodyDef Is4M62Barrel()
 		{
 			ArmorBodyDef b = new ArmorBodyDef();
 			b.Name = "Barrel";
@@ -199,7 +199,7 @@ namespace TankBattles.Shared.Content
 			return b;
 		}
 
-		private static ArmorBodyDef Is7B151()
+		private static ArmorBodyDef Is7HullLower()
 		{
 			ArmorBodyDef b = new ArmorBodyDef();
 			b.Name = "Hull lower";

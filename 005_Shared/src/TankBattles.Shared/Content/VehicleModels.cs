@@ -28,7 +28,7 @@ public static partial class VehicleModels {
             LowerHalfWidth = 0.832f,
             HullHalfWidth = 1.315f,
             Bodies = new[]{
-                IsB50(), IsB51(), IsB52(), IsB53(), IsB54()
+                IsHullLower(), IsHullUpper(), IsEngineDeck(), IsTrackLeft(), IsTrackRight()
             },
             Modules = new[]{
                 new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.74f, 0.5f, -2.72f), new Vector3(0.74f, 1.291f, -1.05f)),
@@ -54,7 +54,7 @@ public static partial class VehicleModels {
                         new Vector3(-0.46f, 0.314f, -0.589f),
                         new Vector3(0.4f, 0.314f, -0.589f)
                     },
-                    Bodies = new[]{ IsB55(), IsB56(), IsB57(), IsB58() },
+                    Bodies = new[]{ IsIS85TurretRing(), IsIS85Turret(), IsIS85Mantlet(), IsIS85CupolaZone() },
                     Modules = new[]{
                         new ModuleBoxDef(ModuleKind.Radio, ArmorFrame.Turret, new Vector3(-0.3f, 0.264f, -1.589f), new Vector3(0.3f, 0.564f, -1.289f)),
                         new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.66f, 0.664f, -0.789f), new Vector3(-0.26f, 1.014f, -0.389f)),
@@ -72,7 +72,7 @@ public static partial class VehicleModels {
                         new Vector3(-0.46f, 0.314f, -0.589f),
                         new Vector3(0.4f, 0.314f, -0.589f)
                     },
-                    Bodies = new[]{ IsB59(), IsB60(), IsB61(), IsB62() },
+                    Bodies = new[]{ IsIS122TurretRing(), IsIS122Turret(), IsIS122Mantlet(), IsIS122CupolaZone() },
                     Modules = new[]{
                         new ModuleBoxDef(ModuleKind.Radio, ArmorFrame.Turret, new Vector3(-0.3f, 0.264f, -1.589f), new Vector3(0.3f, 0.564f, -1.289f)),
                         new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.66f, 0.664f, -0.789f), new Vector3(-0.26f, 1.014f, -0.389f)),
@@ -81,11 +81,11 @@ public static partial class VehicleModels {
                 }
             },
             Guns = new[]{
-                new GunVariantDef { Key = "D5T", Node = "Barrel@D5T", Muzzle = "Muzzle@D5T", BarrelLength = 3.327f, BarrelRadius = 0.0766f, Bodies = new[]{ IsB63() } },
-                new GunVariantDef { Key = "D5TBM", Node = "Barrel@D5TBM", Muzzle = "Muzzle@D5TBM", BarrelLength = 4.007f, BarrelRadius = 0.0945f, Bodies = new[]{ IsB64() } },
-                new GunVariantDef { Key = "D10T", Node = "Barrel@D10T", Muzzle = "Muzzle@D10T", BarrelLength = 4.178f, BarrelRadius = 0.1575f, Bodies = new[]{ IsB65() } },
-                new GunVariantDef { Key = "D25", Node = "Barrel@D25", Muzzle = "Muzzle@D25", BarrelLength = 4.478f, BarrelRadius = 0.104f, Bodies = new[]{ IsB66() } },
-                new GunVariantDef { Key = "D25T", Node = "Barrel@D25T", Muzzle = "Muzzle@D25T", BarrelLength = 4.509f, BarrelRadius = 0.104f, Bodies = new[]{ IsB67() } }
+                new GunVariantDef { Key = "D5T", Node = "Barrel@D5T", Muzzle = "Muzzle@D5T", BarrelLength = 3.327f, BarrelRadius = 0.0766f, Bodies = new[]{ IsD5TBarrel() } },
+                new GunVariantDef { Key = "D5TBM", Node = "Barrel@D5TBM", Muzzle = "Muzzle@D5TBM", BarrelLength = 4.007f, BarrelRadius = 0.0945f, Bodies = new[]{ IsD5TBMBarrel() } },
+                new GunVariantDef { Key = "D10T", Node = "Barrel@D10T", Muzzle = "Muzzle@D10T", BarrelLength = 4.178f, BarrelRadius = 0.1575f, Bodies = new[]{ IsD10TBarrel() } },
+                new GunVariantDef { Key = "D25", Node = "Barrel@D25", Muzzle = "Muzzle@D25", BarrelLength = 4.478f, BarrelRadius = 0.104f, Bodies = new[]{ IsD25Barrel() } },
+                new GunVariantDef { Key = "D25T", Node = "Barrel@D25T", Muzzle = "Muzzle@D25T", BarrelLength = 4.509f, BarrelRadius = 0.104f, Bodies = new[]{ IsD25TBarrel() } }
             },
             TurretKeys = new()
             {
@@ -121,7 +121,7 @@ public static partial class VehicleModels {
             HullHalfWidth = 1.602f,
             Bodies = new[]
             {
-                TigerB68(), TigerB69(), TigerB70(), TigerB71()
+                TigerD25THullLower(), TigerD25THullUpper(), TigerD25TTrackLeft(), TigerD25TTrackRight()
             },
             Modules = new[] {
                 new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.75f, 0.522f, -2.62f), new Vector3(0.75f, 1.55f, -1.2f)),
@@ -148,7 +148,7 @@ public static partial class VehicleModels {
                         new Vector3(-0.25f, 0.33f, -0.3253f),
                         new Vector3(0.40f, 0.23f, -0.4253f)
                     },
-                    Bodies = new[]{ TigerB72(), TigerB73(), TigerB74(), TigerB75() },
+                    Bodies = new[]{ TigerH2Turret(), TigerH2TurretFront(), TigerH2Cupola(), TigerH2Mantlet() },
                     Modules = new[]{
                         new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.50f, 0.63f, -0.5753f), new Vector3(0.08f, 0.98f, -0.0753f)),
                         new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.20f, 0.25f, -0.0253f), new Vector3(0.20f, 0.65f, 1.0347f)),
@@ -165,7 +165,7 @@ public static partial class VehicleModels {
                         new Vector3(-0.55f, 0.33f, -0.3253f),
                         new Vector3(0.40f, 0.23f, -0.5253f)
                     },
-                    Bodies = new[]{ TigerB76(), TigerB77(), TigerB78(), TigerB79(), TigerB80(), TigerB81() },
+                    Bodies = new[]{ TigerPTurret(), TigerPTurretFront(), TigerPTurretBustle(), TigerPCupola(), TigerPMantlet(), TigerPMantletNose() },
                     Modules = new[]{
                         new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.85f, 0.68f, -0.6253f), new Vector3(-0.25f, 1.03f, -0.0253f)),
                         new ModuleBoxDef(ModuleKind.Gun, ArmorFrame.Turret, new Vector3(-0.20f, 0.21f, -0.1253f), new Vector3(0.20f, 0.61f, 1.1747f)),
@@ -173,13 +173,13 @@ public static partial class VehicleModels {
                 }
             },
             Guns = new[] {
-                new GunVariantDef { Key = "L70", Node = "Barrel@L70", Muzzle = "Muzzle@L70", BarrelLength = 4.375f, BarrelRadius = 0.084f, Bodies = new[]{ TigerB82() } },
-                new GunVariantDef { Key = "L28", Node = "Barrel@L28", Muzzle = "Muzzle@L28", BarrelLength = 1.974f, BarrelRadius = 0.0987f, Bodies = new[]{ TigerB83() } },
-                new GunVariantDef { Key = "KwK36", Node = "Barrel@KwK36", Muzzle = "Muzzle@KwK36", BarrelLength = 4.034f, BarrelRadius = 0.080f, Bodies = new[]{ TigerB84() } },
-                new GunVariantDef { Key = "L70P", Node = "Barrel@L70P", Muzzle = "Muzzle@L70P", BarrelLength = 4.635f, BarrelRadius = 0.1061f, Bodies = new[]{ TigerB85() } },
-                new GunVariantDef { Key = "L28P", Node = "Barrel@L28P", Muzzle = "Muzzle@L28P", BarrelLength = 2.097f, BarrelRadius = 0.0987f, Bodies = new[]{ TigerB86() } },
-                new GunVariantDef { Key = "KwK36P", Node = "Barrel@KwK36P", Muzzle = "Muzzle@KwK36P", BarrelLength = 4.228f, BarrelRadius = 0.080f, Bodies = new[]{ TigerB87() } },
-                new GunVariantDef { Key = "KwK43", Node = "Barrel@KwK43", Muzzle = "Muzzle@KwK43", BarrelLength = 5.575f, BarrelRadius = 0.1743f, Bodies = new[]{ TigerB88() } }
+                new GunVariantDef { Key = "L70", Node = "Barrel@L70", Muzzle = "Muzzle@L70", BarrelLength = 4.375f, BarrelRadius = 0.084f, Bodies = new[]{ TigerL70Barrel() } },
+                new GunVariantDef { Key = "L28", Node = "Barrel@L28", Muzzle = "Muzzle@L28", BarrelLength = 1.974f, BarrelRadius = 0.0987f, Bodies = new[]{ TigerL28Barrel() } },
+                new GunVariantDef { Key = "KwK36", Node = "Barrel@KwK36", Muzzle = "Muzzle@KwK36", BarrelLength = 4.034f, BarrelRadius = 0.080f, Bodies = new[]{ TigerKwK36Barrel() } },
+                new GunVariantDef { Key = "L70P", Node = "Barrel@L70P", Muzzle = "Muzzle@L70P", BarrelLength = 4.635f, BarrelRadius = 0.1061f, Bodies = new[]{ TigerL70PBarrel() } },
+                new GunVariantDef { Key = "L28P", Node = "Barrel@L28P", Muzzle = "Muzzle@L28P", BarrelLength = 2.097f, BarrelRadius = 0.0987f, Bodies = new[]{ TigerL28PBarrel() } },
+                new GunVariantDef { Key = "KwK36P", Node = "Barrel@KwK36P", Muzzle = "Muzzle@KwK36P", BarrelLength = 4.228f, BarrelRadius = 0.080f, Bodies = new[]{ TigerKwK36PBarrel() } },
+                new GunVariantDef { Key = "KwK43", Node = "Barrel@KwK43", Muzzle = "Muzzle@KwK43", BarrelLength = 5.575f, BarrelRadius = 0.1743f, Bodies = new[]{ TigerKwK43Barrel() } }
             },
             TurretKeys = new()
             {

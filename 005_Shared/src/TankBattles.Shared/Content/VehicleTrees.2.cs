@@ -9,7 +9,7 @@ namespace TankBattles.Shared.Content
     /// </summary>
     public static partial class VehicleTrees
     {
-        static VehicleTree VehicleTree19()
+        static VehicleTree E75()
         {
             return new VehicleTree
             {
@@ -147,7 +147,7 @@ namespace TankBattles.Shared.Content
             };
         }
 
-        static VehicleTree VehicleTree20()
+        static VehicleTree E100()
         {
             return new VehicleTree
             {

@@ -4,7 +4,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleTrees
     {
-        private static VehicleTree VehicleTree6()
+        private static VehicleTree IS()
         {
             var turret85 = new TurretItem
             {

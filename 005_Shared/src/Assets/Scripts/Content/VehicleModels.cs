@@ -5,7 +5,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleModels
     {
-        private static ArmorBodyDef IsB61()
+        private static ArmorBodyDef IsIS122Mantlet()
         {
             ArmorBodyDef d = new ArmorBodyDef();
             d.Name = "Mantlet";
@@ -161,7 +161,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef IsB62()
+        private static ArmorBodyDef IsIS122CupolaZone()
         {
             ArmorBodyDef d = new ArmorBodyDef();
             d.Name = "Cupola zone";
@@ -237,7 +237,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef IsB63()
+        private static ArmorBodyDef IsD5TBarrel()
         {
             ArmorBodyDef d = new ArmorBodyDef();
             d.Name = "Barrel";
@@ -279,7 +279,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef IsB64()
+        private static ArmorBodyDef IsD5TBMBarrel()
         {
             ArmorBodyDef d = new ArmorBodyDef();
             d.Name = "Barrel";
@@ -321,7 +321,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef IsB65()
+        private static ArmorBodyDef IsD10TBarrel()
         {
             ArmorBodyDef d = new ArmorBodyDef();
             d.Name = "Barrel";

@@ -4,9 +4,9 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleTrees
 {
-    private static VehicleTree VehicleTree5()
+    private static VehicleTree KV3()
     {
-        var T5 = new VehicleTree
+        var tree = new VehicleTree
         {
             VehicleId = "ussr:kv3",
             Price = 1390000,
@@ -288,6 +288,6 @@ public static partial class VehicleTrees
                 new NextVehicle("ussr:is", 49480, "ussr:kv3:turret:kv_3")
             },
         };
-        return T5;
+        return tree;
     }
 }

@@ -3,7 +3,7 @@ using TankBattles.Shared.Combat;
 namespace TankBattles.Shared.Content;
 public static partial class VehicleModels
 {
-    private static ArmorBodyDef Is7B155()
+    private static ArmorBodyDef Is7IS7Turret()
     {
         return new ArmorBodyDef {
             Name = "Turret", Kind = ArmorKind.Primary, Frame = ArmorFrame.Turret, Linked = ModuleKind.None,

@@ -4,7 +4,7 @@ namespace TankBattles.Shared.Content
 {
  public static partial class VehicleModels
  {
-     static ArmorBodyDef E75B202()
+     static ArmorBodyDef E75AMantlet()
      {
         var b = new ArmorBodyDef();
         b.Name = "Mantlet";
@@ -16,7 +16,7 @@ namespace TankBattles.Shared.Content
         return b;
      }
 
-     static ArmorBodyDef E75B203()
+     static ArmorBodyDef E75FTurret()
      {
         var b = new ArmorBodyDef();
         b.Name = "Turret";
@@ -29,7 +29,7 @@ namespace TankBattles.Shared.Content
         return b;
      }
 
-     static ArmorBodyDef E75B204()
+     static ArmorBodyDef E75FCupola()
      {
         var b = new ArmorBodyDef();
         b.Name = "Cupola";
@@ -41,7 +41,7 @@ namespace TankBattles.Shared.Content
         return b;
      }
 
-     static ArmorBodyDef E75B205()
+     static ArmorBodyDef E75FMantlet()
      {
         var b = new ArmorBodyDef();
         b.Name = "Mantlet";
@@ -53,7 +53,7 @@ namespace TankBattles.Shared.Content
         return b;
      }
 
-     static ArmorBodyDef E75B206()
+     static ArmorBodyDef E75KwK43ABarrel()
      {
         var b = new ArmorBodyDef();
         b.Name = "Barrel";
@@ -65,7 +65,7 @@ namespace TankBattles.Shared.Content
         return b;
      }
 
-     static ArmorBodyDef E75B207()
+     static ArmorBodyDef E75KwK43FBarrel()
      {
         var b = new ArmorBodyDef();
         b.Name = "Barrel";

@@ -24,10 +24,10 @@ public static partial class VehicleModels
             HullHalfWidth = 1.64f,
             Bodies = new[]
             {
-                Is7B151(),
-                Is7B152(),
-                Is7B153(),
-                Is7B154(),
+                Is7HullLower(),
+                Is7HullUpper(),
+                Is7TrackLeft(),
+                Is7TrackRight(),
             },
             Modules = new[]
             {
@@ -55,10 +55,10 @@ public static partial class VehicleModels
                     TurretSlots = new[] { new Vector3(-0.45f, 0.1981f, 0.4323f), new Vector3(0.45f, 0.1981f, 0.3323f), new Vector3(-0.48f, 0.2981f, 0.2723f), new Vector3(0.45f, 0.2981f, -0.7177f) },
                     Bodies = new[]
                     {
-                        Is7B155(),
-                        Is7B156(),
-                        Is7B157(),
-                        Is7B158(),
+                        Is7IS7Turret(),
+                        Is7IS7TurretRing(),
+                        Is7IS7Mantlet(),
+                        Is7IS7CupolaZone(),
                     },
                     Modules = new[]
                     {
@@ -78,7 +78,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.1333f,
                     Bodies = new[]
                     {
-                        Is7B159(),
+                        Is7S70Barrel(),
                     },
                 },
             },
@@ -105,10 +105,10 @@ public static partial class VehicleModels
             HullHalfWidth = 0.963f,
             Bodies = new[]
             {
-                Vk3601hB160(),
-                Vk3601hB161(),
-                Vk3601hB162(),
-                Vk3601hB163(),
+                Vk3601hS70HullLower(),
+                Vk3601hS70HullUpper(),
+                Vk3601hS70TrackLeft(),
+                Vk3601hS70TrackRight(),
             },
             Modules = new[]
             {
@@ -136,9 +136,9 @@ public static partial class VehicleModels
                     TurretSlots = new[] { new Vector3(-0.4f, 0.2003f, 0.2369f), new Vector3(0.42f, 0.2003f, 0.0369f), new Vector3(-0.4f, 0.3003f, -0.4131f) },
                     Bodies = new[]
                     {
-                        Vk3601hB164(),
-                        Vk3601hB165(),
-                        Vk3601hB166(),
+                        Vk3601hSTurret(),
+                        Vk3601hSCupola(),
+                        Vk3601hSMantlet(),
                     },
                     Modules = new[]
                     {
@@ -157,11 +157,11 @@ public static partial class VehicleModels
                     TurretSlots = new[] { new Vector3(-0.45f, 0.2503f, 0.3369f), new Vector3(0.45f, 0.2503f, 0.1369f), new Vector3(-0.21f, 0.4003f, -0.3131f) },
                     Bodies = new[]
                     {
-                        Vk3601hB167(),
-                        Vk3601hB168(),
-                        Vk3601hB169(),
-                        Vk3601hB170(),
-                        Vk3601hB171(),
+                        Vk3601hGTurret(),
+                        Vk3601hGTurretCheeks(),
+                        Vk3601hGTurretFront(),
+                        Vk3601hGCupola(),
+                        Vk3601hGMantlet(),
                     },
                     Modules = new[]
                     {
@@ -181,7 +181,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.075f,
                     Bodies = new[]
                     {
-                        Vk3601hB172(),
+                        Vk3601hL48SBarrel(),
                     },
                 },
                 new GunVariantDef
@@ -193,7 +193,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.095f,
                     Bodies = new[]
                     {
-                        Vk3601hB173(),
+                        Vk3601hKwK41SBarrel(),
                     },
                 },
                 new GunVariantDef
@@ -205,7 +205,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.1601f,
                     Bodies = new[]
                     {
-                        Vk3601hB174(),
+                        Vk3601hL28SBarrel(),
                     },
                 },
                 new GunVariantDef
@@ -217,7 +217,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.075f,
                     Bodies = new[]
                     {
-                        Vk3601hB175(),
+                        Vk3601hL48GBarrel(),
                     },
                 },
                 new GunVariantDef
@@ -229,7 +229,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.095f,
                     Bodies = new[]
                     {
-                        Vk3601hB176(),
+                        Vk3601hKwK41GBarrel(),
                     },
                 },
                 new GunVariantDef
@@ -241,7 +241,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.084f,
                     Bodies = new[]
                     {
-                        Vk3601hB177(),
+                        Vk3601hL70Barrel(),
                     },
                 },
                 new GunVariantDef
@@ -253,7 +253,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.08f,
                     Bodies = new[]
                     {
-                        Vk3601hB178(),
+                        Vk3601hKwK36Barrel(),
                     },
                 },
                 new GunVariantDef
@@ -265,7 +265,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.0935f,
                     Bodies = new[]
                     {
-                        Vk3601hB179(),
+                        Vk3601hL28GBarrel(),
                     },
                 },
             },
@@ -310,10 +310,10 @@ public static partial class VehicleModels
             HullHalfWidth = 1.6064f,
             Bodies = new[]
             {
-                Tiger2B180(),
-                Tiger2B181(),
-                Tiger2B182(),
-                Tiger2B183(),
+                Tiger2L28GHullLower(),
+                Tiger2L28GHullUpper(),
+                Tiger2L28GTrackLeft(),
+                Tiger2L28GTrackRight(),
             },
             Modules = new[]
             {
@@ -341,9 +341,9 @@ public static partial class VehicleModels
                     TurretSlots = new[] { new Vector3(-0.4892f, 0.2177f, 0.4652f), new Vector3(0.5108f, 0.2177f, 0.2652f), new Vector3(-0.4592f, 0.3677f, -0.2348f) },
                     Bodies = new[]
                     {
-                        Tiger2B184(),
-                        Tiger2B185(),
-                        Tiger2B186(),
+                        Tiger2PTurret(),
+                        Tiger2PCupola(),
+                        Tiger2PMantlet(),
                     },
                     Modules = new[]
                     {
@@ -362,9 +362,9 @@ public static partial class VehicleModels
                     TurretSlots = new[] { new Vector3(-0.4892f, 0.2177f, 0.4652f), new Vector3(0.5108f, 0.2177f, 0.2652f), new Vector3(-0.4392f, 0.3677f, -0.3348f) },
                     Bodies = new[]
                     {
-                        Tiger2B187(),
-                        Tiger2B188(),
-                        Tiger2B189(),
+                        Tiger2HTurret(),
+                        Tiger2HCupola(),
+                        Tiger2HMantlet(),
                     },
                     Modules = new[]
                     {
@@ -384,7 +384,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.1837f,
                     Bodies = new[]
                     {
-                        Tiger2B190(),
+                        Tiger2KwK43PBarrel(),
                     },
                 },
                 new GunVariantDef
@@ -396,7 +396,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.1837f,
                     Bodies = new[]
                     {
-                        Tiger2B191(),
+                        Tiger2KwK45PBarrel(),
                     },
                 },
                 new GunVariantDef
@@ -408,7 +408,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.1837f,
                     Bodies = new[]
                     {
-                        Tiger2B192(),
+                        Tiger2KwK46PBarrel(),
                     },
                 },
                 new GunVariantDef
@@ -420,7 +420,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.1869f,
                     Bodies = new[]
                     {
-                        Tiger2B193(),
+                        Tiger2KwK43HBarrel(),
                     },
                 },
                 new GunVariantDef
@@ -432,7 +432,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.2037f,
                     Bodies = new[]
                     {
-                        Tiger2B194(),
+                        Tiger2KwK45HBarrel(),
                     },
                 },
                 new GunVariantDef
@@ -444,7 +444,7 @@ public static partial class VehicleModels
                     BarrelRadius = 0.2258f,
                     Bodies = new[]
                     {
-                        Tiger2B195(),
+                        Tiger2KwK46HBarrel(),
                     },
                 },
             },

@@ -5,7 +5,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels
 {
-    private static ArmorBodyDef Kv3B94()
+    private static ArmorBodyDef Kv3KV220Turret()
     {
         var bodyDef = new ArmorBodyDef();
         bodyDef.Name = "Turret";
@@ -23,7 +23,7 @@ public static partial class VehicleModels
         return bodyDef;
     }
 
-    private static ArmorBodyDef Kv3B95()
+    private static ArmorBodyDef Kv3KV220TurretBustle()
     {
         var bodyDef = new ArmorBodyDef();
         bodyDef.Name = "Turret bustle";
@@ -41,7 +41,7 @@ public static partial class VehicleModels
         return bodyDef;
     }
 
-    private static ArmorBodyDef Kv3B96()
+    private static ArmorBodyDef Kv3KV220TurretCheekLeft()
     {
         var bodyDef = new ArmorBodyDef();
         bodyDef.Name = "Turret cheek";

@@ -5,7 +5,7 @@ namespace TankBattles.Shared.Content
     public static partial class VehicleTrees
     {
         // ---- Pz.III Ausf. A ----
-        private static VehicleTree VehicleTree12()
+        private static VehicleTree Pz3A()
         {
             var t = new VehicleTree { VehicleId = "germany:pz3a", Price = 35000, HullWeightKg = 6250,
                 RepairPerHp = 3.15f, BattleTierMin = 3, BattleTierMax = 5 };

@@ -3,7 +3,7 @@ using TankBattles.Shared.Combat;
 
 namespace TankBattles.Shared.Content {
 public static partial class VehicleModels {
-    private static ArmorBodyDef Tiger2B184() {
+    private static ArmorBodyDef Tiger2PTurret() {
         var r=new ArmorBodyDef();
         r.Name="Turret";
         r.Kind=ArmorKind.Primary;
@@ -144,7 +144,7 @@ public static partial class VehicleModels {
 };
         return r;
     }
-    private static ArmorBodyDef Tiger2B185() {
+    private static ArmorBodyDef Tiger2PCupola() {
         var r=new ArmorBodyDef();
         r.Name="Cupola";
         r.Kind=ArmorKind.Primary;
@@ -205,7 +205,7 @@ public static partial class VehicleModels {
 };
         return r;
     }
-    private static ArmorBodyDef Tiger2B186() {
+    private static ArmorBodyDef Tiger2PMantlet() {
         var r=new ArmorBodyDef();
         r.Name="Mantlet";
         r.Kind=ArmorKind.Spaced;

@@ -5,7 +5,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleModels
     {
-        private static ArmorBodyDef E100B229() {
+        private static ArmorBodyDef E100KwK44SkirtR0F() {
             
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Skirt R0F";
@@ -53,7 +53,7 @@ namespace TankBattles.Shared.Content
             };
             return a;
         }
-        private static ArmorBodyDef E100B230() {
+        private static ArmorBodyDef E100KwK44SkirtR1F() {
             
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Skirt R1F";
@@ -118,7 +118,7 @@ namespace TankBattles.Shared.Content
             };
             return a;
         }
-        private static ArmorBodyDef E100B231() {
+        private static ArmorBodyDef E100KwK44SkirtR2F() {
             
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Skirt R2F";

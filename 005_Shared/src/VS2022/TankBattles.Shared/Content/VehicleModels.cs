@@ -5,7 +5,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleModels
     {
-        private static ArmorBodyDef Tiger2B187()
+        private static ArmorBodyDef Tiger2HTurret()
         {
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Turret"; a.Kind = ArmorKind.Primary; a.Frame = ArmorFrame.Turret; a.Linked = ModuleKind.None;
@@ -14,7 +14,7 @@ namespace TankBattles.Shared.Content
             return a;
         }
 
-        private static ArmorBodyDef Tiger2B188()
+        private static ArmorBodyDef Tiger2HCupola()
         {
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Cupola"; a.Kind = ArmorKind.Primary; a.Frame = ArmorFrame.Turret; a.Linked = ModuleKind.None;
@@ -23,7 +23,7 @@ namespace TankBattles.Shared.Content
             return a;
         }
 
-        private static ArmorBodyDef Tiger2B189()
+        private static ArmorBodyDef Tiger2HMantlet()
         {
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Mantlet"; a.Kind = ArmorKind.Spaced; a.Frame = ArmorFrame.Gun; a.Linked = ModuleKind.Gun;
@@ -32,7 +32,7 @@ namespace TankBattles.Shared.Content
             return a;
         }
 
-        private static ArmorBodyDef Tiger2B190()
+        private static ArmorBodyDef Tiger2KwK43PBarrel()
         {
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Barrel"; a.Kind = ArmorKind.GunModule; a.Frame = ArmorFrame.Gun; a.Linked = ModuleKind.Gun;
@@ -41,7 +41,7 @@ namespace TankBattles.Shared.Content
             return a;
         }
 
-        private static ArmorBodyDef Tiger2B191()
+        private static ArmorBodyDef Tiger2KwK45PBarrel()
         {
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Barrel"; a.Kind = ArmorKind.GunModule; a.Frame = ArmorFrame.Gun; a.Linked = ModuleKind.Gun;
@@ -50,7 +50,7 @@ namespace TankBattles.Shared.Content
             return a;
         }
 
-        private static ArmorBodyDef Tiger2B192()
+        private static ArmorBodyDef Tiger2KwK46PBarrel()
         {
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Barrel"; a.Kind = ArmorKind.GunModule; a.Frame = ArmorFrame.Gun; a.Linked = ModuleKind.Gun;
@@ -59,7 +59,7 @@ namespace TankBattles.Shared.Content
             return a;
         }
 
-        private static ArmorBodyDef Tiger2B193()
+        private static ArmorBodyDef Tiger2KwK43HBarrel()
         {
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Barrel"; a.Kind = ArmorKind.GunModule; a.Frame = ArmorFrame.Gun; a.Linked = ModuleKind.Gun;

@@ -20,7 +20,7 @@ public static partial class VehicleModels
         s.SponsonY = 1.34f;
         s.LowerHalfWidth = 0.983f;
         s.HullHalfWidth = 0.983f;
-        s.Bodies = new[] { Kv3B89(), Kv3B90(), Kv3B91(), Kv3B92(), Kv3B93() };
+        s.Bodies = new[] { Kv3HullLower(), Kv3HullUpper(), Kv3HullRearOverhang(), Kv3TrackLeft(), Kv3TrackRight() };
         s.Modules = new[]
         {
             new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.75f, 0.5794f, -3.2f), new Vector3(0.75f, 1.55f, -1.4f)),
@@ -42,7 +42,7 @@ public static partial class VehicleModels
                 GunPivotInTurret = new Vector3(0f, 0.5834f, 1.1107f),
                 TurretHeight = 1.0484f, TurretRadius = 1.0f,
                 TurretSlots = new[] { new Vector3(-0.42f, 0.3834f, 0.2739f), new Vector3(0.42f, 0.3834f, 0.1739f), new Vector3(-0.4f, 0.4834f, -0.5261f), new Vector3(0.4f, 0.4834f, -0.6261f) },
-                Bodies = new[] { Kv3B94(), Kv3B95(), Kv3B96(), Kv3B97(), Kv3B98(), Kv3B99(), Kv3B100() },
+                Bodies = new[] { Kv3KV220Turret(), Kv3KV220TurretBustle(), Kv3KV220TurretCheekLeft(), Kv3KV220TurretCheekRight(), Kv3KV220TurretEmbrasure(), Kv3KV220Mantlet(), Kv3KV220CupolaZone() },
                 Modules = new[]
                 {
                     new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.65f, 0.7334f, -0.7261f), new Vector3(-0.25f, 1.0334f, -0.2261f)),
@@ -54,7 +54,7 @@ public static partial class VehicleModels
                 GunPivotInTurret = new Vector3(0f, 0.50929999999999997f, 1.1567f),
                 TurretHeight = 1.0684f, TurretRadius = 1.1f,
                 TurretSlots = new[] { new Vector3(-0.42f, 0.33339999999999997f, 0.3739f), new Vector3(0.42f, 0.33339999999999997f, 0.1739f), new Vector3(-0.35f, 0.43339999999999995f, -0.6261f), new Vector3(0.4f, 0.4334f, -0.6761f) },
-                Bodies = new[] { Kv3B101(), Kv3B102(), Kv3B103(), Kv3B104(), Kv3B105(), Kv3B106() },
+                Bodies = new[] { Kv3KV3Turret(), Kv3KV3TurretCheekLeft(), Kv3KV3TurretCheekRight(), Kv3KV3TurretEmbrasure(), Kv3KV3Mantlet(), Kv3KV3CupolaZone() },
                 Modules = new[]
                 {
                     new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.55f, 0.7834f, -0.9261f), new Vector3(-0.05f, 1.0534f, -0.4261f)),
@@ -65,23 +65,23 @@ public static partial class VehicleModels
         s.Guns = new[]
         {
             new GunVariantDef { Key = "F30", Node = "Barrel@F30", Muzzle = "Muzzle@F30", BarrelLength = 3.228f, BarrelRadius = 0.082999999999999996f,
-                Bodies = new[] { Kv3B107() } },
+                Bodies = new[] { Kv3F30Barrel() } },
             new GunVariantDef { Key = "ZiS6", Node = "Barrel@ZiS6", Muzzle = "Muzzle@ZiS6", BarrelLength = 4.0309999999999997f, BarrelRadius = 0.094500000000000001f,
-                Bodies = new[] { Kv3B108() } },
+                Bodies = new[] { Kv3ZiS6Barrel() } },
             new GunVariantDef { Key = "S31", Node = "Barrel@S31", Muzzle = "Muzzle@S31", BarrelLength = 3.5670000000000002f, BarrelRadius = 0.085099999999999992f,
-                Bodies = new[] { Kv3B109() } },
+                Bodies = new[] { Kv3S31Barrel() } },
             new GunVariantDef { Key = "F30K3", Node = "Barrel@F30K3", Muzzle = "Muzzle@F30K3", BarrelLength = 3.2679999999999998f, BarrelRadius = 0.082999999999999996f,
-                Bodies = new[] { Kv3B110() } },
+                Bodies = new[] { Kv3F30K3Barrel() } },
             new GunVariantDef { Key = "ZiS6K3", Node = "Barrel@ZiS6K3", Muzzle = "Muzzle@ZiS6K3", BarrelLength = 4.0449999999999999f, BarrelRadius = 0.094500000000000001f,
-                Bodies = new[] { Kv3B111() } },
+                Bodies = new[] { Kv3ZiS6K3Barrel() } },
             new GunVariantDef { Key = "S31K3", Node = "Barrel@S31K3", Muzzle = "Muzzle@S31K3", BarrelLength = 3.6240000000000001f, BarrelRadius = 0.085099999999999992f,
-                Bodies = new[] { Kv3B112() } },
+                Bodies = new[] { Kv3S31K3Barrel() } },
             new GunVariantDef { Key = "D10T", Node = "Barrel@D10T", Muzzle = "Muzzle@D10T", BarrelLength = 4.3090000000000002f, BarrelRadius = 0.11659999999999999f,
-                Bodies = new[] { Kv3B113() } },
+                Bodies = new[] { Kv3D10TBarrel() } },
             new GunVariantDef { Key = "D25", Node = "Barrel@D25", Muzzle = "Muzzle@D25", BarrelLength = 4.585f, BarrelRadius = 0.10609999999999999f,
-                Bodies = new[] { Kv3B114() } },
+                Bodies = new[] { Kv3D25Barrel() } },
             new GunVariantDef { Key = "D25T", Node = "Barrel@D25T", Muzzle = "Muzzle@D25T", BarrelLength = 4.5759999999999996f, BarrelRadius = 0.10609999999999999f,
-                Bodies = new[] { Kv3B115() } },
+                Bodies = new[] { Kv3D25TBarrel() } },
         };
         s.TurretKeys = new Dictionary<string, string>
         {
@@ -122,7 +122,7 @@ public static partial class VehicleModels
         s.SponsonY = 1.17f;
         s.LowerHalfWidth = 0.87f;
         s.HullHalfWidth = 1.585f;
-        s.Bodies = new[] { Is3B116(), Is3B117(), Is3B118(), Is3B119(), Is3B120() };
+        s.Bodies = new[] { Is3HullLower(), Is3HullUpper(), Is3EngineDeck(), Is3TrackLeft(), Is3TrackRight() };
         s.Modules = new[]
         {
             new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.72f, 0.49f, -2.7f), new Vector3(0.72f, 1.45f, -1.0f)),
@@ -143,7 +143,7 @@ public static partial class VehicleModels
                 GunPivotInTurret = new Vector3(0f, 0.17039999999999999f, 1.3258999999999999f),
                 TurretHeight = 0.66020000000000001f, TurretRadius = 1.3500000000000001f,
                 TurretSlots = new[] { new Vector3(-0.45f, 0.1222f, 0.23100000000000001f), new Vector3(0.45f, 0.1222f, 0.13100000000000001f), new Vector3(-0.45f, 0.2222f, -0.41900000000000004f), new Vector3(0.45f, 0.2222f, -0.51900000000000002f) },
-                Bodies = new[] { Is3B121(), Is3B122(), Is3B123(), Is3B124(), Is3B125() },
+                Bodies = new[] { Is3KIR1Turret(), Is3KIR1TurretRoof(), Is3KIR1Mantlet(), Is3KIR1TurretRing(), Is3KIR1CupolaZone() },
                 Modules = new[]
                 {
                     new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.65f, 0.3222f, -0.51900000000000002f), new Vector3(-0.25f, 0.5922f, -0.11899999999999999f)),
@@ -155,7 +155,7 @@ public static partial class VehicleModels
                 GunPivotInTurret = new Vector3(0f, 0.17039999999999999f, 1.3258999999999999f),
                 TurretHeight = 0.63719999999999999f, TurretRadius = 1.3500000000000001f,
                 TurretSlots = new[] { new Vector3(-0.45f, 0.1222f, 0.23100000000000001f), new Vector3(0.45f, 0.1222f, 0.13100000000000001f), new Vector3(-0.45f, 0.2222f, -0.41900000000000004f), new Vector3(0.45f, 0.2222f, -0.51900000000000002f) },
-                Bodies = new[] { Is3B126(), Is3B127(), Is3B128(), Is3B129(), Is3B130() },
+                Bodies = new[] { Is3IS3Turret(), Is3IS3TurretRoof(), Is3IS3Mantlet(), Is3IS3CupolaZone(), Is3IS3TurretRing() },
                 Modules = new[]
                 {
                     new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.65f, 0.3222f, -0.51900000000000002f), new Vector3(-0.25f, 0.5922f, -0.11899999999999999f)),
@@ -166,13 +166,13 @@ public static partial class VehicleModels
         s.Guns = new[]
         {
             new GunVariantDef { Key = "D10T", Node = "Barrel@D10T", Muzzle = "Muzzle@D10T", BarrelLength = 4.093f, BarrelRadius = 0.1092f,
-                Bodies = new[] { Is3B131() } },
+                Bodies = new[] { Is3D10TBarrel() } },
             new GunVariantDef { Key = "D25", Node = "Barrel@D25", Muzzle = "Muzzle@D25", BarrelLength = 4.3350000000000001f, BarrelRadius = 0.10189999999999999f,
-                Bodies = new[] { Is3B132() } },
+                Bodies = new[] { Is3D25Barrel() } },
             new GunVariantDef { Key = "D25T", Node = "Barrel@D25T", Muzzle = "Muzzle@D25T", BarrelLength = 4.3380000000000001f, BarrelRadius = 0.10189999999999999f,
-                Bodies = new[] { Is3B133() } },
+                Bodies = new[] { Is3D25TBarrel() } },
             new GunVariantDef { Key = "BL9", Node = "Barrel@BL9", Muzzle = "Muzzle@BL9", BarrelLength = 5.0060000000000002f, BarrelRadius = 0.126f,
-                Bodies = new[] { Is3B134() } },
+                Bodies = new[] { Is3BL9Barrel() } },
         };
         s.TurretKeys = new Dictionary<string, string>
         {
@@ -205,7 +205,7 @@ public static partial class VehicleModels
         s.SponsonY = 1.06f;
         s.LowerHalfWidth = 0.83f;
         s.HullHalfWidth = 1.6000000000000001f;
-        s.Bodies = new[] { Is4B135(), Is4B136(), Is4B137(), Is4B138(), Is4B139(), Is4B140(), Is4B141() };
+        s.Bodies = new[] { Is4HullLower(), Is4HullUpper(), Is4EngineDeck(), Is4SideSkirtLeft(), Is4SideSkirtRight(), Is4TrackLeft(), Is4TrackRight() };
         s.Modules = new[]
         {
             new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.78f, 0.54700000000000004f, -2.7f), new Vector3(0.78f, 1.4f, -0.94999999999999996f)),
@@ -230,7 +230,7 @@ public static partial class VehicleModels
                 GunPivotInTurret = new Vector3(0f, 0.35689999999999999f, 1.1059000000000001f),
                 TurretHeight = 0.8367f, TurretRadius = 1.2f,
                 TurretSlots = new[] { new Vector3(-0.45f, 0.25669999999999998f, 0.21020000000000011f), new Vector3(0.45f, 0.25669999999999998f, 0.11020000000000001f), new Vector3(-0.5f, 0.3567f, -0.58979999999999999f), new Vector3(0.45f, 0.3567f, -0.53979999999999995f) },
-                Bodies = new[] { Is4B142(), Is4B143(), Is4B144(), Is4B145(), Is4B146(), Is4B147(), Is4B148() },
+                Bodies = new[] { Is4T701Turret(), Is4T701TurretRing(), Is4T701TurretCheekLeft(), Is4T701TurretCheekRight(), Is4T701TurretShield(), Is4T701Mantlet(), Is4T701CupolaZone() },
                 Modules = new[]
                 {
                     new ModuleBoxDef(ModuleKind.Surveying, ArmorFrame.Turret, new Vector3(-0.75f, 0.50669999999999993f, -0.78979999999999995f), new Vector3(-0.25f, 0.7867f, -0.33979999999999999f)),
@@ -241,9 +241,9 @@ public static partial class VehicleModels
         s.Guns = new[]
         {
             new GunVariantDef { Key = "D25T", Node = "Barrel@D25T", Muzzle = "Muzzle@D25T", BarrelLength = 4.29f, BarrelRadius = 0.10189999999999999f,
-                Bodies = new[] { Is4B149() } },
+                Bodies = new[] { Is4D25TBarrel() } },
             new GunVariantDef { Key = "M62", Node = "Barrel@M62", Muzzle = "Muzzle@M62", BarrelLength = 5.1460000000000008f, BarrelRadius = 0.14699999999999999f,
-                Bodies = new[] { Is4B150() } },
+                Bodies = new[] { Is4M62Barrel() } },
         };
         s.TurretKeys = new Dictionary<string, string>
         {

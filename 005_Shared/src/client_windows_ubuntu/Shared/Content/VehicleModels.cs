@@ -6,7 +6,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleModels
     {
-        private static ArmorBodyDef E100B237() => new ArmorBodyDef
+        private static ArmorBodyDef E100BMantlet() => new ArmorBodyDef
         {
             Name = "Mantlet",
             Kind = ArmorKind.Spaced,
@@ -57,7 +57,7 @@ namespace TankBattles.Shared.Content
             }
         };
 
-        private static ArmorBodyDef E100B238() => new ArmorBodyDef
+        private static ArmorBodyDef E100KwK44Barrel() => new ArmorBodyDef
         {
             Name = "Barrel",
             Kind = ArmorKind.GunModule,
@@ -89,7 +89,7 @@ namespace TankBattles.Shared.Content
             }
         };
 
-        private static ArmorBodyDef E100B239() => new ArmorBodyDef
+        private static ArmorBodyDef E100KwK44L38Barrel() => new ArmorBodyDef
         {
             Name = "Barrel",
             Kind = ArmorKind.GunModule,

@@ -4,7 +4,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels
 {
-    private static ArmorBodyDef Is3B126()
+    private static ArmorBodyDef Is3IS3Turret()
     {
         var pts = new Vector3[]
         {

@@ -6,7 +6,7 @@ namespace TankBattles.Shared.Content;
 public static partial class VehicleModels
 {
     /// <summary>Turret bustle.</summary>
-    private static ArmorBodyDef TigerB78()
+    private static ArmorBodyDef TigerPTurretBustle()
     {
         var d = new ArmorBodyDef();
         d.Name = "Turret bustle";
@@ -68,7 +68,7 @@ public static partial class VehicleModels
     }
 
     /// <summary>Cupola.</summary>
-    private static ArmorBodyDef TigerB79()
+    private static ArmorBodyDef TigerPCupola()
     {
         var d = new ArmorBodyDef();
         d.Name = "Cupola";
@@ -133,7 +133,7 @@ public static partial class VehicleModels
     }
 
     /// <summary>Mantlet.</summary>
-    private static ArmorBodyDef TigerB80()
+    private static ArmorBodyDef TigerPMantlet()
     {
         var d = new ArmorBodyDef();
         d.Name = "Mantlet";
@@ -168,7 +168,7 @@ public static partial class VehicleModels
     }
 
     /// <summary>Mantlet nose.</summary>
-    private static ArmorBodyDef TigerB81()
+    private static ArmorBodyDef TigerPMantletNose()
     {
         var d = new ArmorBodyDef();
         d.Name = "Mantlet nose";
@@ -197,7 +197,7 @@ public static partial class VehicleModels
     }
 
     /// <summary>Barrel.</summary>
-    private static ArmorBodyDef TigerB82()
+    private static ArmorBodyDef TigerL70Barrel()
     {
         var d = new ArmorBodyDef();
         d.Name = "Barrel";
@@ -238,7 +238,7 @@ public static partial class VehicleModels
     }
 
     /// <summary>Barrel.</summary>
-    private static ArmorBodyDef TigerB83()
+    private static ArmorBodyDef TigerL28Barrel()
     {
         var d = new ArmorBodyDef();
         d.Name = "Barrel";
@@ -279,7 +279,7 @@ public static partial class VehicleModels
     }
 
     /// <summary>Barrel.</summary>
-    private static ArmorBodyDef TigerB84()
+    private static ArmorBodyDef TigerKwK36Barrel()
     {
         var d = new ArmorBodyDef();
         d.Name = "Barrel";
@@ -320,7 +320,7 @@ public static partial class VehicleModels
     }
 
     /// <summary>Barrel.</summary>
-    private static ArmorBodyDef TigerB85()
+    private static ArmorBodyDef TigerL70PBarrel()
     {
         var d = new ArmorBodyDef();
         d.Name = "Barrel";
@@ -361,7 +361,7 @@ public static partial class VehicleModels
     }
 
     /// <summary>Barrel.</summary>
-    private static ArmorBodyDef TigerB86()
+    private static ArmorBodyDef TigerL28PBarrel()
     {
         var d = new ArmorBodyDef();
         d.Name = "Barrel";

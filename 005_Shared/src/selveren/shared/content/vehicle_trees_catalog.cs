@@ -2,7 +2,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleTrees
     {
-        private static VehicleTree VehicleTree15()
+        private static VehicleTree Pz4()
         {
             return new VehicleTree {
             VehicleId = "germany:pz4",

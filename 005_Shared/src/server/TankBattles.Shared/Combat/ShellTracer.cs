@@ -184,9 +184,9 @@ namespace TankBattles.Shared.Combat
                             float thickness = face.ThicknessAt(
                                 pose.HullToFrame(l, model.Bodies[eb].Frame, pointHull), out string plateName, out bool inZone);
 
-                            bool angleZone = true;
+                            bool overmatched = true;
                             float normalized = applyAngle
-                                ? CombatRules.NormalizedAngle(shell.Kind, shell.CaliberMm, thickness, impactAngle, out angleZone)
+                                ? CombatRules.NormalizedAngle(shell.Kind, shell.CaliberMm, thickness, impactAngle, out overmatched)
                                 : 0f;
                             float effective = applyAngle ? CombatRules.EffectiveArmor(thickness, normalized) : thickness;
 
@@ -231,8 +231,8 @@ namespace TankBattles.Shared.Combat
                             }
 
                             // ---- ricochet ----
-                            bool spacedConsidered = body.Kind != ArmorKind.Track;
-                            if (CombatRules.Ricochets(shell.Kind, normalized, angleZone, spacedConsidered))
+                            bool surfaceMayRicochet = body.Kind != ArmorKind.Track;
+                            if (CombatRules.Ricochets(shell.Kind, normalized, overmatched, surfaceMayRicochet))
                             {
                                 contact.Result = ContactResult.Ricochet;
                                 result.Contacts.Add(contact);

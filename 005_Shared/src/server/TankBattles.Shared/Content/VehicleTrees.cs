@@ -4,7 +4,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleTrees
     {
-        private static VehicleTree VehicleTree16()
+        private static VehicleTree VK3601H()
         {
             var tree = new VehicleTree
             {

@@ -7,7 +7,7 @@ namespace TankBattles.Shared.Content
     /// </summary>
     public static partial class VehicleTrees
     {
-        private static VehicleTree VehicleTree17()
+        private static VehicleTree Tiger()
         {
             return new VehicleTree
             {
@@ -315,7 +315,7 @@ namespace TankBattles.Shared.Content
         }
 
 
-        private static VehicleTree VehicleTree18()
+        private static VehicleTree Tiger2()
         {
             return new VehicleTree
             {

@@ -280,16 +280,16 @@ namespace TankBattles.Shared.Content
             foreach (var turret in turrets)
                 foreach (var ch in chassis)
                 {
-                    var ram = new List<string>();
-                    if (item.Type != ItemType.Turret && turret.Id != s.Turret) ram.Add(turret.Id);
-                    if (item.Type != ItemType.Chassis && ch.Id != s.Chassis) ram.Add(ch.Id);
-                    var fitted = WithItems(tree, s, itemId, ram);
+                    var extraItems = new List<string>();
+                    if (item.Type != ItemType.Turret && turret.Id != s.Turret) extraItems.Add(turret.Id);
+                    if (item.Type != ItemType.Chassis && ch.Id != s.Chassis) extraItems.Add(ch.Id);
+                    var fitted = WithItems(tree, s, itemId, extraItems);
                     if (Check(tree, fitted) != SetupProblem.None) continue;
-                    var ownedOnly = ram.All(available);
-                    var key = (ownedOnly ? 0 : 1, ram.Count, ram.Sum(id => (long)tree.Item(id).Price));
+                    var ownedOnly = extraItems.All(available);
+                    var key = (ownedOnly ? 0 : 1, extraItems.Count, extraItems.Sum(id => (long)tree.Item(id).Price));
                     if (best == null || key.CompareTo(bestKey) < 0)
                     {
-                        best = new ModuleFit { With = ram, Available = ownedOnly, Setup = fitted };
+                        best = new ModuleFit { With = extraItems, Available = ownedOnly, Setup = fitted };
                         bestKey = key;
                     }
                 }

@@ -5,7 +5,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels
 {
-    private static ArmorBodyDef Is7B159()
+    private static ArmorBodyDef Is7S70Barrel()
     {
         var b = new ArmorBodyDef();
         b.Name = "Barrel";
@@ -45,7 +45,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Vk3601hB160()
+    private static ArmorBodyDef Vk3601hS70HullLower()
     {
         var b = new ArmorBodyDef();
         b.Name = "Hull lower";
@@ -82,7 +82,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Vk3601hB161()
+    private static ArmorBodyDef Vk3601hS70HullUpper()
     {
         var b = new ArmorBodyDef();
         b.Name = "Hull upper";
@@ -121,7 +121,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Vk3601hB162()
+    private static ArmorBodyDef Vk3601hS70TrackLeft()
     {
         var b = new ArmorBodyDef();
         b.Name = "Track left";
@@ -149,7 +149,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Vk3601hB163()
+    private static ArmorBodyDef Vk3601hS70TrackRight()
     {
         var b = new ArmorBodyDef();
         b.Name = "Track right";
@@ -177,7 +177,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Vk3601hB164()
+    private static ArmorBodyDef Vk3601hSTurret()
     {
         var b = new ArmorBodyDef();
         b.Name = "Turret";
@@ -246,7 +246,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Vk3601hB165()
+    private static ArmorBodyDef Vk3601hSCupola()
     {
         var b = new ArmorBodyDef();
         b.Name = "Cupola";

@@ -2,7 +2,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels
 {
-    private static ArmorBodyDef Vk3601hB171()
+    private static ArmorBodyDef Vk3601hGMantlet()
     {
         ArmorBodyDef body = new();
         body.Name="Mantlet";
@@ -17,7 +17,7 @@ public static partial class VehicleModels
         };
         return body;
     }
-    private static ArmorBodyDef Vk3601hB172()
+    private static ArmorBodyDef Vk3601hL48SBarrel()
     {
         ArmorBodyDef body = new();
         body.Name="Barrel";
@@ -32,7 +32,7 @@ public static partial class VehicleModels
         };
         return body;
     }
-    private static ArmorBodyDef Vk3601hB173()
+    private static ArmorBodyDef Vk3601hKwK41SBarrel()
     {
         ArmorBodyDef body = new();
         body.Name="Barrel";
@@ -47,7 +47,7 @@ public static partial class VehicleModels
         };
         return body;
     }
-    private static ArmorBodyDef Vk3601hB174()
+    private static ArmorBodyDef Vk3601hL28SBarrel()
     {
         ArmorBodyDef body = new();
         body.Name="Barrel";
@@ -62,7 +62,7 @@ public static partial class VehicleModels
         };
         return body;
     }
-    private static ArmorBodyDef Vk3601hB175()
+    private static ArmorBodyDef Vk3601hL48GBarrel()
     {
         ArmorBodyDef body = new();
         body.Name="Barrel";
@@ -77,7 +77,7 @@ public static partial class VehicleModels
         };
         return body;
     }
-    private static ArmorBodyDef Vk3601hB176()
+    private static ArmorBodyDef Vk3601hKwK41GBarrel()
     {
         ArmorBodyDef body = new();
         body.Name="Barrel";

@@ -7,7 +7,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleTrees
     {
-        private static VehicleTree VehicleTree13()
+        private static VehicleTree Pz3()
         {
             VehicleTree tree = new VehicleTree();
             tree.VehicleId = "germany:pz3";
@@ -436,7 +436,7 @@ namespace TankBattles.Shared.Content
             return tree;
         }
 
-        private static VehicleTree VehicleTree14()
+        private static VehicleTree Pz3_4()
         {
             VehicleTree tree = new VehicleTree();
             tree.VehicleId = "germany:pz3_4";

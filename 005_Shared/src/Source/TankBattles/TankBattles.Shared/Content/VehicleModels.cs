@@ -6,7 +6,7 @@ namespace TankBattles.Shared.Content
     // Bundled armor layouts.
     public static partial class VehicleModels
     {
-        private static ArmorBodyDef Tiger2B194()
+        private static ArmorBodyDef Tiger2KwK45HBarrel()
         {
             var d = new ArmorBodyDef();
             d.Name = "Barrel";
@@ -48,7 +48,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef Tiger2B195()
+        private static ArmorBodyDef Tiger2KwK46HBarrel()
         {
             var d = new ArmorBodyDef();
             d.Name = "Barrel";
@@ -90,7 +90,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef E75B196()
+        private static ArmorBodyDef E75HullLower()
         {
             var d = new ArmorBodyDef();
             d.Name = "Hull lower";
@@ -123,7 +123,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef E75B197()
+        private static ArmorBodyDef E75HullUpper()
         {
             var d = new ArmorBodyDef();
             d.Name = "Hull upper";
@@ -163,7 +163,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef E75B198()
+        private static ArmorBodyDef E75TrackLeft()
         {
             var d = new ArmorBodyDef();
             d.Name = "Track left";
@@ -193,7 +193,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef E75B199()
+        private static ArmorBodyDef E75TrackRight()
         {
             var d = new ArmorBodyDef();
             d.Name = "Track right";
@@ -223,7 +223,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef E75B200()
+        private static ArmorBodyDef E75ATurret()
         {
             var d = new ArmorBodyDef();
             d.Name = "Turret";
@@ -308,7 +308,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef E75B201()
+        private static ArmorBodyDef E75ACupola()
         {
             var d = new ArmorBodyDef();
             d.Name = "Cupola";

@@ -5,8 +5,8 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels
 {
-    // === ARMOR: E100B220 ===
-    private static ArmorBodyDef E100B220()
+    // === ARMOR: E100KwK44SkirtL0F ===
+    private static ArmorBodyDef E100KwK44SkirtL0F()
     {
         var a = new ArmorBodyDef();
         a.Name = "Skirt L0F";
@@ -18,8 +18,8 @@ public static partial class VehicleModels
         return a;
     }
 
-    // === ARMOR: E100B221 ===
-    private static ArmorBodyDef E100B221()
+    // === ARMOR: E100KwK44SkirtL1F ===
+    private static ArmorBodyDef E100KwK44SkirtL1F()
     {
         var a = new ArmorBodyDef();
         a.Name = "Skirt L1F";
@@ -31,8 +31,8 @@ public static partial class VehicleModels
         return a;
     }
 
-    // === ARMOR: E100B222 ===
-    private static ArmorBodyDef E100B222()
+    // === ARMOR: E100KwK44SkirtL2F ===
+    private static ArmorBodyDef E100KwK44SkirtL2F()
     {
         var a = new ArmorBodyDef();
         a.Name = "Skirt L2F";

@@ -5,7 +5,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels
 {
-    private static ArmorBodyDef Kv3B100()
+    private static ArmorBodyDef Kv3KV220CupolaZone()
     {
         var body = new ArmorBodyDef
         {
@@ -85,7 +85,7 @@ public static partial class VehicleModels
         return body;
     }
 
-    private static ArmorBodyDef Kv3B101()
+    private static ArmorBodyDef Kv3KV3Turret()
     {
         var body = new ArmorBodyDef
         {

@@ -5,7 +5,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleModels
     {
-        private static ArmorBodyDef Vk3601hB166()
+        private static ArmorBodyDef Vk3601hSMantlet()
         {
             var d = new ArmorBodyDef();
             d.Name = "Mantlet";
@@ -63,7 +63,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef Vk3601hB167()
+        private static ArmorBodyDef Vk3601hGTurret()
         {
             var d = new ArmorBodyDef();
             d.Name = "Turret";
@@ -93,7 +93,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef Vk3601hB168()
+        private static ArmorBodyDef Vk3601hGTurretCheeks()
         {
             var d = new ArmorBodyDef();
             d.Name = "Turret cheeks";
@@ -105,7 +105,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef Vk3601hB169()
+        private static ArmorBodyDef Vk3601hGTurretFront()
         {
             var d = new ArmorBodyDef();
             d.Name = "Turret front";
@@ -117,7 +117,7 @@ namespace TankBattles.Shared.Content
             return d;
         }
 
-        private static ArmorBodyDef Vk3601hB170()
+        private static ArmorBodyDef Vk3601hGCupola()
         {
             var d = new ArmorBodyDef();
             d.Name = "Cupola";
