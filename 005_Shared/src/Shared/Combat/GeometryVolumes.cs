@@ -176,10 +176,10 @@ namespace TankBattles.Shared.Combat
             foreach (Vector3 p in points)
                 center += p;
             center /= points.Count;
-            float radius0 = 0f;
+            float radius = 0f;
             foreach (Vector3 p in points)
-                radius0 = Math.Max(radius0, (p - center).Length());
-            float eps = Math.Max(OnPlaneEps, radius0 * 1.0e-5f);
+                radius = Math.Max(radius, (p - center).Length());
+            float eps = Math.Max(OnPlaneEps, radius * 1.0e-5f);
 
             var faces = new List<ArmorFace>();
             // Testing the extreme points first lets a plane that cuts through
@@ -251,10 +251,6 @@ namespace TankBattles.Shared.Combat
 
                 face.Polygon = OrderAround(onPlane, face.Normal);
             }
-
-            float radius = 0f;
-            foreach (Vector3 p in points)
-                radius = Math.Max(radius, (p - center).Length());
 
             // Unique vertices, for the wireframe outline.
             var verts = new List<Vector3>();

@@ -6,7 +6,7 @@ public static partial class VehicleModels
 {
     private static ArmorBodyDef Is7IS7TurretRing()
     {
-        var ring = new ArmorBodyDef
+        return new ArmorBodyDef
         {
             Name = "Turret ring", Kind = ArmorKind.Primary, Frame = ArmorFrame.Turret, Linked = ModuleKind.None,
             Points = new[]
@@ -90,12 +90,11 @@ public static partial class VehicleModels
                 new ArmorPlateDef(name: "Борт башни", mm: 185f, normal: new System.Numerics.Vector3(0.809104f, -0.577931f, 0.106520f), planeOffset: 0.850657f),
             },
         };
-        return ring;
     }
 
     private static ArmorBodyDef Is7IS7Mantlet()
     {
-        var mantlet = new ArmorBodyDef
+        return new ArmorBodyDef
         {
             Name = "Mantlet", Kind = ArmorKind.Spaced, Frame = ArmorFrame.Gun, Linked = ModuleKind.Gun,
             Points = new[]
@@ -210,12 +209,11 @@ public static partial class VehicleModels
                 new ArmorPlateDef(name: "Маска орудия", mm: 240f, normal: new System.Numerics.Vector3(0.000000f, -0.029837f, -0.999555f), planeOffset: -0.127409f),
             },
         };
-        return mantlet;
     }
 
     private static ArmorBodyDef Is7IS7CupolaZone()
     {
-        var cupola = new ArmorBodyDef
+        return new ArmorBodyDef
         {
             Name = "Cupola zone", Kind = ArmorKind.Primary, Frame = ArmorFrame.Turret, Linked = ModuleKind.None,
             Points = new[]
@@ -311,6 +309,5 @@ public static partial class VehicleModels
                 new ArmorPlateDef(name: "Командирская башенка", mm: 100f, normal: new System.Numerics.Vector3(0.222521f, 0.000000f, 0.974928f), planeOffset: 0.480389f),
             },
         };
-        return cupola;
     }
 }

@@ -1,5 +1,4 @@
 using System.Numerics;
-using Newtonsoft.Json;
 using TankBattles.Shared.Combat;
 
 namespace TankBattles.Shared.Content;

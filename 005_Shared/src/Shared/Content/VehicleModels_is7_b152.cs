@@ -7,7 +7,7 @@ namespace TankBattles.Shared.Content
     {
         private static ArmorBodyDef Is7HullUpper()
         {
-            var body = new ArmorBodyDef
+            return new ArmorBodyDef
             {
                 Name = "Hull upper",
                 Kind = ArmorKind.Primary,
@@ -49,11 +49,10 @@ namespace TankBattles.Shared.Content
                     new ArmorPlateDef("Корма", 70.00000f, new System.Numerics.Vector3(-0.481598f, 0.799309f, -0.359401f), 2.704567f)
                 },
             };
-            return body;
         }
         private static ArmorBodyDef Is7TrackLeft()
         {
-            var body = new ArmorBodyDef
+            return new ArmorBodyDef
             {
                 Name = "Track left",
                 Kind = ArmorKind.Track,
@@ -80,11 +79,10 @@ namespace TankBattles.Shared.Content
                     new ArmorPlateDef("Гусеница", 20.00000f, new System.Numerics.Vector3(0.00000f, -1.00000f, 0.00000f), -0.02000f)
                 },
             };
-            return body;
         }
         private static ArmorBodyDef Is7TrackRight()
         {
-            var body = new ArmorBodyDef
+            return new ArmorBodyDef
             {
                 Name = "Track right",
                 Kind = ArmorKind.Track,
@@ -111,7 +109,6 @@ namespace TankBattles.Shared.Content
                     new ArmorPlateDef("Гусеница", 20.00000f, new System.Numerics.Vector3(0.00000f, -1.00000f, 0.00000f), -0.02000f)
                 },
             };
-            return body;
         }
     }
 }

@@ -17,7 +17,7 @@ public static partial class VehicleTrees
             Engines = new[]
             {
                 new EngineItem { Id = "ussr:engine:v_11", Name = "V-11", Tier = 8, Xp = 0, Price = 55270, WeightKg = 750, PowerHp = 650, FireChance = 0.15f, ModuleHp = 260, Petrol = false },
-                new EngineItem { Id = "ussr:engine:v_2_54is", Name = "V-2-54IS", Tier = 9, Xp = 26000, Price = 79290, WeightKg = 0x2BC, PowerHp = 0x2BC, FireChance = 0.12f, ModuleHp = 370, Petrol = false },
+                new EngineItem { Id = "ussr:engine:v_2_54is", Name = "V-2-54IS", Tier = 9, Xp = 26000, Price = 79290, WeightKg = 700, PowerHp = 700, FireChance = 0.12f, ModuleHp = 370, Petrol = false },
             },
             Guns = new[]
             {
@@ -31,7 +31,7 @@ public static partial class VehicleTrees
                     Shells = new[]
                     {
                         new ShellDef { Name = "122 mm D-2-5T AP", Kind = ShellKind.AP, CaliberMm = 122, Damage = 390, DamageModules = 351, Pen100 = 175, Pen500 = 154, Speed = 480, MaxDistance = 720, ExplosionRadius = 0, Gold = false, Price = 1025, DefaultShare = 0.8f },
-                        new ShellDef { Name = "122 mm D-2-5T APCR", Kind = ShellKind.APCR, CaliberMm = 122, Damage = 390, DamageModules = 351, Pen100 = 217, Pen500 = 163, Speed = 600, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 0x0C, DefaultShare = 0 },
+                        new ShellDef { Name = "122 mm D-2-5T APCR", Kind = ShellKind.APCR, CaliberMm = 122, Damage = 390, DamageModules = 351, Pen100 = 217, Pen500 = 163, Speed = 600, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 12, DefaultShare = 0 },
                         new ShellDef { Name = "122 mm D-2-5T HE",  Kind = ShellKind.HE, CaliberMm = 122, Damage = 465, DamageModules = 418, Pen100 = 61, Pen500 = 61, Speed = 480, MaxDistance = 720, ExplosionRadius = 2.679f, Gold = false, Price = 922, DefaultShare = 0.2f },
                     },
                 },
@@ -59,7 +59,7 @@ public static partial class VehicleTrees
                     Shells = new[]
                     {
                         new ShellDef { Name = "122 mm D-25T AP", Kind = ShellKind.AP, CaliberMm = 122, Damage = 390, DamageModules = 351, Pen100 = 175, Pen500 = 154, Speed = 480, MaxDistance = 720, ExplosionRadius = 0, Gold = false, Price = 1025, DefaultShare = 0.8f },
-                        new ShellDef { Name = "122 mm D-25T APCR", Kind = ShellKind.APCR, CaliberMm = 122, Damage = 390, DamageModules = 351, Pen100 = 217, Pen500 = 163, Speed = 600, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 0x0C, DefaultShare = 0 },
+                        new ShellDef { Name = "122 mm D-25T APCR", Kind = ShellKind.APCR, CaliberMm = 122, Damage = 390, DamageModules = 351, Pen100 = 217, Pen500 = 163, Speed = 600, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 12, DefaultShare = 0 },
                         new ShellDef { Name = "122 mm D-25T HE",  Kind = ShellKind.HE, CaliberMm = 122, Damage = 465, DamageModules = 418, Pen100 = 61, Pen500 = 61, Speed = 480, MaxDistance = 720, ExplosionRadius = 2.679f, Gold = false, Price = 922, DefaultShare = 0.2f },
                     },
                 },
@@ -73,7 +73,7 @@ public static partial class VehicleTrees
                     Shells = new[]
                     {
                         new ShellDef { Name = "122 mm UBR-471", Kind = ShellKind.AP, CaliberMm = 122, Damage = 390, DamageModules = 165, Pen100 = 225, Pen500 = 204, Speed = 805.6f, MaxDistance = 720, ExplosionRadius = 0, Gold = false, Price = 1025, DefaultShare = 0.6f },
-                        new ShellDef { Name = "122 mm UBR-471P", Kind = ShellKind.APCR, CaliberMm = 122, Damage = 390, DamageModules = 160, Pen100 = 265, Pen500 = 250, Speed = 1007.2f, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 0x0C, DefaultShare = 0 },
+                        new ShellDef { Name = "122 mm UBR-471P", Kind = ShellKind.APCR, CaliberMm = 122, Damage = 390, DamageModules = 160, Pen100 = 265, Pen500 = 250, Speed = 1007.2f, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 12, DefaultShare = 0 },
                         new ShellDef { Name = "122 mm UOF-471", Kind = ShellKind.HE, CaliberMm = 122, Damage = 465, DamageModules = 165, Pen100 = 68, Pen500 = 68, Speed = 805.6f, MaxDistance = 720, ExplosionRadius = 2.36f, Gold = false, Price = 608, DefaultShare = 0.4f },
                     },
                 },
@@ -170,7 +170,7 @@ public static partial class VehicleTrees
                     Shells = new[]
                     {
                         new ShellDef { Name = "122 mm D-25T AP", Kind = ShellKind.AP, CaliberMm = 122, Damage = 390, DamageModules = 351, Pen100 = 175, Pen500 = 154, Speed = 480, MaxDistance = 720, ExplosionRadius = 0, Gold = false, Price = 1025, DefaultShare = 0.8f },
-                        new ShellDef { Name = "122 mm D-25T APCR", Kind = ShellKind.APCR, CaliberMm = 122, Damage = 390, DamageModules = 351, Pen100 = 217, Pen500 = 163, Speed = 600, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 0x0C, DefaultShare = 0 },
+                        new ShellDef { Name = "122 mm D-25T APCR", Kind = ShellKind.APCR, CaliberMm = 122, Damage = 390, DamageModules = 351, Pen100 = 217, Pen500 = 163, Speed = 600, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 12, DefaultShare = 0 },
                         new ShellDef { Name = "122 mm D-25T HE",  Kind = ShellKind.HE, CaliberMm = 122, Damage = 465, DamageModules = 418, Pen100 = 61, Pen500 = 61, Speed = 480, MaxDistance = 720, ExplosionRadius = 2.679f, Gold = false, Price = 922, DefaultShare = 0.2f },
                     },
                 },
@@ -184,7 +184,7 @@ public static partial class VehicleTrees
                     Shells = new[]
                     {
                     new ShellDef { Name = "122 mm M62-T2 AP", Kind = ShellKind.AP, CaliberMm = 122, Damage = 440, DamageModules = 396, Pen100 = 268, Pen500 = 236, Speed = 480, MaxDistance = 720, ExplosionRadius = 0, Gold = false, Price = 1025, DefaultShare = 0.8f },
-                    new ShellDef { Name = "122 mm M62-T2 HEAT", Kind = ShellKind.HEAT, CaliberMm = 122, Damage = 440, DamageModules = 396, Pen100 = 400, Pen500 = 400, Speed = 384, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 0x0C, DefaultShare = 0 },
+                    new ShellDef { Name = "122 mm M62-T2 HEAT", Kind = ShellKind.HEAT, CaliberMm = 122, Damage = 440, DamageModules = 396, Pen100 = 400, Pen500 = 400, Speed = 384, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 12, DefaultShare = 0 },
                     new ShellDef { Name = "122 mm M62-T2 HE",  Kind = ShellKind.HE, CaliberMm = 122, Damage = 530, DamageModules = 477, Pen100 = 68, Pen500 = 68, Speed = 480, MaxDistance = 720, ExplosionRadius = 2.679f, Gold = false, Price = 922, DefaultShare = 0.2f },
                     },
                 },
@@ -255,7 +255,7 @@ public static partial class VehicleTrees
                     Shells = new[]
                     {
                     new ShellDef { Name = "130 mm UBR-482", Kind = ShellKind.AP, CaliberMm = 130, Damage = 490, DamageModules = 175, Pen100 = 260, Pen500 = 250, Speed = 720, MaxDistance = 720, ExplosionRadius = 0, Gold = false, Price = 1118, DefaultShare = 0.6f },
-                    new ShellDef { Name = "130 mm UBR-482P", Kind = ShellKind.APCR, CaliberMm = 130, Damage = 490, DamageModules = 185, Pen100 = 303, Pen500 = 263, Speed = 900, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 0x0A, DefaultShare = 0 },
+                    new ShellDef { Name = "130 mm UBR-482P", Kind = ShellKind.APCR, CaliberMm = 130, Damage = 490, DamageModules = 185, Pen100 = 303, Pen500 = 263, Speed = 900, MaxDistance = 720, ExplosionRadius = 0, Gold = true, Price = 10, DefaultShare = 0 },
                     new ShellDef { Name = "130 mm UOF-482", Kind = ShellKind.HE, CaliberMm = 130, Damage = 640, DamageModules = 175, Pen100 = 68, Pen500 = 68, Speed = 720, MaxDistance = 720, ExplosionRadius = 3.05f, Gold = false, Price = 978, DefaultShare = 0.4f },
                     },
                 },

@@ -79,7 +79,7 @@ namespace TankBattles.Shared.Economy
         /// Набор действующих умений экипажа.
         /// </summary>
         public static CrewSkills Effective(string vehicleId, CrewRoles[] slots,
-            System.Collections.Generic.IReadOnlyList<CrewSeat?> seats, VehicleSetup setup = null)
+            IReadOnlyList<CrewSeat?> seats, VehicleSetup setup = null)
         {
             float addBonus = 0f;
             if (setup?.Equipment != null)
@@ -164,7 +164,7 @@ namespace TankBattles.Shared.Economy
         /// Начисляет опыт навыкам последовательно; каждый следующий навык вдвое дороже предыдущего.
         /// Изменяет список на месте, возвращает остаток, который ещё можно начислить.
         /// </summary>
-        public static long AddSkillXp(System.Collections.Generic.List<(string Id, int Level)> skills, long xp)
+        public static long AddSkillXp(List<(string Id, int Level)> skills, long xp)
         {
             for (int n = 0; n < skills.Count; n++)
             {

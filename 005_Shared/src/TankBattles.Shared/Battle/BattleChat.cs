@@ -100,7 +100,7 @@ public sealed class ChatRateLimiter
     private readonly float _refill;
     private readonly Dictionary<int, (float Tokens, float LastTime)> _state = new();
 
-    public ChatRateLimiter(int burst = 4, float refillSec = 2f)
+    public ChatRateLimiter(int burst = BattleChat.Burst, float refillSec = BattleChat.RefillSec)
     {
         _burst = Math.Max(1, burst);
         _refill = Math.Max(0.01f, refillSec);

@@ -23,7 +23,7 @@ namespace TankBattles.Shared.Battle
 
         public void Write(NetDataWriter w)
         {
-            w.Put((byte)Protocol.S2C.Chat);
+            w.Put((byte)BattleMsg.Chat);
             w.Put(Sender);
             w.Put((byte)Channel);
             w.Put((byte)Kind);
@@ -48,7 +48,7 @@ namespace TankBattles.Shared.Battle
             };
     }
 
-    /// <summary>The client's send (C2S.Chat): the wire twin of the fan-out's header.</summary>
+    /// <summary>The client's send (BattleMsg.ChatSend): the wire twin of the fan-out's header.</summary>
     public struct ChatSendMsg
     {
         public ChatChannel Channel;
@@ -60,7 +60,7 @@ namespace TankBattles.Shared.Battle
 
         public void Write(NetDataWriter w)
         {
-            w.Put((byte)Protocol.C2S.Chat);
+            w.Put((byte)BattleMsg.ChatSend);
             w.Put((byte)Channel);
             w.Put((byte)Kind);
             w.Put((byte)Command);

@@ -138,7 +138,7 @@ public struct PhaseUpdateMsg
 
     public void Write(NetDataWriter w)
     {
-        w.Put((byte)3);
+        w.Put((byte)BattleMsg.PhaseUpdate);
         WriteBody(w);
     }
 
@@ -171,7 +171,7 @@ public struct ServerWelcomeMsg
 
     public void Write(NetDataWriter w)
     {
-        w.Put((byte)1);
+        w.Put((byte)BattleMsg.ServerWelcome);
         w.Put(BattleId ?? "");
         w.Put(MapId ?? "");
         w.Put(Mode ?? "");
@@ -208,7 +208,7 @@ public struct PlayerStatusMsg
 
     public void Write(NetDataWriter w)
     {
-        w.Put((byte)2);
+        w.Put((byte)BattleMsg.PlayerStatus);
         w.Put(AccountId);
         w.Put(Connected);
     }
@@ -240,7 +240,7 @@ public static class ClientInputMsg
     /// the commands newest-first.</summary>
     public static void Write(NetDataWriter w, IReadOnlyList<InputCommand> newestFirst)
     {
-        w.Put((byte)101);
+        w.Put((byte)BattleMsg.ClientInput);
         int count = Math.Min(newestFirst.Count, 255);
         w.Put(count == 0 ? 0u : newestFirst[0].Seq);
         w.Put((byte)count);
@@ -427,7 +427,7 @@ public struct SnapshotMsg
     public void WritePart(NetDataWriter w, int part, int partCount, int firstCount, int perPart, float positionHalfSize)
     {
         bool first = part == 0;
-        w.Put((byte)4);
+        w.Put((byte)BattleMsg.Snapshot);
         w.Put(ServerTick);
         w.Put((byte)((part << 4) | partCount));
         w.Put(PresentMask);
@@ -675,7 +675,7 @@ public struct ShotFiredMsg
 
     public void Write(NetDataWriter w)
     {
-        w.Put((byte)5);
+        w.Put((byte)BattleMsg.ShotFired);
         w.Put(ShotId);
         w.Put(Shooter);
         NetMath.Put(w, Muzzle);
@@ -710,7 +710,7 @@ public struct ShotEndMsg
 
     public void Write(NetDataWriter w)
     {
-        w.Put((byte)6);
+        w.Put((byte)BattleMsg.ShotEnded);
         w.Put(ShotId);
         w.Put(Shooter);
         NetMath.Put(w, Point);
@@ -775,7 +775,7 @@ public struct VehicleDestroyedMsg
 
     public void Write(NetDataWriter w)
     {
-        w.Put((byte)7);
+        w.Put((byte)BattleMsg.VehicleDestroyed);
         w.Put(Slot);
         w.Put(Killer);
         w.Put((byte)Reason);

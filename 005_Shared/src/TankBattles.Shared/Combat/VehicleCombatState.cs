@@ -138,7 +138,7 @@ namespace TankBattles.Shared.Combat
                 if (slots != null && i < slots.Length)
                 {
                     Content.ConsumableDef c =
-                        TankBattles.Shared.Content.Outfit.FindConsumable(slots[i]);
+                        Content.Outfit.FindConsumable(slots[i]);
                     if (c != null) Consumables[i] = new ConsumableState { Def = c };
                 }
             }
@@ -415,7 +415,7 @@ namespace TankBattles.Shared.Combat
         private void StartFire(ICombatRandom rng)
         {
             _fireStrength = 100f;
-            _fireDecay = (FireDecayMin + (FireDecayMax - FireDecayMin) * (float)rng.Next01())
+            _fireDecay = (FireDecayMin + (FireDecayMax - FireDecayMin) * rng.Next01())
                          * (Def.Traits?.FireExtinguishSpeed ?? 1f);
             _fireTime = 0f;
             _events.Add(new CombatEvent { Kind = CombatEventKind.FireStarted });
@@ -539,7 +539,7 @@ namespace TankBattles.Shared.Combat
             bool applied = false;
             switch (c.Def.Kind)
             {
-                case global::TankBattles.Shared.Content.ConsumableKind.RepairKitSmall:
+                case Content.ConsumableKind.RepairKitSmall:
                 {   // tracks first when broken, then the first impaired module in repair order
                     ModuleState l = Module(ModuleKind.TrackLeft), r = Module(ModuleKind.TrackRight);
                     if (l.Broken || r.Broken) { applied |= RepairFully(l); applied |= RepairFully(r); }
@@ -554,11 +554,11 @@ namespace TankBattles.Shared.Combat
                     }
                     break;
                 }
-                case global::TankBattles.Shared.Content.ConsumableKind.RepairKitLarge:
+                case Content.ConsumableKind.RepairKitLarge:
                     foreach (ModuleState m in Modules)
                         if (m.Condition != ModuleCondition.Working) applied |= RepairFully(m);
                     break;
-                case global::TankBattles.Shared.Content.ConsumableKind.FirstAidSmall:
+                case Content.ConsumableKind.FirstAidSmall:
                 {   // one crewman revived: driver, gunner, loader, commander, radio operator
                     foreach (CrewRoles role in HealOrder)
                     {
@@ -567,11 +567,11 @@ namespace TankBattles.Shared.Combat
                     }
                     break;
                 }
-                case global::TankBattles.Shared.Content.ConsumableKind.FirstAidLarge:
+                case Content.ConsumableKind.FirstAidLarge:
                     foreach (CrewMember cm in Crew)
                         if (cm.KnockedOut) { cm.KnockedOut = false; applied = true; }
                     break;
-                case global::TankBattles.Shared.Content.ConsumableKind.ExtinguisherManual:
+                case Content.ConsumableKind.ExtinguisherManual:
                     if (OnFire) { Extinguish(); applied = true; }
                     break;
             }
@@ -606,7 +606,7 @@ namespace TankBattles.Shared.Combat
         private bool UseAutoExtinguisher()
         {
             foreach (ConsumableState c in Consumables)
-                if (c != null && !c.Used && c.Def.Kind == global::TankBattles.Shared.Content.ConsumableKind.ExtinguisherAuto)
+                if (c != null && !c.Used && c.Def.Kind == Content.ConsumableKind.ExtinguisherAuto)
                 { c.Used = true; return true; }
             return false;
         }

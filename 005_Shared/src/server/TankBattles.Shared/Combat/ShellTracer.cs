@@ -144,7 +144,7 @@ namespace TankBattles.Shared.Combat
                             result.ModuleDamages.Add(new ModuleDamage
                             {
                                 Kind = m.Kind, CrewIndex = m.CrewIndex,
-                                Damage = shell.DamageModules * CombatRules.Roll(rng, 0.25f)
+                                Damage = shell.DamageModules * CombatRules.Roll(rng, CombatRules.DamageRandom)
                             });
                             result.Contacts.Add(new ShellContact
                             {
@@ -165,7 +165,7 @@ namespace TankBattles.Shared.Combat
 
                             if (float.IsPositiveInfinity(budgetEnd))
                             {
-                                budgetEnd = dist + 10f * shell.CaliberMm / 1000f;
+                                budgetEnd = dist + CombatRules.CalibersAfterContact * shell.CaliberMm / 1000f;
                                 result.FirstContactDistance = Math.Min(result.FirstContactDistance, dist);
                             }
 
@@ -203,7 +203,7 @@ namespace TankBattles.Shared.Combat
                                 result.ModuleDamages.Add(new ModuleDamage
                                 {
                                     Kind = body.LinkedModule, CrewIndex = -1,
-                                    Damage = shell.DamageModules * CombatRules.Roll(rng, 0.25f)
+                                    Damage = shell.DamageModules * CombatRules.Roll(rng, CombatRules.DamageRandom)
                                 });
 
                             // ---- HE (non ricochet) ----
@@ -221,11 +221,11 @@ namespace TankBattles.Shared.Combat
                                 contact.Result = ContactResult.Explosion;
                                 result.Contacts.Add(contact);
                                 result.ExplosionPoint = pose.HullToWorld(pointHull);
-                                if (body.Kind == ArmorKind.GunModule && rng.Next01() < 0.33f)
+                                if (body.Kind == ArmorKind.GunModule && rng.Next01() < CombatRules.ChanceGun)
                                     result.ModuleDamages.Add(new ModuleDamage
                                     {
                                         Kind = ModuleKind.Gun, CrewIndex = -1,
-                                        Damage = shell.DamageModules * CombatRules.Roll(rng, 0.25f)
+                                        Damage = shell.DamageModules * CombatRules.Roll(rng, CombatRules.DamageRandom)
                                     });
                                 return;
                             }
@@ -252,11 +252,11 @@ namespace TankBattles.Shared.Combat
                             }
 
                             // ---- gun module hit ----
-                            if (body.Kind == ArmorKind.GunModule && rng.Next01() < 0.33f)
+                            if (body.Kind == ArmorKind.GunModule && rng.Next01() < CombatRules.ChanceGun)
                                 result.ModuleDamages.Add(new ModuleDamage
                                 {
                                     Kind = ModuleKind.Gun, CrewIndex = -1,
-                                    Damage = shell.DamageModules * CombatRules.Roll(rng, 0.25f)
+                                    Damage = shell.DamageModules * CombatRules.Roll(rng, CombatRules.DamageRandom)
                                 });
 
                             if (penetration < effective)
@@ -366,7 +366,7 @@ namespace TankBattles.Shared.Combat
                 result.ModuleDamages.Add(new ModuleDamage
                 {
                     Kind = m.Kind, CrewIndex = m.CrewIndex,
-                    Damage = shell.DamageModules * (1f - dist / radius) * CombatRules.Roll(rng, 0.25f),
+                    Damage = shell.DamageModules * (1f - dist / radius) * CombatRules.Roll(rng, CombatRules.DamageRandom),
                     FromExplosion = true
                 });
             }
@@ -417,7 +417,7 @@ namespace TankBattles.Shared.Combat
                             trackDamages.Add(new ModuleDamage
                             {
                                 Kind = body.LinkedModule, CrewIndex = -1,
-                                Damage = shell.DamageModules * (1f - dist / radius) * CombatRules.Roll(rng, 0.25f),
+                                Damage = shell.DamageModules * (1f - dist / radius) * CombatRules.Roll(rng, CombatRules.DamageRandom),
                                 FromExplosion = true
                             });
                     }

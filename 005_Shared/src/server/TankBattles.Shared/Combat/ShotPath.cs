@@ -8,7 +8,7 @@ namespace TankBattles.Shared.Combat
     {
         /// <summary>Trace length past the contact: ten calibres plus 5 cm.</summary>
         public static float HitTraceLength(float contactDistance, ShellDef shell)
-            => contactDistance + 10f * shell.CaliberMm / 1000f + 0.05f;
+            => contactDistance + CombatRules.CalibersAfterContact * shell.CaliberMm / 1000f + 0.05f;
 
         public sealed class NoCrits : ICombatRandom
         {
@@ -39,7 +39,7 @@ namespace TankBattles.Shared.Combat
         {
             float basePenetration = CombatRules.PenetrationAt(shell, travelled + contactDistance);
             float trace = HitTraceLength(contactDistance, shell);
-            const float half = 0.25f;                   // [×0.75, ×1.25]
+            const float half = CombatRules.PenetrationRandom;   // [×0.75, ×1.25]
 
             float lo = 1f - half, hi = 1f + half;
             if (!Penetrates(model, pose, p0, dir, trace, shell, basePenetration * hi, scratch))

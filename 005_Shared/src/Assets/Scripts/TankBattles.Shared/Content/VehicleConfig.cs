@@ -104,12 +104,12 @@ namespace TankBattles.Shared.Content
 
             // Power and traverse.
             float powerMul = 1f;
-            if (co.Contains(ConsumableKind.Optics) || co.Contains(ConsumableKind.LightningLoaderOptics)) powerMul *= 1.05f;
-            if (co.Contains(ConsumableKind.EnhancedCombatRation)) powerMul *= 1.1f;
-            if (co.Contains(ConsumableKind.DoubleRationPure)) powerMul *= 1.1f;
+            if (co.Contains(ConsumableKind.Fuel100) || co.Contains(ConsumableKind.LendLeaseOil)) powerMul *= 1.05f;
+            if (co.Contains(ConsumableKind.Fuel105)) powerMul *= 1.1f;
+            if (co.Contains(ConsumableKind.SpeedGovernor)) powerMul *= 1.1f;
             d.EnginePowerHp = d.EnginePowerHp * powerMul;
-            if (co.Contains(ConsumableKind.Optics)) d.TurretTraverseDegS = d.TurretTraverseDegS * 1.05f;
-            if (co.Contains(ConsumableKind.EnhancedCombatRation)) d.TurretTraverseDegS = d.TurretTraverseDegS * 1.1f;
+            if (co.Contains(ConsumableKind.Fuel100)) d.TurretTraverseDegS = d.TurretTraverseDegS * 1.05f;
+            if (co.Contains(ConsumableKind.Fuel105)) d.TurretTraverseDegS = d.TurretTraverseDegS * 1.1f;
             d.HullTraverseDegS = d.HullTraverseDegS * (1f + 0.05f * crew.S("clutchBraking"));
 
             // Suspension and grousers.
@@ -124,43 +124,43 @@ namespace TankBattles.Shared.Content
 
             // Gunsight attachments, then the crew's gunnery.
             var g = d.Gun;
-            bool huntsman = (eq.Contains(EquipmentKind.HuntsmanAuto) && d.GunCaliberMm >= 45f && d.GunCaliberMm < 95f)
-                         || (eq.Contains(EquipmentKind.HuntsmanAutoLarge) && d.GunCaliberMm >= 95f);
+            bool huntsman = (eq.Contains(EquipmentKind.RammerMedium) && d.GunCaliberMm >= 45f && d.GunCaliberMm < 95f)
+                         || (eq.Contains(EquipmentKind.RammerLarge) && d.GunCaliberMm >= 95f);
             d.Gun = new GunDef
             {
                 Name = g.Name, Ammo = g.Ammo, Shells = g.Shells,
                 Dispersion100 = g.Dispersion100, AfterShotFactor = g.AfterShotFactor,
                 ReloadS = g.ReloadS * (huntsman ? 0.9f : 1f),
-                AimTimeS = g.AimTimeS / (eq.Contains(EquipmentKind.ErgonomicGuns) ? 1.1f : 1f),
+                AimTimeS = g.AimTimeS / (eq.Contains(EquipmentKind.GunLayingDrive) ? 1.1f : 1f),
                 TurretRotationFactor = g.TurretRotationFactor * tune * (1f - 0.075f * crew.S("snapShot")),
                 WhileGunDamagedFactor = g.WhileGunDamagedFactor * (1f - 0.2f * crew.S("armorer")),
             };
             d.ViewRangeM = d.ViewRangeM * (1f + 0.02f * crew.S("eagleEye") + 0.03f * crew.S("situationalAwareness")
-                + (eq.Contains(EquipmentKind.AntiReflective) ? 0.1f : 0f));
+                + (eq.Contains(EquipmentKind.CoatedOptics) ? 0.1f : 0f));
             d.RadioRangeM = d.RadioRangeM * (1f + 0.2f * crew.S("signalBoosting"));
 
             // Module health: boosters, maintenance and the fuel customs kit.
             var m = d.Modules;
             d.Modules = new ModuleHealthDef
             {
-                Engine = m.Engine * (eq.Contains(EquipmentKind.EngineBooster) ? 1.5f : 1f),
-                EngineFireChance = m.EngineFireChance * (crew.Perk("preventiveMaintenance") ? 0.75f : 1f) * (co.Contains(ConsumableKind.AutoFireExtinguisher) ? 0.9f : 1f),
-                AmmoRack = m.AmmoRack * ((eq.Contains(EquipmentKind.StowageEnlargingKit) || eq.Contains(EquipmentKind.StowageConvertingKit)) ? 1.5f : 1f) * (crew.Perk("safeStowage") ? 1.125f : 1f),
-                FuelTank = m.FuelTank * (eq.Contains(EquipmentKind.FuelTankSafetyKit) ? 1.5f : 1f),
-                Track = m.Track * (eq.Contains(EquipmentKind.TrackHardeningKit) ? 1.3f : 1f),
+                Engine = m.Engine * (eq.Contains(EquipmentKind.CycloneFilter) ? 1.5f : 1f),
+                EngineFireChance = m.EngineFireChance * (crew.Perk("preventiveMaintenance") ? 0.75f : 1f) * (co.Contains(ConsumableKind.ExtinguisherAuto) ? 0.9f : 1f),
+                AmmoRack = m.AmmoRack * ((eq.Contains(EquipmentKind.WetAmmoRack1) || eq.Contains(EquipmentKind.WetAmmoRack2)) ? 1.5f : 1f) * (crew.Perk("safeStowage") ? 1.125f : 1f),
+                FuelTank = m.FuelTank * (eq.Contains(EquipmentKind.Co2Tanks) ? 1.5f : 1f),
+                Track = m.Track * (eq.Contains(EquipmentKind.EnhancedSuspension) ? 1.3f : 1f),
                 Gun = m.Gun,
             };
 
             // Consumables, equipment and perks expressed as combat modifiers.
             tr.RepairSpeed = (1f + crew.S("repair"))
-                * (eq.Contains(EquipmentKind.ToolsAndDrill) ? 1.25f : 1f)
-                * (co.Contains(ConsumableKind.EnhancedRepairKit) ? 1.1f : 1f);
+                * (eq.Contains(EquipmentKind.Toolbox) ? 1.25f : 1f)
+                * (co.Contains(ConsumableKind.RepairKitLarge) ? 1.1f : 1f);
             tr.FireExtinguishSpeed = 1f + 0.8f * crew.S("firefighting");
             tr.CamoSkill = crew.Skill("camouflage");
             tr.CamoFactor = s.Camo != null ? 1.05f : 1f;
             tr.CamoNet = eq.Contains(EquipmentKind.CamoNet);
             tr.Binoculars = eq.Contains(EquipmentKind.Binoculars);
-            tr.CoatedOptics = eq.Contains(EquipmentKind.AntiReflective);
+            tr.CoatedOptics = eq.Contains(EquipmentKind.CoatedOptics);
             tr.EagleEyeDamaged = 0.2f * crew.S("eagleEye");
             tr.JackOfAllTrades = 0.5f * crew.S("jackOfAllTrades");
             tr.SixthSense = crew.Perk("sixthSense");
@@ -172,9 +172,9 @@ namespace TankBattles.Shared.Content
             tr.LastDitch = crew.Perk("lastDitch");
             tr.Intuition = 0.17f * (int)(crew.Skill("intuition") / 100f + 0.001f);
             tr.AdrenalineRush = crew.Perk("adrenalineRush");
-            tr.SpallLiner = (eq.Contains(EquipmentKind.SplinterFreeLining) || eq.Contains(EquipmentKind.FreonGeneratorLining) || eq.Contains(EquipmentKind.SpallLiner)) ? 1.15f : 1f;
-            tr.CrewProtection = co.Contains(ConsumableKind.ChemicalProtection) ? 0.95f : 1f;
-            tr.AutoExtinguisher = co.Contains(ConsumableKind.AutoFireExtinguisher);
+            tr.SpallLiner = (eq.Contains(EquipmentKind.SpallLinerSmall) || eq.Contains(EquipmentKind.SpallLinerMedium) || eq.Contains(EquipmentKind.SpallLinerLarge)) ? 1.15f : 1f;
+            tr.CrewProtection = co.Contains(ConsumableKind.FirstAidLarge) ? 0.95f : 1f;
+            tr.AutoExtinguisher = co.Contains(ConsumableKind.ExtinguisherAuto);
         }
 
         // --------------------------------------------------------------- setup

@@ -1,6 +1,3 @@
-using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
-using Newtonsoft.Json.Linq;
 using TankBattles.Shared.Combat;
 
 namespace TankBattles.Shared.Content
@@ -16,9 +13,8 @@ namespace TankBattles.Shared.Content
             tree.RepairPerHp = 4.17f;
             tree.BattleTierMin = 4;
             tree.BattleTierMax = 6;
-            VehicleTree turretTree = tree;
-            TurretItem[] TurretItems = new TurretItem[2];
-            TurretItems[0] = new TurretItem
+            TurretItem[] turrets = new TurretItem[2];
+            turrets[0] = new TurretItem
             {
                 Id = "germany:pz3:turret:pzkpfw_iii_turm_ausf_e",
                 Name = "PzKpfw-III-Turm Ausf. E",
@@ -35,7 +31,7 @@ namespace TankBattles.Shared.Content
                 ArmorRear = 30,
                 Guns = new GunMount[] { new GunMount { Gun = "germany:gun:3_7_cm_kwk_36_l_46_5", ReloadS = 2.3f, Dispersion100 = 0.46f, AimTimeS = 1.71f, Ammo = 131, ElevationDeg = 20f, DepressionDeg = 8f }, new GunMount { Gun = "germany:gun:2_cm_flak_38_l_112", ReloadS = 0.371f, Dispersion100 = 0.45f, AimTimeS = 1.37f, Ammo = 400, ElevationDeg = 20f, DepressionDeg = 8f }, new GunMount { Gun = "germany:gun:5_cm_kwk_38_l_42", ReloadS = 2.5f, Dispersion100 = 0.48f, AimTimeS = 2.29f, Ammo = 76, ElevationDeg = 20f, DepressionDeg = 10f } }
             };
-            TurretItems[1] = new TurretItem
+            turrets[1] = new TurretItem
             {
                 Id = "germany:pz3:turret:pzkpfw_iii_turm_ausf_m",
                 Name = "PzKpfw-III-Turm Ausf. M",
@@ -52,10 +48,9 @@ namespace TankBattles.Shared.Content
                 ArmorRear = 30,
                 Guns = new GunMount[] { new GunMount { Gun = "germany:gun:3_7_cm_kwk_36_l_46_5", ReloadS = 2.3f, Dispersion100 = 0.46f, AimTimeS = 1.71f, Ammo = 156, ElevationDeg = 20f, DepressionDeg = 8f }, new GunMount { Gun = "germany:gun:2_cm_flak_38_l_112", ReloadS = 0.371f, Dispersion100 = 0.45f, AimTimeS = 1.37f, Ammo = 600, ElevationDeg = 20f, DepressionDeg = 8f }, new GunMount { Gun = "germany:gun:5_cm_kwk_38_l_42", ReloadS = 2.5f, Dispersion100 = 0.48f, AimTimeS = 2.29f, Ammo = 93, ElevationDeg = 17f, DepressionDeg = 10f }, new GunMount { Gun = "germany:gun:5_cm_kwk_39_l_60", ReloadS = 2.5f, Dispersion100 = 0.4f, AimTimeS = 2.29f, Ammo = 93, ElevationDeg = 20f, DepressionDeg = 6f }, new GunMount { Gun = "germany:gun:7_5_cm_kwk_37_l_24", ReloadS = 4.3f, Dispersion100 = 0.55f, AimTimeS = 2.29f, Ammo = 70, ElevationDeg = 20f, DepressionDeg = 10f } }
             };
-            turretTree.Turrets = TurretItems;
-            VehicleTree gunTree = tree;
-            GunItem[] GunItems = new GunItem[5];
-            GunItems[0] = new GunItem
+            tree.Turrets = turrets;
+            GunItem[] guns = new GunItem[5];
+            guns[0] = new GunItem
             {
                 Id = "germany:gun:3_7_cm_kwk_36_l_46_5",
                 Name = "3,7 cm KwK 36 L/46.5",
@@ -117,7 +112,7 @@ namespace TankBattles.Shared.Content
                     DefaultShare = 0.2f
                 } }
             };
-            GunItems[1] = new GunItem
+            guns[1] = new GunItem
             {
                 Id = "germany:gun:2_cm_flak_38_l_112",
                 Name = "2 cm Flak 38 L/112",
@@ -164,7 +159,7 @@ namespace TankBattles.Shared.Content
                     DefaultShare = 0
                 } }
             };
-            GunItems[2] = new GunItem
+            guns[2] = new GunItem
             {
                 Id = "germany:gun:5_cm_kwk_39_l_60",
                 Name = "5 cm KwK 39 L/60",
@@ -226,7 +221,7 @@ namespace TankBattles.Shared.Content
                     DefaultShare = 0
                 } }
             };
-            GunItems[3] = new GunItem
+            guns[3] = new GunItem
             {
                 Id = "germany:gun:5_cm_kwk_38_l_42",
                 Name = "5 cm KwK 38 L/42",
@@ -288,7 +283,7 @@ namespace TankBattles.Shared.Content
                     DefaultShare = 0
                 } }
             };
-            GunItems[4] = new GunItem
+            guns[4] = new GunItem
             {
                 Id = "germany:gun:7_5_cm_kwk_37_l_24",
                 Name = "7,5 cm KwK 37 L/24",
@@ -350,7 +345,7 @@ namespace TankBattles.Shared.Content
                     DefaultShare = 0.2f
                 } }
             };
-            gunTree.Guns = GunItems;
+            tree.Guns = guns;
             tree.Engines = new EngineItem[]{new EngineItem {
                 Id="germany:engine:maybach_hl_108_tr", Name="Maybach HL 108 TR", Tier=4, Xp=0, Price=9460, WeightKg=450, PowerHp=320, FireChance=0.2f, ModuleHp=82, Petrol=true
             }, new EngineItem {
@@ -358,9 +353,8 @@ namespace TankBattles.Shared.Content
             }, new EngineItem {
                 Id="germany:engine:maybach_hl_120_trm", Name="Maybach HL 120 TRM", Tier=4, Xp=1500, Price=19900, WeightKg=510, PowerHp=440, FireChance=0.2f, ModuleHp=86, Petrol=true
             }};
-            VehicleTree chassisTree = tree;
-            ChassisItem[] ChassisItems = new ChassisItem[2];
-            ChassisItems[0] = new ChassisItem
+            ChassisItem[] chassis = new ChassisItem[2];
+            chassis[0] = new ChassisItem
             {
                 Id = "germany:pz3:chassis:pzkpfw_iii_ketten_ausf_j",
                 Name = "PzKpfw-III-Ketten Ausf. J",
@@ -378,7 +372,7 @@ namespace TankBattles.Shared.Content
                 TrackHp = 70,
                 TrackArmor = 10
             };
-            ChassisItems[1] = new ChassisItem
+            chassis[1] = new ChassisItem
             {
                 Id = "germany:pz3:chassis:pzkpfw_iii_ostketten",
                 Name = "PzKpfw-III-Ostketten",
@@ -396,7 +390,7 @@ namespace TankBattles.Shared.Content
                 TrackHp = 80,
                 TrackArmor = 15
             };
-            chassisTree.Chassis = ChassisItems;
+            tree.Chassis = chassis;
             tree.Radios = new RadioItem[]{new RadioItem {
                 Id="germany:radio:fug_5", Name="FuG 5", Tier=3, Xp=0, Price=630, WeightKg=50, RangeM=310
             }, new RadioItem {
@@ -445,9 +439,8 @@ namespace TankBattles.Shared.Content
             tree.RepairPerHp = 6.62f;
             tree.BattleTierMin = 5;
             tree.BattleTierMax = 7;
-            VehicleTree turretTree = tree;
-            TurretItem[] TurretItems = new TurretItem[2];
-            TurretItems[0] = new TurretItem
+            TurretItem[] turrets = new TurretItem[2];
+            turrets[0] = new TurretItem
             {
                 Id = "germany:pz3_4:turret:pzkpfw_iv_turm_ausf_f",
                 Name = "PzKpfw-IV-Turm Ausf. F",
@@ -464,7 +457,7 @@ namespace TankBattles.Shared.Content
                 ArmorRear = 30,
                 Guns = new GunMount[] { new GunMount { Gun = "germany:gun:7_5_cm_kwk_40_l_43", ReloadS = 4.3f, Dispersion100 = 0.41f, AimTimeS = 2.29f, Ammo = 87, ElevationDeg = 17f, DepressionDeg = 6f }, new GunMount { Gun = "germany:gun:7_5_cm_kwk_40_l_48", ReloadS = 4.3f, Dispersion100 = 0.39f, AimTimeS = 2.29f, Ammo = 87, ElevationDeg = 17f, DepressionDeg = 6f } }
             };
-            TurretItems[1] = new TurretItem
+            turrets[1] = new TurretItem
             {
                 Id = "germany:pz3_4:turret:pzkpfw_iv_turm_ausf_h",
                 Name = "PzKpfw-IV-Turm Ausf. H",
@@ -481,10 +474,9 @@ namespace TankBattles.Shared.Content
                 ArmorRear = 30,
                 Guns = new GunMount[] { new GunMount { Gun = "germany:gun:7_5_cm_kwk_40_l_43", ReloadS = 4.3f, Dispersion100 = 0.41f, AimTimeS = 2.29f, Ammo = 87, ElevationDeg = 17f, DepressionDeg = 6f }, new GunMount { Gun = "germany:gun:7_5_cm_kwk_40_l_48", ReloadS = 4.3f, Dispersion100 = 0.39f, AimTimeS = 2.29f, Ammo = 87, ElevationDeg = 17f, DepressionDeg = 6f } }
             };
-            turretTree.Turrets = TurretItems;
-            VehicleTree gunTree = tree;
-            GunItem[] GunItems = new GunItem[2];
-            GunItems[0] = new GunItem
+            tree.Turrets = turrets;
+            GunItem[] guns = new GunItem[2];
+            guns[0] = new GunItem
             {
                 Id = "germany:gun:7_5_cm_kwk_40_l_43",
                 Name = "7,5 cm KwK 40 L/43",
@@ -546,7 +538,7 @@ namespace TankBattles.Shared.Content
                     DefaultShare = 0.2f
                 } }
             };
-            GunItems[1] = new GunItem
+            guns[1] = new GunItem
             {
                 Id = "germany:gun:7_5_cm_kwk_40_l_48",
                 Name = "7,5 cm KwK 40 L/48",
@@ -608,7 +600,7 @@ namespace TankBattles.Shared.Content
                     DefaultShare = 0.2f
                 } }
             };
-            gunTree.Guns = GunItems;
+            tree.Guns = guns;
             tree.Engines = new EngineItem[]{new EngineItem {
                 Id="germany:engine:maybach_hl_120_tr", Name="Maybach HL 120 TR", Tier=4, Xp=0, Price=10430, WeightKg=465, PowerHp=350, FireChance=0.2f, ModuleHp=84, Petrol=true
             }, new EngineItem {
@@ -616,9 +608,8 @@ namespace TankBattles.Shared.Content
             }, new EngineItem {
                 Id="germany:engine:maybach_hl_157_p", Name="Maybach HL 157 P", Tier=5, Xp=2400, Price=20000, WeightKg=580, PowerHp=585, FireChance=0.2f, ModuleHp=105, Petrol=true
             }};
-            VehicleTree chassisTree = tree;
-            ChassisItem[] ChassisItems = new ChassisItem[2];
-            ChassisItems[0] = new ChassisItem
+            ChassisItem[] chassis = new ChassisItem[2];
+            chassis[0] = new ChassisItem
             {
                 Id = "germany:pz3_4:chassis:pzkpfw_iii_iv",
                 Name = "PzKpfw III-IV",
@@ -636,7 +627,7 @@ namespace TankBattles.Shared.Content
                 TrackHp = 90,
                 TrackArmor = 15
             };
-            ChassisItems[1] = new ChassisItem
+            chassis[1] = new ChassisItem
             {
                 Id = "germany:pz3_4:chassis:pzkpfw_iii_iv_ausf_b",
                 Name = "PzKpfw III IV Ausf. B",
@@ -654,7 +645,7 @@ namespace TankBattles.Shared.Content
                 TrackHp = 100,
                 TrackArmor = 15
             };
-            chassisTree.Chassis = ChassisItems;
+            tree.Chassis = chassis;
             tree.Radios = new RadioItem[]{new RadioItem {
                 Id="germany:radio:fug_5", Name="FuG 5", Tier=3, Xp=0, Price=630, WeightKg=50, RangeM=310
             }, new RadioItem {

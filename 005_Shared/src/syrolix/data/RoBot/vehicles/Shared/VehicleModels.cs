@@ -7,7 +7,7 @@ public static partial class VehicleModels
 {
     private static ArmorBodyDef Kv3KV220CupolaZone()
     {
-        var body = new ArmorBodyDef
+        return new ArmorBodyDef
         {
             Name = "Cupola zone",
             Kind = ArmorKind.Primary,
@@ -82,12 +82,11 @@ public static partial class VehicleModels
                 new ArmorPlateDef("Командирская башенка", 100f, new Vector3(0.809017f, 0f, 0.587785f), -0.292011f),
             },
         };
-        return body;
     }
 
     private static ArmorBodyDef Kv3KV3Turret()
     {
-        var body = new ArmorBodyDef
+        return new ArmorBodyDef
         {
             Name = "Turret",
             Kind = ArmorKind.Primary,
@@ -282,6 +281,5 @@ public static partial class VehicleModels
                 new ArmorPlateDef("Борт башни", 100f, new Vector3(0.732487f, 0f, 0.680782f), 1.304154f),
             },
         };
-        return body;
     }
 }
