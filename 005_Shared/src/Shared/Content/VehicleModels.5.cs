@@ -89,7 +89,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef TigerD25THullLower()
+        private static ArmorBodyDef TigerHullLower()
         {
             var b = new ArmorBodyDef();
             b.Name = "Hull lower";
@@ -126,7 +126,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef TigerD25THullUpper()
+        private static ArmorBodyDef TigerHullUpper()
         {
             var b = new ArmorBodyDef();
             b.Name = "Hull upper";
@@ -182,7 +182,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef TigerD25TTrackLeft()
+        private static ArmorBodyDef TigerTrackLeft()
         {
             var b = new ArmorBodyDef();
             b.Name = "Track left";
@@ -210,7 +210,7 @@ namespace TankBattles.Shared.Content
             return b;
         }
 
-        private static ArmorBodyDef TigerD25TTrackRight()
+        private static ArmorBodyDef TigerTrackRight()
         {
             var b = new ArmorBodyDef();
             b.Name = "Track right";

@@ -4,7 +4,7 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels
 	{
-		private static ArmorBodyDef E100KwK44SkirtR0B( )
+		private static ArmorBodyDef E100SkirtR0B( )
 		{
 			ArmorBodyDef body = new ArmorBodyDef( );
 			body.Name = "Skirt R0B";
@@ -72,7 +72,7 @@ public static partial class VehicleModels
 			return body;
 		}
 
-		private static ArmorBodyDef E100KwK44SkirtR1B( )
+		private static ArmorBodyDef E100SkirtR1B( )
 		{
 			ArmorBodyDef body = new ArmorBodyDef( );
 			body.Name = "Skirt R1B";
@@ -149,7 +149,7 @@ public static partial class VehicleModels
 			return body;
 		}
 
-		private static ArmorBodyDef E100KwK44SkirtR2B( )
+		private static ArmorBodyDef E100SkirtR2B( )
 		{
 			ArmorBodyDef body = new ArmorBodyDef( );
 			body.Name = "Skirt R2B";

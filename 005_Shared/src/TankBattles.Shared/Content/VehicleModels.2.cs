@@ -121,7 +121,7 @@ namespace TankBattles.Shared.Content
                 WheelRadius = 0.539f,
                 TrackGauge = 3.05339813f, TrackWidth = 0.9907318f, TrackHeight = 1.377918f, RoofY = 1.80257595f, SponsonY = 1.44492543f,
                 LowerHalfWidth = 0.999999f, HullHalfWidth = 1.58550823f,
-                Bodies = new[] { E100KwK44HullLower(), E100KwK44HullUpper(), E100KwK44HullNose(), E100KwK44TrackLeft(), E100KwK44TrackRight(), E100KwK44SkirtL0(), E100KwK44SkirtL1(), E100KwK44SkirtL2(), E100KwK44SkirtL0F(), E100KwK44SkirtL1F(), E100KwK44SkirtL2F(), E100KwK44SkirtL0B(), E100KwK44SkirtL1B(), E100KwK44SkirtL2B(), E100KwK44SkirtR0(), E100KwK44SkirtR1(), E100KwK44SkirtR2(), E100KwK44SkirtR0F(), E100KwK44SkirtR1F(), E100KwK44SkirtR2F(), E100KwK44SkirtR0B(), E100KwK44SkirtR1B(), E100KwK44SkirtR2B() },
+                Bodies = new[] { E100HullLower(), E100HullUpper(), E100HullNose(), E100TrackLeft(), E100TrackRight(), E100SkirtL0(), E100SkirtL1(), E100SkirtL2(), E100SkirtL0F(), E100SkirtL1F(), E100SkirtL2F(), E100SkirtL0B(), E100SkirtL1B(), E100SkirtL2B(), E100SkirtR0(), E100SkirtR1(), E100SkirtR2(), E100SkirtR0F(), E100SkirtR1F(), E100SkirtR2F(), E100SkirtR0B(), E100SkirtR1B(), E100SkirtR2B() },
                 Modules = new[]
                 {
                     new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.9500005f, 0.5519979f, -3.0500313f), new Vector3(0.9500005f, 1.74999094f, -1.80002952f)),

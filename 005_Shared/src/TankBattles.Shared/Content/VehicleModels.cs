@@ -121,7 +121,7 @@ public static partial class VehicleModels {
             HullHalfWidth = 1.602f,
             Bodies = new[]
             {
-                TigerD25THullLower(), TigerD25THullUpper(), TigerD25TTrackLeft(), TigerD25TTrackRight()
+                TigerHullLower(), TigerHullUpper(), TigerTrackLeft(), TigerTrackRight()
             },
             Modules = new[] {
                 new ModuleBoxDef(ModuleKind.Engine, ArmorFrame.Hull, new Vector3(-0.75f, 0.522f, -2.62f), new Vector3(0.75f, 1.55f, -1.2f)),

@@ -105,10 +105,10 @@ public static partial class VehicleModels
             HullHalfWidth = 0.963f,
             Bodies = new[]
             {
-                Vk3601hS70HullLower(),
-                Vk3601hS70HullUpper(),
-                Vk3601hS70TrackLeft(),
-                Vk3601hS70TrackRight(),
+                Vk3601hHullLower(),
+                Vk3601hHullUpper(),
+                Vk3601hTrackLeft(),
+                Vk3601hTrackRight(),
             },
             Modules = new[]
             {
@@ -310,10 +310,10 @@ public static partial class VehicleModels
             HullHalfWidth = 1.6064f,
             Bodies = new[]
             {
-                Tiger2L28GHullLower(),
-                Tiger2L28GHullUpper(),
-                Tiger2L28GTrackLeft(),
-                Tiger2L28GTrackRight(),
+                Tiger2HullLower(),
+                Tiger2HullUpper(),
+                Tiger2TrackLeft(),
+                Tiger2TrackRight(),
             },
             Modules = new[]
             {

@@ -5,7 +5,7 @@ namespace TankBattles.Shared.Content
 {
     public static partial class VehicleModels
     {
-        private static ArmorBodyDef E100KwK44SkirtR0F() {
+        private static ArmorBodyDef E100SkirtR0F() {
             
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Skirt R0F";
@@ -53,7 +53,7 @@ namespace TankBattles.Shared.Content
             };
             return a;
         }
-        private static ArmorBodyDef E100KwK44SkirtR1F() {
+        private static ArmorBodyDef E100SkirtR1F() {
             
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Skirt R1F";
@@ -118,7 +118,7 @@ namespace TankBattles.Shared.Content
             };
             return a;
         }
-        private static ArmorBodyDef E100KwK44SkirtR2F() {
+        private static ArmorBodyDef E100SkirtR2F() {
             
             ArmorBodyDef a = new ArmorBodyDef();
             a.Name = "Skirt R2F";

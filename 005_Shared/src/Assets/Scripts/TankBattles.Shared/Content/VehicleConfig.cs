@@ -124,13 +124,13 @@ namespace TankBattles.Shared.Content
 
             // Gunsight attachments, then the crew's gunnery.
             var g = d.Gun;
-            bool huntsman = (eq.Contains(EquipmentKind.RammerMedium) && d.GunCaliberMm >= 45f && d.GunCaliberMm < 95f)
+            bool rammer = (eq.Contains(EquipmentKind.RammerMedium) && d.GunCaliberMm >= 45f && d.GunCaliberMm < 95f)
                          || (eq.Contains(EquipmentKind.RammerLarge) && d.GunCaliberMm >= 95f);
             d.Gun = new GunDef
             {
                 Name = g.Name, Ammo = g.Ammo, Shells = g.Shells,
                 Dispersion100 = g.Dispersion100, AfterShotFactor = g.AfterShotFactor,
-                ReloadS = g.ReloadS * (huntsman ? 0.9f : 1f),
+                ReloadS = g.ReloadS * (rammer ? 0.9f : 1f),
                 AimTimeS = g.AimTimeS / (eq.Contains(EquipmentKind.GunLayingDrive) ? 1.1f : 1f),
                 TurretRotationFactor = g.TurretRotationFactor * tune * (1f - 0.075f * crew.S("snapShot")),
                 WhileGunDamagedFactor = g.WhileGunDamagedFactor * (1f - 0.2f * crew.S("armorer")),

@@ -45,7 +45,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Vk3601hS70HullLower()
+    private static ArmorBodyDef Vk3601hHullLower()
     {
         var b = new ArmorBodyDef();
         b.Name = "Hull lower";
@@ -82,7 +82,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Vk3601hS70HullUpper()
+    private static ArmorBodyDef Vk3601hHullUpper()
     {
         var b = new ArmorBodyDef();
         b.Name = "Hull upper";
@@ -121,7 +121,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Vk3601hS70TrackLeft()
+    private static ArmorBodyDef Vk3601hTrackLeft()
     {
         var b = new ArmorBodyDef();
         b.Name = "Track left";
@@ -149,7 +149,7 @@ public static partial class VehicleModels
         return b;
     }
 
-    private static ArmorBodyDef Vk3601hS70TrackRight()
+    private static ArmorBodyDef Vk3601hTrackRight()
     {
         var b = new ArmorBodyDef();
         b.Name = "Track right";

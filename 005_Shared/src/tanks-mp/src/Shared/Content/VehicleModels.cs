@@ -5,8 +5,8 @@ namespace TankBattles.Shared.Content;
 
 public static partial class VehicleModels
 {
-    // === ARMOR: E100KwK44SkirtL0F ===
-    private static ArmorBodyDef E100KwK44SkirtL0F()
+    // === ARMOR: E100SkirtL0F ===
+    private static ArmorBodyDef E100SkirtL0F()
     {
         var a = new ArmorBodyDef();
         a.Name = "Skirt L0F";
@@ -18,8 +18,8 @@ public static partial class VehicleModels
         return a;
     }
 
-    // === ARMOR: E100KwK44SkirtL1F ===
-    private static ArmorBodyDef E100KwK44SkirtL1F()
+    // === ARMOR: E100SkirtL1F ===
+    private static ArmorBodyDef E100SkirtL1F()
     {
         var a = new ArmorBodyDef();
         a.Name = "Skirt L1F";
@@ -31,8 +31,8 @@ public static partial class VehicleModels
         return a;
     }
 
-    // === ARMOR: E100KwK44SkirtL2F ===
-    private static ArmorBodyDef E100KwK44SkirtL2F()
+    // === ARMOR: E100SkirtL2F ===
+    private static ArmorBodyDef E100SkirtL2F()
     {
         var a = new ArmorBodyDef();
         a.Name = "Skirt L2F";
