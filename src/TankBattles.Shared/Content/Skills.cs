@@ -239,7 +239,7 @@ public static class Outfit
 
     public static string ConsumableName(ConsumableDef c, Nation nation) =>
         c.Kind == ConsumableKind.Ration
-            ? (nation != default ? "Шоколад" : "Доппаёк")
+            ? (nation != Nation.Ussr ? "Шоколад" : "Доппаёк")
             : c.Name;
 
     public static readonly string[] CamoSeasons = { "summer", "winter", "desert" };

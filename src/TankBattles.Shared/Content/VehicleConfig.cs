@@ -157,7 +157,7 @@ namespace TankBattles.Shared.Content
                 * (co.Contains(ConsumableKind.RepairKitLarge) ? 1.1f : 1f);
             tr.FireExtinguishSpeed = 1f + 0.8f * crew.S("firefighting");
             tr.CamoSkill = crew.Skill("camouflage");
-            tr.CamoFactor = s.Camo != null ? 1.05f : 1f;
+            tr.CamoFactor = s.Camo != null ? 1f + Outfit.CamoBonus : 1f;
             tr.CamoNet = eq.Contains(EquipmentKind.CamoNet);
             tr.Binoculars = eq.Contains(EquipmentKind.Binoculars);
             tr.CoatedOptics = eq.Contains(EquipmentKind.CoatedOptics);
