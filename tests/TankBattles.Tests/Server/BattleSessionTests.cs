@@ -150,6 +150,33 @@ public sealed class BattleSessionTests
     }
 
     [Fact]
+    public void Hit_ThatBreaksATrackOutright_IsCreditedAsACrit()
+    {
+        var root = new GameObject("Crit test");
+        try
+        {
+            var combat = new ServerCombat(1);
+            var tiger = combat.Add(0, 1, new SimVehicle(0, VehicleData.Find("germany:tiger"), root.transform, VehicleState.At(Vector3.zero, 90f)));
+            var ms1 = combat.Add(1, 2, new SimVehicle(1, VehicleData.Find("ussr:ms1"), root.transform, VehicleState.At(new Vector3(12f, 0f, 0f), 0f)));
+            int crits = 0;
+            combat.CritsDone = (_, _, n) => crits += n;
+            // the gun laid on the middle of the MS-1's left track, which faces the Tiger
+            var pose = ServerCombat.PoseOf(ms1.Vehicle.State);
+            var track = ms1.State.Model.Bodies.First(b => b.LinkedModule == ModuleKind.TrackLeft);
+            var aim = pose.HullToWorld(pose.FrameToHull(ms1.State.Model.Layout, track.Frame, track.Center));
+            ServerCombat.PoseOf(tiger.Vehicle.State).Gun(tiger.State.Model.Layout, out var pivot, out _);
+            tiger.Vehicle.State.GunPitch = -MathF.Atan2(pivot.Y - aim.Y, aim.X - pivot.X) * 180f / MathF.PI;
+
+            Assert.True(combat.Fire(tiger));
+            for (int i = 0; i < 50 && combat.FlyingCount > 0; i++) combat.Tick(0.02f);
+
+            Assert.True(ms1.State.Module(ModuleKind.TrackLeft).Broken);
+            Assert.Equal(ms1.State.Modules.Count(m => m.Condition != ModuleCondition.Normal) + ms1.State.Crew.Count(c => c.KnockedOut), crits);
+        }
+        finally { UnityEngine.Object.DestroyImmediate(root); }
+    }
+
+    [Fact]
     public void Spotting_HidesAnEnemyBehindAHouse()
     {
         // only player 1 connects: the battle stays in Loading, with the vehicles held still

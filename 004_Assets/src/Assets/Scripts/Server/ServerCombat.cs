@@ -392,13 +392,13 @@ namespace TankBattles.Server
         public Action<Combatant, Combatant, int> CritsDone;
         public Action<Combatant, Combatant> Killed;
 
-        /// <summary>Counts the pending module-damage and crew-incapacitated events.</summary>
+        /// <summary>Counts the pending module-damage, module-destroyed and crew-incapacitated events.</summary>
         private static int Crits(VehicleCombatState s)
         {
             int n = 0;
             foreach (var ev in s.PendingEvents)
             {
-                if (ev.Kind == CombatEventKind.ModuleDamage
+                if (ev.Kind == CombatEventKind.ModuleDamage || ev.Kind == CombatEventKind.ModuleDestroyed
                     || ev.Kind == CombatEventKind.CrewIncapacitated) n++;
             }
             return n;
