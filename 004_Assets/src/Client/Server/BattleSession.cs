@@ -478,23 +478,23 @@ namespace TankBattles.Server
                 // the spotted enemy closest to the line of aim
                 var eye = p.Vehicle.State.Position + Vector3.up * 2f;
                 var dir = (p.Aim - eye).normalized;
-                Player lock1 = null;
+                Player locked = null;
                 float best = 3f;
                 foreach (var e in _players)
                 {
                     if (e.Info.Team == p.Info.Team || e.Combat.State.IsDestroyed || !_spotting.Tracker.Spotted(p.Slot, e.Slot)) continue;
                     float a = Vector3.Angle(dir, e.Vehicle.State.Position + Vector3.up - eye);
-                    if (a < best) { best = a; lock1 = e; }
+                    if (a < best) { best = a; locked = e; }
                 }
-                int held = lock1?.Slot ?? -1;
+                int held = locked?.Slot ?? -1;
                 if (held != p.ExpertTarget) { p.ExpertTarget = held; p.ExpertSince = now; }
                 // a target held for four seconds reveals its damaged modules and knocked-out crew
-                if (lock1 != null && now - p.ExpertSince >= 4f)
+                if (locked != null && now - p.ExpertSince >= 4f)
                 {
                     ushort mask = 0;
-                    foreach (var m in lock1.Combat.State.Modules) if (m.Condition != default(ModuleCondition)) mask |= (ushort)(1 << (int)m.Kind);
-                    foreach (var c in lock1.Combat.State.Crew) if (c.KnockedOut) mask |= 1 << 15;
-                    own.ExpertTarget = lock1.Slot;
+                    foreach (var m in locked.Combat.State.Modules) if (m.Condition != default(ModuleCondition)) mask |= (ushort)(1 << (int)m.Kind);
+                    foreach (var c in locked.Combat.State.Crew) if (c.KnockedOut) mask |= 1 << 15;
+                    own.ExpertTarget = locked.Slot;
                     own.ExpertModules = mask;
                 }
             }
@@ -514,9 +514,9 @@ namespace TankBattles.Server
             var tracker = _spotting.Tracker;
             if (tracker.Spotted(shooter.Slot, target.Slot)) { Ledger.Add(shooterPlayer.Stats.Damage, (targetId, false), dealt); return; }
 
-            var orange = _players.Where(p => p != shooterPlayer && p.Info.Team == shooter.Team && !p.Combat.State.IsDestroyed && tracker.Spotted(p.Slot, target.Slot)).ToList();
-            Ledger.Add(shooterPlayer.Stats.Damage, (targetId, orange.Count > 0), dealt);
-            foreach (var p in orange) Ledger.Add(p.Stats.Assist, targetId, dealt / orange.Count);
+            var spotters = _players.Where(p => p != shooterPlayer && p.Info.Team == shooter.Team && !p.Combat.State.IsDestroyed && tracker.Spotted(p.Slot, target.Slot)).ToList();
+            Ledger.Add(shooterPlayer.Stats.Damage, (targetId, spotters.Count > 0), dealt);
+            foreach (var p in spotters) Ledger.Add(p.Stats.Assist, targetId, dealt / spotters.Count);
         }
 
         /// <summary>
@@ -525,16 +525,16 @@ namespace TankBattles.Server
         /// </summary>
         private void CreditSpotting()
         {
-            foreach (var scout in _players)
+            foreach (var spotted in _players)
             {
-                if (scout.Combat.State.IsDestroyed) continue;
-                foreach (var target in _players)
-                    if (target.Info.Team != scout.Info.Team && !target.Combat.State.IsDestroyed
-                        && !_discovered.Contains((target.Info.Team, scout.Slot))
-                        && _spotting.Tracker.Spotted(target.Slot, scout.Slot))
+                if (spotted.Combat.State.IsDestroyed) continue;
+                foreach (var scout in _players)
+                    if (scout.Info.Team != spotted.Info.Team && !scout.Combat.State.IsDestroyed
+                        && !_discovered.Contains((scout.Info.Team, spotted.Slot))
+                        && _spotting.Tracker.Spotted(scout.Slot, spotted.Slot))
                     {
-                        _discovered.Add((target.Info.Team, scout.Slot));
-                        target.Stats.Spotted.Add(scout.Info.AccountId);
+                        _discovered.Add((scout.Info.Team, spotted.Slot));
+                        scout.Stats.Spotted.Add(spotted.Info.AccountId);
                     }
             }
         }
@@ -544,8 +544,8 @@ namespace TankBattles.Server
         private BattlePlayerResultDto ResultOf(Player p)
         {
             var s = p.Combat.State;
-            var ammoLeft = new int[p.AmmoAtStart.Length];
-            for (int i = 0; i < ammoLeft.Length; i++) ammoLeft[i] = Math.Max(0, p.AmmoAtStart[i] - s.Ammo[i] - (s.LoadedShell == i ? 1 : 0));
+            var shotsFired = new int[p.AmmoAtStart.Length];
+            for (int i = 0; i < shotsFired.Length; i++) shotsFired[i] = Math.Max(0, p.AmmoAtStart[i] - s.Ammo[i] - (s.LoadedShell == i ? 1 : 0));
             float hpLost = 0f;
             foreach (var m in s.Modules) hpLost += Math.Max(0f, m.MaxHealth - m.Health);
             var stats = p.Stats;
@@ -566,7 +566,7 @@ namespace TankBattles.Server
                 KilledTargets = stats.Killed.ToList(),
                 CritTargets = stats.Crits.ToList(),
                 CaptureShare = stats.CaptureShare,
-                ShotsFired = ammoLeft, HpLeft = Math.Max(0f, s.Hp), MaxHp = s.MaxHp,
+                ShotsFired = shotsFired, HpLeft = Math.Max(0f, s.Hp), MaxHp = s.MaxHp,
                 ModuleHpLost = hpLost, DamageReceived = (int)Math.Round(p.Combat.DamageReceived),
                 Shots = p.Combat.Shots, Hits = p.Combat.Hits, Penetrations = p.Combat.Penetrations,
                 ConsumablesUsed = s.ConsumedInBattle(),

@@ -351,23 +351,23 @@ namespace TankBattles.Server.Bots
             // target thickness: the upper front, or the turret front at 80 %, whichever is thicker
             var armor = target.Def?.Armor;
             float plate = armor == null ? 50f : Mathf.Max(armor.UpperFront.Thickness, armor.TurretFront.Thickness * 0.8f);
-            int gold = -1, cheap = -1, explosive = -1;
+            int armorPiercing = -1, apcrOrHeat = -1, explosive = -1;
             for (int i = 0; i < shells.Length; i++)
             {
                 if (state.Ammo[i] <= 0) continue;
                 switch (shells[i].Kind)
                 {
-                    case ShellKind.ArmorPiercing: if (gold < 0 || !shells[i].Gold) gold = i; break;
-                    case ShellKind.Undercaliber: case ShellKind.HighExplosiveAntiTank: cheap = i; break;
+                    case ShellKind.ArmorPiercing: if (armorPiercing < 0 || !shells[i].Gold) armorPiercing = i; break;
+                    case ShellKind.Undercaliber: case ShellKind.HighExplosiveAntiTank: apcrOrHeat = i; break;
                     case ShellKind.HighExplosive: explosive = i; break;
                 }
             }
-            int pick = gold >= 0 ? gold : cheap >= 0 ? cheap : explosive;
-            if (gold >= 0 && CombatRules.PenetrationAt(shells[gold], distance) < plate * 1.1f)
+            int pick = armorPiercing >= 0 ? armorPiercing : apcrOrHeat >= 0 ? apcrOrHeat : explosive;
+            if (armorPiercing >= 0 && CombatRules.PenetrationAt(shells[armorPiercing], distance) < plate * 1.1f)
             {
                 // the armour-piercing shell can't beat this plate: a penetrating cheaper shell for
                 // skilled bots, else a large-calibre HE shell
-                if (cheap >= 0 && Skill > 0.5f && CombatRules.PenetrationAt(shells[cheap], distance) > plate) pick = cheap;
+                if (apcrOrHeat >= 0 && Skill > 0.5f && CombatRules.PenetrationAt(shells[apcrOrHeat], distance) > plate) pick = apcrOrHeat;
                 else if (explosive >= 0 && shells[explosive].CaliberMm >= 100f) pick = explosive;
             }
             if (pick >= 0) _shell = (byte)pick;
