@@ -69,7 +69,7 @@ namespace TankBattles.Server
                 u.Observing = c.State.IsDestroyed && traits != null && traits.LastDitch && now - _deathTime[i] < 2f;
 
                 bool moving = v.State.Velocity.magnitude > StillSpeed ||
-                              Mathf.Abs(v.State.AngularVelocity.y) * 57.29578f > 1f;
+                              Mathf.Abs(v.State.AngularVelocity.y) * Mathf.Rad2Deg > 1f;
                 _stillFor[i] = moving ? 0f : _stillFor[i] + dt;
 
                 u.ViewRange = DetectionRules.ViewRange(c.State, _stillFor[i]);
@@ -176,7 +176,7 @@ namespace TankBattles.Server
             return c;
         }
 
-        const int Occluders = -309;
+        const int Occluders = GameLayers.WorldMask;
         int _stamp;
 
         bool Blocked(Vector3 from, Vector3 to)

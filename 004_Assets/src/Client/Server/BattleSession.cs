@@ -19,7 +19,6 @@ namespace TankBattles.Server
     {
         private readonly BattleRosterDto _roster;
         private readonly Dictionary<string, Player> _byToken;
-        private readonly Dictionary<long, Player> _byAccount;
         private readonly List<Player> _players;
         private readonly Action<string> _log;
         private readonly ServerCombat _combat;
@@ -48,7 +47,7 @@ namespace TankBattles.Server
         {
             _roster = roster;
             _log = log ?? (_ => { });
-            Mode = BattleModes.IsKnown(roster.Mode) ? roster.Mode : "standard";
+            Mode = BattleModes.IsKnown(roster.Mode) ? roster.Mode : BattleModes.Standard;
             Map = MapBuilder.Build(roster.MapId, worldRoot, false, Mode);
             _combat = new ServerCombat(roster.BattleId?.GetHashCode() ?? 1);
             _players = new List<Player>();
@@ -86,9 +85,8 @@ namespace TankBattles.Server
             _spotting = new SpottingSystem(_combat.Combatants, new CombatRandom((roster.BattleId?.GetHashCode() ?? 1) ^ 0x5eed));
             foreach (var zone in Map.Bases)
                 _bases.Add(new BaseCapture(zone.Team, zone.Center.ToNumerics(), zone.Radius,
-                    Mode == "encounter" ? 0.4f : 1f));
+                    Mode == BattleModes.Encounter ? BaseCapture.EncounterRate : 1f));
             _byToken = _players.Where(p => !p.Bot).ToDictionary(p => p.Info.JoinToken);
-            _byAccount = _players.ToDictionary(p => p.Info.AccountId);
 
             Physics.SyncTransforms();
             _bots = new Bots.BotDirector(Map, Mode, _combat.Combatants, new Senses(this),
@@ -173,7 +171,7 @@ namespace TankBattles.Server
         {
             if (Phase == BattlePhase.Finished) return;
             bool alive = !sender.Combat.State.IsDestroyed;
-            var msg = new ChatMsg { Sender = sender.Slot, Channel = ChatChannel.Team, Kind = m.Kind, Target = byte.MaxValue, Cell = byte.MaxValue, Text = "" };
+            var msg = new ChatMsg { Sender = sender.Slot, Channel = ChatChannel.Team, Kind = m.Kind, Target = ChatMsg.NoTarget, Cell = ChatMsg.NoCell, Text = "" };
             switch (m.Kind)
             {
                 case ChatKind.Text:
@@ -182,7 +180,7 @@ namespace TankBattles.Server
                     msg.Channel = m.Channel == ChatChannel.All ? ChatChannel.All : ChatChannel.Team;
                     break;
                 case ChatKind.Quick:
-                    if (!alive || m.Command == QuickCommand.None || (int)m.Command > (int)QuickCommand.AttackTarget) return;
+                    if (!alive || m.Command == QuickCommand.None || m.Command > QuickCommand.AttackTarget) return;
                     msg.Command = m.Command;
                     if (m.Command == QuickCommand.Reload)
                         msg.Value = (ushort)Math.Ceiling(Math.Max(0f, sender.Combat.State.ReloadLeft));
@@ -236,7 +234,7 @@ namespace TankBattles.Server
                 if (Phase == BattlePhase.Playing) _devDamage?.Update(_phaseTime, _combat.Combatants, _log);
                 _combat.Tick(dt);
                 UpdateCapture(dt);
-                if (Tick % 1 == 0) { _spotting.Update(_combat.Now); CreditSpotting(); }
+                if (Tick % SpottingSystem.TicksPerUpdate == 0) { _spotting.Update(_combat.Now); CreditSpotting(); }
                 BroadcastCombatEvents();
                 CheckVictory();
             }
@@ -385,7 +383,7 @@ namespace TankBattles.Server
             }
             foreach (var end in _combat.Ended)
             {
-                if (end.Target != byte.MaxValue && end.Target < _players.Count
+                if (end.Target != ShotEndMsg.NoTarget && end.Target < _players.Count
                     && _players[end.Target].Info.Team == _players[end.Shooter].Info.Team) AllyHits++;
                 _writer.Reset();
                 end.Write(_writer);
@@ -625,7 +623,7 @@ namespace TankBattles.Server
                     if (_phaseTime >= _roster.CountdownSec) SetPhase(BattlePhase.Playing);
                     break;
                 case BattlePhase.Playing:
-                    if (_phaseTime >= _roster.DurationSec) Finish(Mode == "assault" ? 1 : 0, "timeout");
+                    if (_phaseTime >= _roster.DurationSec) Finish(Mode == BattleModes.Assault ? 1 : 0, "timeout");
                     break;
             }
 
@@ -714,7 +712,7 @@ namespace TankBattles.Server
         public string DebugLine()
         {
             return string.Join(" | ", _players.Select(p =>
-                $"{p.Info.Nickname}{(_spotting.Units.Count > p.Slot ? "" : "")}: ack {p.Input.LastProcessed} depth {p.Input.Depth} starved {p.Input.Starved} trimmed {p.Input.Trimmed} at {p.Vehicle.State.Position.x:0},{p.Vehicle.State.Position.z:0} v {p.Vehicle.Sim.ForwardSpeed * 3.6f:0.0} км/ч hp {p.Combat.State.Hp:0}/{p.Combat.State.MaxHp:0} dmg {p.Combat.DamageDealt:0}{(p.Bot ? " · " + _bots.Brain(p.Slot).Describe() : "")}"));
+                $"{p.Info.Nickname}: ack {p.Input.LastProcessed} depth {p.Input.Depth} starved {p.Input.Starved} trimmed {p.Input.Trimmed} at {p.Vehicle.State.Position.x:0},{p.Vehicle.State.Position.z:0} v {p.Vehicle.Sim.ForwardSpeed * 3.6f:0.0} км/ч hp {p.Combat.State.Hp:0}/{p.Combat.State.MaxHp:0} dmg {p.Combat.DamageDealt:0}{(p.Bot ? " · " + _bots.Brain(p.Slot).Describe() : "")}"));
         }
 
         /// <summary>Performance line of the bot director; null if there are no bots.</summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using TankBattles.Shared.Battle;
 using TankBattles.Shared.Combat;
 using TankBattles.Shared.Content;
+using TankBattles.Shared.Protocol;
 using TankBattles.Simulation;
 using UnityEngine;
 
@@ -65,7 +66,7 @@ namespace TankBattles.Server.Bots
         float _trackBrokenAt = -1f, _crewHurtAt = -1f;
         float _fireAt = -1f;
 
-        TankBattles.Shared.Battle.InputCommand _last;    // previous tick's inputs
+        InputCommand _last;    // previous tick's inputs
         string _why = "";                                // per-tick selector note (diagnostics)
 
         public GoalKind Goal { get; private set; }
@@ -95,10 +96,10 @@ namespace TankBattles.Server.Bots
         }
 
         // ---------------------------------------------------------------- Think
-        public TankBattles.Shared.Battle.InputCommand Think(uint tick, float now, ServerCombat.Combatant me,
+        public InputCommand Think(uint tick, float now, ServerCombat.Combatant me,
             IBotSenses senses, BotMap map, bool battleActive)
         {
-            var input = new TankBattles.Shared.Battle.InputCommand { Seq = ++_seq };
+            var input = new InputCommand { Seq = ++_seq };
             var state = me.State;
             if (!_shellInit)
             {
@@ -135,8 +136,7 @@ namespace TankBattles.Server.Bots
         {
             Vector3 myPos = me.Vehicle.State.Position;
             // the gun POSE, not the hull's: the range/LOS below are those of the shot the bot fires
-            Vector3 gun = default, gunDir = default;
-            me.Vehicle.Sim.GunPose(in me.Vehicle.State, out gun, out gunDir);
+            me.Vehicle.Sim.GunPose(in me.Vehicle.State, out Vector3 gun, out Vector3 gunDir);
             // target pick: the three nearest living enemies in range, scored by distance — the
             // current target and an open line of fire both weigh in a contact's favour
             _near.Clear();
@@ -167,7 +167,7 @@ namespace TankBattles.Server.Bots
             }
             _targetClear = target >= 0 && targetLos;
             // a target without a line of fire for too long is ignored for a while
-            _noShotTime = target >= 0 && !targetLos ? _noShotTime + DecisionEveryTicks * 0.02f : 0f;
+            _noShotTime = target >= 0 && !targetLos ? _noShotTime + DecisionEveryTicks * TickDt : 0f;
             if (_noShotTime > 15f) { _noShotTime = 0f; _ignoreEnemyUntil = now + 15f; }
 
             if (!battleActive || map == null || map.Nav == null) return;
@@ -190,7 +190,7 @@ namespace TankBattles.Server.Bots
             BotMap.Base ourBase = null, enemyBase = null;
             foreach (var b in map.Bases) if (b.Team == Team) ourBase = b; else enemyBase = b;
             // assault: team 1 defends its own base
-            bool objective = map.Mode == "assault" && Team == 1;
+            bool objective = map.Mode == BattleModes.Assault && Team == 1;
 
             if (_target >= 0 && senses.TryGet(Slot, (byte)_target, out var target))
             {

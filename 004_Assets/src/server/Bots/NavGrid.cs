@@ -58,7 +58,7 @@ namespace TankBattles.Server.Bots
 
             const int bufLen = 16;
             // Everything but Ignore Raycast, Water, UI and layer 8.
-            const int layers = ~((1 << 2) | (1 << 4) | (1 << 5) | (1 << 8));
+            const int layers = GameLayers.WorldMask;
             var hits = new RaycastHit[bufLen];
             var touched = new Collider[bufLen];
             float maxNy = Mathf.Cos(MaxSlopeDeg * Mathf.Deg2Rad);
@@ -241,7 +241,7 @@ namespace TankBattles.Server.Bots
             return true;
         }
 
-        private float Penalty(int j) => _clear[j] < 3 ? (3 - _clear[j]) * DensityPenalty : 0f;
+        private float Penalty(int j) => _clear[j] < ClearanceCells ? (ClearanceCells - _clear[j]) * DensityPenalty : 0f;
         private const float DensityPenalty = 0.6f;
 
         /// <summary>The cell itself if walkable, else the nearest walkable one by ring — 40 cells is 80 m on the default grid.</summary>

@@ -44,10 +44,6 @@ namespace TankBattles.Server
         }
 
         private const float KillHeight = -50f;
-        private const byte ByteIdNone = 255;
-        private const int FlagRepair = 4;
-        private const int FlagWeights = 8;
-        private const int FlagVolatile = 16;
 
         private readonly List<Combatant> _combatants = new List<Combatant>();
         private readonly List<Projectile> _flying = new List<Projectile>();
@@ -117,14 +113,14 @@ namespace TankBattles.Server
         {
             var st = c.State;
             if (st.IsDestroyed) return;
-            if (command.Shell != st.SelectedShell && (int)command.Shell < st.Ammo.Length)
+            if (command.Shell != st.SelectedShell && command.Shell < st.Ammo.Length)
                 st.SelectShell(command.Shell);
             if (command.Fire && battleActive) Fire(c);
             if (battleActive)
             {
-                if (((int)command.Flags & FlagRepair) != 0) st.UseConsumable(0);
-                if (((int)command.Flags & FlagWeights) != 0) st.UseConsumable(1);
-                if (((int)command.Flags & FlagVolatile) != 0) st.UseConsumable(2);
+                if ((command.Flags & InputFlags.Consumable1) != 0) st.UseConsumable(0);
+                if ((command.Flags & InputFlags.Consumable2) != 0) st.UseConsumable(1);
+                if ((command.Flags & InputFlags.Consumable3) != 0) st.UseConsumable(2);
             }
         }
 
@@ -144,8 +140,8 @@ namespace TankBattles.Server
             {
                 Id = _nextShotId++, Shooter = c, Shell = shell,
                 Origin = origin, Velocity = dir * shell.Speed,
-                PenetrationRoll = CombatRules.Roll(_rng, 0.25f),
-                DamageRoll = CombatRules.Roll(_rng, 0.25f),
+                PenetrationRoll = CombatRules.Roll(_rng, CombatRules.PenetrationRandom),
+                DamageRoll = CombatRules.Roll(_rng, CombatRules.DamageRandom),
             };
             _flying.Add(p);
             Fired.Add(new ShotFiredMsg
@@ -198,7 +194,7 @@ namespace TankBattles.Server
             // terrain first
             float terrainDistance = float.PositiveInfinity;
             if (UnityEngine.Physics.Raycast(ToUnity(p0), ToUnity(dir), out UnityEngine.RaycastHit hit,
-                    segmentLength, ~308, UnityEngine.QueryTriggerInteraction.Ignore))
+                    segmentLength, GameLayers.WorldMask, UnityEngine.QueryTriggerInteraction.Ignore))
                 terrainDistance = hit.distance;
 
             // nearest vehicle (bounding-sphere gate, then exact path test)
@@ -231,7 +227,7 @@ namespace TankBattles.Server
                 bool explode = p.Shell.Kind == ShellKind.HighExplosive;
                 if (explode) Splash(p, point, null);
                 Ended.Add(new ShotEndMsg { ShotId = p.Id, Shooter = p.Shooter.Slot,
-                    Point = point, Target = ByteIdNone, Outcome = ShotOutcome.Passed,
+                    Point = point, Target = ShotEndMsg.NoTarget, Outcome = ShotOutcome.Passed,
                     Exploded = explode });
                 return true;
             }
@@ -239,7 +235,7 @@ namespace TankBattles.Server
             if (p.Travelled >= p.Shell.MaxDistance || p1.Y < KillHeight)
             {
                 Ended.Add(new ShotEndMsg { ShotId = p.Id, Shooter = p.Shooter.Slot,
-                    Point = p1, Target = ByteIdNone, Outcome = ShotOutcome.Passed });
+                    Point = p1, Target = ShotEndMsg.NoTarget, Outcome = ShotOutcome.Passed });
                 return true;
             }
             return false;
@@ -417,7 +413,7 @@ namespace TankBattles.Server
         {
             if (!c.State.IsDestroyed || c.DeathReported) return;
             c.DeathReported = true;
-            byte killer = c.LastAttacker >= 0 ? (byte)c.LastAttacker : ByteIdNone;
+            byte killer = c.LastAttacker >= 0 ? (byte)c.LastAttacker : VehicleDestroyedMsg.NoKiller;
             var killerCombatant = _combatants.Find(x => x.Slot == killer);
             if (killerCombatant != null && killerCombatant.Team != c.Team)
                 killerCombatant.Kills++;

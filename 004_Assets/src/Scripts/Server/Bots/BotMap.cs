@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TankBattles.Shared.Protocol;
 using UnityEngine;
 
 namespace TankBattles.Server.Bots
@@ -9,7 +10,7 @@ namespace TankBattles.Server.Bots
     public sealed class BotMap
     {
         public NavGrid Nav;
-        public string Mode = "standard";
+        public string Mode = BattleModes.Standard;
         public readonly List<Base> Bases = new List<Base>();
         public readonly List<Lane> Lanes = new List<Lane>();
 
