@@ -217,12 +217,14 @@ public sealed class ShellTests
             c.Click("Настройки");
             var master = c.All<Slider>().First(s => s.label == "Общая");
             master.value = 0.4f;
+            c.All<Slider>().First(s => s.label == "Музыка").value = 0f;   // muted
             c.All<Toggle>().First(t => t.label == "Доклады экипажа голосом").value = false;
             c.Frames(1);
         }
         UnityEngine.PlayerPrefs.SetFloat("tb.audio.master", 1f); // not saved: the next start reads the file again
         using var again = GameClient.Start(_meta.Url, keepPrefs: true);
         Assert.Equal(0.4f, AudioBus.Master, 3);
+        Assert.Equal(0f, AudioBus.UserVolume(AudioBus.Group.Music));
         Assert.False(AudioBus.CrewVoice);
     }
 
