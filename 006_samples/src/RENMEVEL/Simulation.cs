@@ -281,8 +281,8 @@ namespace TankBattles.Simulation
                 Wheels[WheelsPerSide + i] = new Vector2(+TrackGauge * 0.5f, z);
             }
 
-            float wheel_load = m * 9.81f / (WheelsPerSide * 2);
-            SpringK = wheel_load / StaticSag;
+            float wheelLoad = m * 9.81f / (WheelsPerSide * 2);
+            SpringK = wheelLoad / StaticSag;
             // Critical damping for each wheel's share of the mass, scaled by the damping ratio.
             SpringC = 2f * DampingRatio * Mathf.Sqrt(SpringK * m / (WheelsPerSide * 2));
 
@@ -447,9 +447,9 @@ namespace TankBattles.Simulation
                 Vector3 fwdPlane = Vector3.ProjectOnPlane(fwd, contactNormalSum).normalized;
                 Vector3 lat = Vector3.Cross(contactNormalSum, fwdPlane);
 
-                bool cruise = movementLocked || Modifiers.Immobilized || Modifiers.Dead;
-                int throttle = cruise ? 0 : c.Throttle;
-                int steer = cruise ? 0 : c.Steer;
+                bool controlsLocked = movementLocked || Modifiers.Immobilized || Modifiers.Dead;
+                int throttle = controlsLocked ? 0 : c.Throttle;
+                int steer = controlsLocked ? 0 : c.Steer;
                 float power = _power * Modifiers.PowerFactor;
 
                 // Yaw: rate loop toward the commanded turn rate, limited by the skid-steer

@@ -264,7 +264,7 @@ namespace TankBattles.Simulation.Maps
             // trim band along the street front at the eave
             Vector2 bandP0 = (O0 + O1) * 0.5f;
             float bandW = Vector2.Distance(O0, O1);
-            mb.Box(MatTrim, P(bandP0 + streetN2(O0, O1, I0) * 0.25f, eave - 0.15f),
+            mb.Box(MatTrim, P(bandP0 + Normal2D(O0, O1, I0) * 0.25f, eave - 0.15f),
                    new Vector3(bandW, 0.35f, 0.5f),
                    Quaternion.LookRotation(new Vector3(stN.x, 0, stN.y)) * Quaternion.Euler(0, -90, 0), 1f);
 
@@ -506,7 +506,7 @@ namespace TankBattles.Simulation.Maps
             if (Vector2.Dot(n, inside - a) > 0) n = -n;
             return new Vector3(n.x, 0, n.y);
         }
-        private static Vector2 streetN2(Vector2 a, Vector2 b, Vector2 inside)
+        private static Vector2 Normal2D(Vector2 a, Vector2 b, Vector2 inside)
         {
             Vector3 n = Normal(a, b, inside);
             return new Vector2(n.x, n.z);

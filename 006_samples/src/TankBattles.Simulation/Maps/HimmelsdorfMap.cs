@@ -657,9 +657,9 @@ namespace TankBattles.Simulation.Maps
                 deadPrefabs[i] = Resources.Load<GameObject>("Maps/Trees/" + deadKinds[i]);
             void Tree(int kind, float x, float z, float scale)
             {
-                bool da = kind != 3 && rng.NextDouble() < 0.78;
+                bool dead = kind != 3 && rng.NextDouble() < 0.78;
                 var prefab = prefabs[kind];
-                if (da) { double p = rng.NextDouble(); prefab = deadPrefabs[p < 0.42 ? 0 : (p < 0.84 ? 1 : 2)] ?? prefab; }
+                if (dead) { double p = rng.NextDouble(); prefab = deadPrefabs[p < 0.42 ? 0 : (p < 0.84 ? 1 : 2)] ?? prefab; }
                 if (prefab == null) return;
                 var t = Object.Instantiate(prefab, root).transform;
                 t.SetPositionAndRotation(new Vector3(x, Height(x, z) - 0.1f, z), Quaternion.Euler(0, (float)rng.NextDouble() * 360f, 0));

@@ -280,10 +280,10 @@ namespace TankBattles.Simulation.Maps
                 var yaw = t == 0 ? 0f : 180f;
                 for (var i = 0; i < 15; i++)
                 {
-                    var gx = i / 5;
-                    var gz = i % 5;
-                    var x = -60f + gz * 16f;
-                    var z = nearZ + (t == 0 ? -gx * 14f : gx * 14f);
+                    var row = i / 5;
+                    var col = i % 5;
+                    var x = -60f + col * 16f;
+                    var z = nearZ + (t == 0 ? -row * 14f : row * 14f);
                     var y = Physics.Raycast(new Vector3(x, 200f, z), Vector3.down, out var hit, 400f, GameLayers.WorldMask)
                         ? hit.point.y
                         : 0f;
