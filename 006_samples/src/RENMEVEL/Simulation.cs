@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using System.Collections.Generic;
 using TankBattles.Shared.Battle;
@@ -97,7 +96,7 @@ namespace TankBattles.Simulation
     /// </summary>
     public sealed class SimVehicle
     {
-        private const int VehicleLayer = 8;
+        private const int VehicleLayer = GameLayers.Vehicle;
 
         public readonly byte Slot;
         public readonly VehicleDef Def;
@@ -281,7 +280,7 @@ namespace TankBattles.Simulation
                 Wheels[WheelsPerSide + i] = new Vector2(+TrackGauge * 0.5f, z);
             }
 
-            float wheelLoad = m * 9.81f / (WheelsPerSide * 2);
+            float wheelLoad = m * VehicleSim.Gravity / (WheelsPerSide * 2);
             SpringK = wheelLoad / StaticSag;
             // Critical damping for each wheel's share of the mass, scaled by the damping ratio.
             SpringC = 2f * DampingRatio * Mathf.Sqrt(SpringK * m / (WheelsPerSide * 2));
@@ -334,7 +333,7 @@ namespace TankBattles.Simulation
         public const float WattsPerHp = 735.5f;
 
         // Every layer except Ignore Raycast, Water, UI and vehicles.
-        private const int GroundMask = -309;
+        private const int GroundMask = GameLayers.WorldMask;
 
         public readonly VehicleGeometry Geo;
         private readonly float _mass, _power, _maxFwd, _maxRev, _yawRate, _brakeDecel;
@@ -362,7 +361,7 @@ namespace TankBattles.Simulation
             _power = d.EnginePowerHp * WattsPerHp;
             _maxFwd = d.MaxSpeedForwardKmh / 3.6f;
             _maxRev = d.MaxSpeedReverseKmh / 3.6f;
-            _yawRate = d.HullTraverseDegS * (float)(Math.PI / 180);
+            _yawRate = d.HullTraverseDegS * Mathf.Deg2Rad;
             _brakeDecel = Mathf.Clamp(d.BrakeForceN * 0.0001f, 2.5f, 6f);
             WheelOffset = new float[geometry.Wheels.Length];
             // Per-wheel force cap: 6 g of the whole weight spread over all wheels.
@@ -456,7 +455,7 @@ namespace TankBattles.Simulation
                 // resistance the engine can overcome and by ground grip.
                 Vector3 yawAxis = up;
                 float yawRate0 = Vector3.Dot(s.AngularVelocity, yawAxis);
-                float squeal = SkidSteerFriction * normalSum * Geo.ContactLength * SpeedGovernorTime * meanResistance;
+                float squeal = SkidSteerFriction * normalSum * Geo.ContactLength * 0.25f * meanResistance;
                 float yawCap = squeal > 1f ? power * 0.8f / squeal : _yawRate;
                 float yawTarget = steer * Mathf.Min(_yawRate * Modifiers.HullTraverseFactor, yawCap);
                 float yawLimit = meanGrip * normalSum * Geo.ContactLength * 0.5f;
@@ -641,7 +640,7 @@ namespace TankBattles.Simulation
             Vector3 pivotWorld = s.Position + s.Rotation * Geo.TurretPivot;
             Vector3 toTarget = Quaternion.Inverse(s.Rotation) * (c.AimPoint - pivotWorld);
             var flat = new Vector2(toTarget.x, toTarget.z);
-            if (flat.sqrMagnitude < SpeedGovernorTime) return;
+            if (flat.sqrMagnitude < 0.25f) return;
 
             float desiredYaw = Mathf.Atan2(toTarget.x, toTarget.z) * Mathf.Rad2Deg;
             float diff = Mathf.DeltaAngle(s.TurretYaw, desiredYaw);
@@ -662,7 +661,7 @@ namespace TankBattles.Simulation
                 float range = horizontal.magnitude;
                 if (range > 0.01f)
                 {
-                    float level = Ballistics.ElevationDeg(range, toAim.y, ShellSpeed) * (float)(Math.PI / 180);
+                    float level = Ballistics.ElevationDeg(range, toAim.y, ShellSpeed) * Mathf.Deg2Rad;
                     toAim = horizontal / range * Mathf.Cos(level) + Vector3.up * Mathf.Sin(level);
                 }
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TankBattles.Simulation;
 using UnityEngine;
 
 namespace TankBattles.Simulation.Maps

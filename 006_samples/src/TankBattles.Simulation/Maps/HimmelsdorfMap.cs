@@ -221,7 +221,7 @@ namespace TankBattles.Simulation.Maps
             foreach (var b in Blocks)
                 if (b.Style.Depth > 0) _yards.Add(CityKit.Inset(CityKit.EnsureCcw(b.Poly), b.Style.Depth));
 
-            int n = Mathf.CeilToInt(700f / (ChunkCells * GridStep));
+            int n = Mathf.CeilToInt(HalfSize * 2f / (ChunkCells * GridStep));
             for (int tx = 0; tx < n; tx++)
             for (int tz = 0; tz < n; tz++)
             {
@@ -324,9 +324,9 @@ namespace TankBattles.Simulation.Maps
             if (mb != null)
                 foreach (float x in tracks)
                 {
-                    mb.Box(12, new Vector3(x - 0.75f, 0.08f, 0), new Vector3(0.08f, 0.16f, 700), Quaternion.identity, 4f);
-                    mb.Box(12, new Vector3(x + 0.75f, 0.08f, 0), new Vector3(0.08f, 0.16f, 700), Quaternion.identity, 4f);
-                    mb.Box(13, new Vector3(x, 0.03f, 0), new Vector3(2.6f, 0.06f, 700), Quaternion.identity, 2.6f);
+                    mb.Box(MapPalette.MatRail, new Vector3(x - 0.75f, 0.08f, 0), new Vector3(0.08f, 0.16f, 700), Quaternion.identity, 4f);
+                    mb.Box(MapPalette.MatRail, new Vector3(x + 0.75f, 0.08f, 0), new Vector3(0.08f, 0.16f, 700), Quaternion.identity, 4f);
+                    mb.Box(MapPalette.MatSleepers, new Vector3(x, 0.03f, 0), new Vector3(2.6f, 0.06f, 700), Quaternion.identity, 2.6f);
                 }
 
             float w = -292f, e = -238f, h0 = 188f, h1 = 338f, deck = 12f;
@@ -334,16 +334,16 @@ namespace TankBattles.Simulation.Maps
             {
                 // Сплошные участки боковых стен моста.
                 foreach (var (a, z) in new[] { (h0, 206f), (226f, 255f), (275f, 304f), (322f, h1) })
-                    Solid(rail, mb, 14, new Vector3(side, deck * 0.5f, (a + z) * 0.5f),
+                    Solid(rail, mb, MapPalette.MatStationWall, new Vector3(side, deck * 0.5f, (a + z) * 0.5f),
                         new Vector3(1.6f, deck, z - a), Quaternion.identity, _hard);
                 // В проёмах — только перемычка под настилом.
                 foreach (var (a, z) in new[] { (206f, 226f), (255f, 275f), (304f, 322f) })
-                    Visual(mb, 14, new Vector3(side, deck - 2f, (a + z) * 0.5f), new Vector3(1.6f, 4f, z - a));
+                    Visual(mb, MapPalette.MatStationWall, new Vector3(side, deck - 2f, (a + z) * 0.5f), new Vector3(1.6f, 4f, z - a));
             }
             // Опоры под мостом.
             for (float z = h0 + 10f; z < h1 - 5f; z += 15f)
                 foreach (float x in new[] { -279f, -265f, -251f })
-                    Solid(rail, mb, 15, new Vector3(x, 6f, z), new Vector3(0.7f, 12f, 0.7f), Quaternion.identity, _hard);
+                    Solid(rail, mb, MapPalette.MatIron, new Vector3(x, 6f, z), new Vector3(0.7f, 12f, 0.7f), Quaternion.identity, _hard);
 
             // Пролёт: полуциркульная арка от деки до деки.
             if (mb != null)
@@ -354,7 +354,7 @@ namespace TankBattles.Simulation.Maps
                     float a0 = Mathf.PI * i / 14, a1 = Mathf.PI * (i + 1) / 14;
                     var p0 = new Vector3((w + e) * 0.5f - Mathf.Cos(a0) * span * 0.5f, deck + Mathf.Sin(a0) * 14, 0);
                     var p1 = new Vector3((w + e) * 0.5f - Mathf.Cos(a1) * span * 0.5f, deck + Mathf.Sin(a1) * 14, 0);
-                    mb.Face(i % 2 == 0 ? 16 : 15, new[]
+                    mb.Face(i % 2 == 0 ? MapPalette.MatGlassRoof : MapPalette.MatIron, new[]
                     {
                         new Vector3(p0.x, p0.y, h0), new Vector3(p0.x, p0.y, h1),
                         new Vector3(p1.x, p1.y, h1), new Vector3(p1.x, p1.y, h0)
@@ -365,7 +365,7 @@ namespace TankBattles.Simulation.Maps
                     {
                         float a = Mathf.PI * i / 8;
                         var p = new Vector3((w + e) * 0.5f - Mathf.Cos(a) * span * 0.5f, deck + Mathf.Sin(a) * 14, z);
-                        mb.Box(15, p, new Vector3(span / 8, 0.6f, 0.6f),
+                        mb.Box(MapPalette.MatIron, p, new Vector3(span / 8, 0.6f, 0.6f),
                             Quaternion.Euler(0, 0, Mathf.Rad2Deg * Mathf.Atan2(Mathf.Cos(a) * 14, Mathf.Sin(a) * span * 0.5f)), 2f);
                     }
             }
@@ -373,10 +373,10 @@ namespace TankBattles.Simulation.Maps
             // Платформы со столбами и навесами.
             foreach (float x in new[] { -272f, -257f, -244f })
             {
-                Visual(mb, 17, new Vector3(x, 0.15f, 156), new Vector3(4f, 0.3f, 66));
+                Visual(mb, MapPalette.MatConcrete, new Vector3(x, 0.15f, 156), new Vector3(4f, 0.3f, 66));
                 for (float z = 128f; z < 188f; z += 12f)
-                    Solid(rail, mb, 15, new Vector3(x, 2.2f, z), new Vector3(0.3f, 4.4f, 0.3f), Quaternion.identity, _hard);
-                Visual(mb, 7, new Vector3(x, 4.5f, 156), new Vector3(6f, 0.25f, 64));
+                    Solid(rail, mb, MapPalette.MatIron, new Vector3(x, 2.2f, z), new Vector3(0.3f, 4.4f, 0.3f), Quaternion.identity, _hard);
+                Visual(mb, CityKit.MatRoofDark, new Vector3(x, 4.5f, 156), new Vector3(6f, 0.25f, 64));
             }
 
             // Составы на путях: (путь, начало, число вагонов).
@@ -389,12 +389,12 @@ namespace TankBattles.Simulation.Maps
                     float z = z0 - i * 15.2f;
                     int type = rng.Next(0, 3);
                     float len = type == 1 ? 1.4f : 3.9f;
-                    int mat = type == 2 ? 20 : (type == 1 ? 19 : 18);
+                    int mat = type == 2 ? MapPalette.MatTank : (type == 1 ? MapPalette.MatFlatcar : MapPalette.MatWagon);
                     Solid(rail, mb, mat, new Vector3(x, 0.9f + len * 0.5f, z), new Vector3(3f, len, 14), Quaternion.identity, _hard);
                     if (mb != null)
                     {
-                        mb.Box(15, new Vector3(x, 0.55f, z), new Vector3(2.6f, 0.7f, 13.5f), Quaternion.identity, 2f);
-                        if (type == 1) mb.Box(21, new Vector3(x, 2.6f, z + 2f), new Vector3(2.4f, 2f, 5f), Quaternion.identity, 1.5f);
+                        mb.Box(MapPalette.MatIron, new Vector3(x, 0.55f, z), new Vector3(2.6f, 0.7f, 13.5f), Quaternion.identity, 2f);
+                        if (type == 1) mb.Box(MapPalette.MatCrate, new Vector3(x, 2.6f, z + 2f), new Vector3(2.4f, 2f, 5f), Quaternion.identity, 1.5f);
                     }
                 }
             }
@@ -417,7 +417,7 @@ namespace TankBattles.Simulation.Maps
             void Building(float x0, float x1, float z0, float z1, int floors, int facade, LotKind kind)
             {
                 CityKit.House(new Lot { O0 = V(x1, z0), O1 = V(x1, z1), I0 = V(x0, z0), I1 = V(x0, z1),
-                    Floors = floors, Facade = facade, Roof = 7, Kind = kind, Seed = rng.Next() },
+                    Floors = floors, Facade = facade, Roof = CityKit.MatRoofDark, Kind = kind, Seed = rng.Next() },
                     Height, rail, _hard, mb, rng);
                 occupied.Add(Rect.MinMaxRect(x0 - 3, z0 - 3, x1 + 3, z1 + 3));
             }
@@ -454,25 +454,25 @@ namespace TankBattles.Simulation.Maps
                     var special = rng.NextDouble() < .25;
                     int type = special ? 3 : rng.Next(0, 3);
                     float len = type == 1 ? 1.4f : 3.9f;
-                    int mat = type == 3 || type == 2 ? 20 : (type == 1 ? 19 : 18);
+                    int mat = type == 3 || type == 2 ? MapPalette.MatTank : (type == 1 ? MapPalette.MatFlatcar : MapPalette.MatWagon);
                     Solid(rail, mb, mat, new Vector3(x, 0.9f + len * 0.5f, z), new Vector3(3f, len, 14), Quaternion.identity, _hard);
-                    mb?.Box(15, new Vector3(x, 0.55f, z), new Vector3(2.6f, 0.7f, 13.5f), Quaternion.identity, 2f);
+                    mb?.Box(MapPalette.MatIron, new Vector3(x, 0.55f, z), new Vector3(2.6f, 0.7f, 13.5f), Quaternion.identity, 2f);
                     if (special && rng.NextDouble() < .15) _fires.Add(new FirePoint { Position = new Vector3(x, 4.8f, z), Scale = 0.5f, Flames = false });
                 }
                 occupied.Add(Rect.MinMaxRect(x - 3f, z0 - count * 15.2f - 1f, x + 3f, z0 + 8f));
             }
 
             // Сошедший с рельсов горящий вагон.
-            Wreck(X(10) + .7f, -60, new Vector3(0, 6, 17), new Vector3(3f, 3.9f, 14), 2.7f, 20, true);
-            mb?.Box(15, new Vector3(X(10) + .4f, .45f, -60), new Vector3(2.6f, .7f, 13.5f), Quaternion.Euler(0, 6, 8), 2);
+            Wreck(X(10) + .7f, -60, new Vector3(0, 6, 17), new Vector3(3f, 3.9f, 14), 2.7f, MapPalette.MatTank, true);
+            mb?.Box(MapPalette.MatIron, new Vector3(X(10) + .4f, .45f, -60), new Vector3(2.6f, .7f, 13.5f), Quaternion.Euler(0, 6, 8), 2);
             // Опрокинутые вагоны.
-            Wreck(X(17) - 1.6f, 30, new Vector3(0, -5, 90), new Vector3(3f, 3.9f, 14), 1.55f, 20, false);
-            Wreck(X(13) + 1.5f, 110, new Vector3(0, 24, 78), new Vector3(3f, 3.9f, 13), 1.6f, 20, false);
+            Wreck(X(17) - 1.6f, 30, new Vector3(0, -5, 90), new Vector3(3f, 3.9f, 14), 1.55f, MapPalette.MatTank, false);
+            Wreck(X(13) + 1.5f, 110, new Vector3(0, 24, 78), new Vector3(3f, 3.9f, 13), 1.6f, MapPalette.MatTank, false);
             // Перекошенная платформа с рассыпанным грузом.
-            Wreck(X(9), -255, new Vector3(4, -3, 6), new Vector3(2.7f, .8f, 13.5f), 1, 15, false);
+            Wreck(X(9), -255, new Vector3(4, -3, 6), new Vector3(2.7f, .8f, 13.5f), 1, MapPalette.MatIron, false);
             if (mb != null)
                 for (int i = 0; i < 4; i++)
-                    mb.Box(20, new Vector3(X(9) + 2.6f + (float)rng.NextDouble(), .55f, -258 + i * 2.3f), new Vector3(1.6f, 1.1f, 1.8f),
+                    mb.Box(MapPalette.MatTank, new Vector3(X(9) + 2.6f + (float)rng.NextDouble(), .55f, -258 + i * 2.3f), new Vector3(1.6f, 1.1f, 1.8f),
                         Quaternion.Euler(0, (float)rng.NextDouble() * 40 - 20, (float)rng.NextDouble() * 20 - 10), 1);
 
             // Груды обломков между путями.
@@ -498,7 +498,7 @@ namespace TankBattles.Simulation.Maps
                         for (int k = 0; k < 4; k++)
                         {
                             var q = Quaternion.Euler(0, yaw + s % 2 * 90 + (float)rng.NextDouble() * 8, 0);
-                            mb.Box(13, new Vector3(x, .12f + s * .24f, z) + q * new Vector3((k - 1.5f) * .6f, 0, 0),
+                            mb.Box(MapPalette.MatSleepers, new Vector3(x, .12f + s * .24f, z) + q * new Vector3((k - 1.5f) * .6f, 0, 0),
                                 new Vector3(.24f, .22f, 2.6f), q, 2.6f);
                         }
                 }
@@ -511,7 +511,7 @@ namespace TankBattles.Simulation.Maps
                     {
                         bend -= 8f + 10f * (float)rng.NextDouble();
                         var qq = q * Quaternion.Euler(bend, 0, 0);
-                        mb.Box(12, p + qq * new Vector3(0, 0, 1.6f), new Vector3(.10f, .16f, 3.2f), qq, 4);
+                        mb.Box(MapPalette.MatRail, p + qq * new Vector3(0, 0, 1.6f), new Vector3(.10f, .16f, 3.2f), qq, 4);
                         p += qq * new Vector3(0, 0, 3.1f);
                     }
                 }
@@ -552,13 +552,13 @@ namespace TankBattles.Simulation.Maps
                     Vector2 mid = (p0 + p1) * 0.5f;
                     float seg = (p1 - p0).magnitude + (low ? 0f : 1.2f);
                     float height = low ? 16.9f : wall;
-                    Solid(part, mb, 22, new Vector3(mid.x, height * 0.5f - 1f, mid.y), new Vector3(2.2f, height + 2f, seg), rot, _hard);
+                    Solid(part, mb, MapPalette.MatCastleStone, new Vector3(mid.x, height * 0.5f - 1f, mid.y), new Vector3(2.2f, height + 2f, seg), rot, _hard);
                     // Зубцы только на целых участках.
                     if (mb != null && !low)
                         for (float t = (p1 - p0).magnitude, o = 1.2f; o < t - 0.6f; o += 2.4f)
                         {
                             var c = p0 + dir.normalized * o;
-                            mb.Box(22, new Vector3(c.x, wall + 0.6f, c.y), new Vector3(2.2f, 1.2f, 1.2f), rot, 1f);
+                            mb.Box(MapPalette.MatCastleStone, new Vector3(c.x, wall + 0.6f, c.y), new Vector3(2.2f, 1.2f, 1.2f), rot, 1f);
                         }
                 }
             }
@@ -573,15 +573,15 @@ namespace TankBattles.Simulation.Maps
             cap.sharedMaterial = _hard;
             if (mb != null)
             {
-                mb.Cylinder(22, new Vector3(Castle.x, castleY - 2, Castle.y), 9f, 20f, 18, true, 3f);
-                mb.Cylinder(22, new Vector3(Castle.x + 3f, castleY + 18, Castle.y - 2f), 4.5f, 5f, 10, true, 3f);
+                mb.Cylinder(MapPalette.MatCastleStone, new Vector3(Castle.x, castleY - 2, Castle.y), 9f, 20f, 18, true, 3f);
+                mb.Cylinder(MapPalette.MatCastleStone, new Vector3(Castle.x + 3f, castleY + 18, Castle.y - 2f), 4.5f, 5f, 10, true, 3f);
             }
             // Отдельно стоящие участки стен на склоне.
             foreach (var (a, b) in new[] { (V(228, -30), V(250, -48)), (V(275, 5), V(300, -10)), (V(240, 20), V(262, 28)) })
             {
                 var d = b - a; var m = (a + b) * 0.5f;
                 float y = Height(m.x, m.y);
-                Solid(part, mb, 22, new Vector3(m.x, y + 3, m.y), new Vector3(1.8f, 6, d.magnitude),
+                Solid(part, mb, MapPalette.MatCastleStone, new Vector3(m.x, y + 3, m.y), new Vector3(1.8f, 6, d.magnitude),
                     Quaternion.LookRotation(new Vector3(d.x, 0, d.y)), _hard);
             }
             if (mb != null) pal.Attach(part.gameObject, mb, "Castle");
@@ -599,14 +599,14 @@ namespace TankBattles.Simulation.Maps
             void Path(Vector2 a, Vector2 b, float width)
             {
                 var d = b - a; var m = (a + b) * 0.5f;
-                mb.Box(25, new Vector3(m.x, 0.03f, m.y), new Vector3(width, 0.06f, d.magnitude),
+                mb.Box(MapPalette.MatGravel, new Vector3(m.x, 0.03f, m.y), new Vector3(width, 0.06f, d.magnitude),
                     Quaternion.LookRotation(new Vector3(d.x, 0, d.y)), 3f);
             }
 
             // Монумент.
-            Solid(part, mb, 23, new Vector3(Monument.x, 1.5f, Monument.y), new Vector3(6, 3, 6), Quaternion.identity, _hard);
-            Solid(part, mb, 23, new Vector3(Monument.x, 5, Monument.y), new Vector3(2.2f, 4, 2.2f), Quaternion.identity, _hard);
-            if (mb != null) mb.Box(24, new Vector3(Monument.x, 8.2f, Monument.y), new Vector3(1.4f, 2.4f, 2.2f), Quaternion.identity, 1f);
+            Solid(part, mb, MapPalette.MatMonument, new Vector3(Monument.x, 1.5f, Monument.y), new Vector3(6, 3, 6), Quaternion.identity, _hard);
+            Solid(part, mb, MapPalette.MatMonument, new Vector3(Monument.x, 5, Monument.y), new Vector3(2.2f, 4, 2.2f), Quaternion.identity, _hard);
+            if (mb != null) mb.Box(MapPalette.MatBronze, new Vector3(Monument.x, 8.2f, Monument.y), new Vector3(1.4f, 2.4f, 2.2f), Quaternion.identity, 1f);
 
             if (mb != null)
             {
@@ -617,10 +617,10 @@ namespace TankBattles.Simulation.Maps
                 Path(new Vector2(ParkMin.x, Monument.y), new Vector2(ParkMax.x, Monument.y), 7f);
                 Path(new Vector2(Monument.x, ParkMin.y), new Vector2(Monument.x, ParkMax.y), 7f);
                 // Низкий бордюр по периметру парка.
-                mb.Box(17, new Vector3(c.x, 0.12f, ParkMin.y), new Vector3(ParkMax.x - ParkMin.x, 0.24f, 0.4f), Quaternion.identity, 2f);
-                mb.Box(17, new Vector3(c.x, 0.12f, ParkMax.y), new Vector3(ParkMax.x - ParkMin.x, 0.24f, 0.4f), Quaternion.identity, 2f);
-                mb.Box(17, new Vector3(ParkMin.x, 0.12f, c.y), new Vector3(0.4f, 0.24f, ParkMax.y - ParkMin.y), Quaternion.identity, 2f);
-                mb.Box(17, new Vector3(ParkMax.x, 0.12f, c.y), new Vector3(0.4f, 0.24f, ParkMax.y - ParkMin.y), Quaternion.identity, 2f);
+                mb.Box(MapPalette.MatConcrete, new Vector3(c.x, 0.12f, ParkMin.y), new Vector3(ParkMax.x - ParkMin.x, 0.24f, 0.4f), Quaternion.identity, 2f);
+                mb.Box(MapPalette.MatConcrete, new Vector3(c.x, 0.12f, ParkMax.y), new Vector3(ParkMax.x - ParkMin.x, 0.24f, 0.4f), Quaternion.identity, 2f);
+                mb.Box(MapPalette.MatConcrete, new Vector3(ParkMin.x, 0.12f, c.y), new Vector3(0.4f, 0.24f, ParkMax.y - ParkMin.y), Quaternion.identity, 2f);
+                mb.Box(MapPalette.MatConcrete, new Vector3(ParkMax.x, 0.12f, c.y), new Vector3(0.4f, 0.24f, ParkMax.y - ParkMin.y), Quaternion.identity, 2f);
                 pal.Attach(part.gameObject, mb, "Park");
             }
         }
@@ -783,9 +783,9 @@ namespace TankBattles.Simulation.Maps
             var go = new GameObject($"Base {team}");
             go.transform.SetParent(parent, false);
             var mb = new MeshBuilder();
-            mb.Cylinder(15, center, 0.12f, 9f, 8, true, 1f);
-            mb.Box(team == 2 ? 29 : (team == 1 ? 28 : 9), center + new Vector3(0.95f, 8.2f, 0), new Vector3(1.7f, 1.1f, 0.05f), Quaternion.identity, 1);
-            int t = team == 2 ? 29 : (team == 1 ? 28 : 9);
+            mb.Cylinder(MapPalette.MatIron, center, 0.12f, 9f, 8, true, 1f);
+            int t = team == 2 ? MapPalette.MatFlagTeam2 : (team == 1 ? MapPalette.MatFlagTeam1 : CityKit.MatTrim);
+            mb.Box(t, center + new Vector3(0.95f, 8.2f, 0), new Vector3(1.7f, 1.1f, 0.05f), Quaternion.identity, 1);
             for (int i = 0; i < 28; i++) // столбики по окружности базы
             {
                 float a = i / 28f * Mathf.PI * 2;
@@ -808,7 +808,7 @@ namespace TankBattles.Simulation.Maps
                     int row = i / 5, col = i % 5; // 3 ряда по 5 точек
                     float x = basePos.x + (col - 2) * 12f;
                     float z = basePos.y + (team == 0 ? 12f - row * 13f : 12f + row * 13f);
-                    float y = Physics.Raycast(new Vector3(x, 200, z), Vector3.down, out var hit, 400, -309) ? hit.point.y : 0f;
+                    float y = Physics.Raycast(new Vector3(x, 200, z), Vector3.down, out var hit, 400, GameLayers.WorldMask) ? hit.point.y : 0f;
                     layout.Spawns[team].Add(new SpawnPoint { Position = new Vector3(x, y + 0.15f, z), Yaw = yaw });
                 }
             }

@@ -18,9 +18,6 @@ namespace TankBattles.Simulation.Maps
             MatCrate = 21, MatCastleStone = 22, MatMonument = 23, MatBronze = 24, MatGravel = 25,
             MatBark = 26, MatFoliage = 27, MatFlagTeam1 = 28, MatFlagTeam2 = 29;
 
-        /// <summary>Тёмная кровля.</summary>
-        public const int MatRoofDark = 7;
-
         public static readonly string[] Names =
         {
             "PlasterA", "PlasterB", "PlasterC", "PlasterD", "BrickA", "BrickB", "RoofRed", "RoofDark", "Stone", "Trim",
