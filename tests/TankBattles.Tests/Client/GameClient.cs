@@ -124,9 +124,9 @@ public sealed class GameClient : IDisposable
     }
 
     /// <summary>One Esc press, as GameApp handles it.</summary>
-    public void DevEscape()
+    public void OnEscape()
     {
-        App.DevEscape();
+        App.OnEscape();
         Frames(1);
     }
 

@@ -321,11 +321,11 @@ public sealed class HangarTests : IDisposable
         InputInjection.Tap(UnityEngine.InputSystem.Key.Escape);
         _c.Frames(2);
         Assert.Equal("ИССЛЕДОВАНИЯ", ActiveTab);
-        _c.DevEscape();
+        _c.OnEscape();
         Assert.Equal("АНГАР", ActiveTab);
-        _c.DevEscape();
+        _c.OnEscape();
         Assert.NotNull(_c.Button("Продолжить"));
-        _c.DevEscape();
+        _c.OnEscape();
         Assert.Null(_c.Button("Продолжить"));
     }
 }

@@ -417,9 +417,9 @@ namespace TankBattles.Client.Battle
                 }
                 return;
             }
-            float kmh = Mathf.Abs(speed);
+            float absSpeed = Mathf.Abs(speed);
             int gear = 0;
-            while (gear < GearUp.Length && kmh > GearUp[gear])
+            while (gear < GearUp.Length && absSpeed > GearUp[gear])
             {
                 gear++;
             }
@@ -435,14 +435,14 @@ namespace TankBattles.Client.Battle
             bool shifting = Time.time < _shiftUntil;
             float low = gear == 0 ? 0f : GearUp[gear - 1];
             float high = gear < GearUp.Length ? GearUp[gear] : 13f;
-            float rpm = Mathf.Clamp01((kmh - low) / Mathf.Max(0.5f, high - low)) * 0.7f
+            float rpm = Mathf.Clamp01((absSpeed - low) / Mathf.Max(0.5f, high - low)) * 0.7f
                         + Mathf.Clamp01(accel * 0.3f);
             if (shifting)
             {
                 rpm *= 0.45f;
             }
             // Load rises with both speed and applied throttle, falls with coasting.
-            float target = Mathf.Clamp01((kmh > 0.3f ? 0.35f : 0f) + rpm * 0.65f);
+            float target = Mathf.Clamp01((absSpeed > 0.3f ? 0.35f : 0f) + rpm * 0.65f);
             _load = Mathf.Lerp(_load, target, Time.deltaTime * (shifting ? 6f : 2.5f));
 
             float gain = (Own ? 0.8f : 1f) * engineBus;
@@ -459,8 +459,8 @@ namespace TankBattles.Client.Battle
             if (Tracks != null)
             {
                 // Tracks slap on the ground and dirt; they only swell once you are actually moving.
-                Tracks.volume = Mathf.Clamp01((kmh - 0.4f) / 6f) * 0.6f * gain;
-                Tracks.pitch = 0.75f + Mathf.Clamp01(kmh / 14f) * 0.45f;
+                Tracks.volume = Mathf.Clamp01((absSpeed - 0.4f) / 6f) * 0.6f * gain;
+                Tracks.pitch = 0.75f + Mathf.Clamp01(absSpeed / 14f) * 0.45f;
             }
             if (Fire != null)
             {

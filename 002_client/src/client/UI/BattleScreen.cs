@@ -396,7 +396,7 @@ namespace TankBattles.Client.UI
                     break;
 
                 case "esc":
-                    _app.DevEscape();
+                    _app.OnEscape();
                     break;
 
                 case "leave":

@@ -309,7 +309,7 @@ namespace TankBattles.Client
             _mainThread.Drain();
             UpdateBattle();
             var keys = Keyboard.current;
-            if (keys != null && keys.escapeKey.wasPressedThisFrame) DevEscape();
+            if (keys != null && keys.escapeKey.wasPressedThisFrame) OnEscape();
             for (int i = _toastItems.Count - 1; i >= 0; i--)
             {
                 if (Time.unscaledTime < _toastItems[i].until) continue;
@@ -319,7 +319,7 @@ namespace TankBattles.Client
         }
 
         /// <summary>Одно нажатие Esc: верхнее окно, иначе отступ текущего экрана.</summary>
-        public void DevEscape()
+        public void OnEscape()
         {
             if (Windows.CloseTop()) return;
             if (_login != null)

@@ -135,8 +135,8 @@ namespace TankBattles.Client.UI
             var account = _app.Account;
             var head = UiKit.Row("page__head");
             head.Add(UiKit.Label("КАЗАРМА", "caps-title"));
-            int free = account.Tankmen.Count(t => t.Vehicle is null);
-            head.Add(UiKit.Label($"   коек: {free} / {account.BarracksCapacity}", free >= account.BarracksCapacity ? "text-error" : "text-2"));
+            int occupied = account.Tankmen.Count(t => t.Vehicle is null);
+            head.Add(UiKit.Label($"   коек: {occupied} / {account.BarracksCapacity}", occupied >= account.BarracksCapacity ? "text-error" : "text-2"));
             head.Add(UiKit.Spacer());
             var toggle = new Toggle("Показать всех танкистов") { value = _barracksAll };
             toggle.RegisterValueChangedCallback(e => { _barracksAll = e.newValue; Rebuild(); });

@@ -95,7 +95,7 @@ namespace TankBattles.Client.UI
                 case "xp":       ShowTab(Tab.Garage); ShowConvertXp(); break;
                 case "gold":     ShowTab(Tab.Garage); ShowExchangeGold(); break;
                 case "menu":     ShowTab(Tab.Garage); ShowMenu(); break;
-                case "esc":      _app.DevEscape(); break;
+                case "esc":      _app.OnEscape(); break;
 
                 // Формат: «машина|ключ модуля»; ключ — точный id модуля или его суффикс.
                 case "module":
