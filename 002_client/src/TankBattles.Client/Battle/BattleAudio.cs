@@ -184,7 +184,7 @@ namespace TankBattles.Client.Battle
             {
                 PlayAt("ExplosionHE", point, 1f, 12f, 900f, 0.06f, 1f, AudioBus.Group.Combat);
             }
-            else if (end.Target == 255)
+            else if (end.Target == ShotEndMsg.NoTarget)
             {
                 PlayAt("HitGround", point, 0.8f, 8f, 500f, 0.06f, 1f, AudioBus.Group.Combat);
             }

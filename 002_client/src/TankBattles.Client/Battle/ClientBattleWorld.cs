@@ -925,7 +925,7 @@ namespace TankBattles.Client.Battle
                     float wx = ((x + 0.5f) / size * 2f - 1f) * half;
                     float wz = ((y + 0.5f) / size * 2f - 1f) * half;
                     Color c = empty;
-                    if (Physics.Raycast(new Vector3(wx, 300f, wz), Vector3.down, out RaycastHit hit, 600f, -309, QueryTriggerInteraction.Ignore))
+                    if (Physics.Raycast(new Vector3(wx, 300f, wz), Vector3.down, out RaycastHit hit, 600f, GameLayers.WorldMask, QueryTriggerInteraction.Ignore))
                         c = VehicleSim.GroundColliders.Contains(hit.collider)
                             ? Color.Lerp(ground, high, Mathf.Clamp01(hit.point.y / 30f))
                             : building;

@@ -24,7 +24,7 @@ namespace TankBattles.Client.Battle
         /// <summary>Дальность, начиная с которой поле выключается целиком.</summary>
         public const float LineFar = 160f;
         private const float ProbeInset = 0.05f;
-        private const int GroundMask = -309;
+        private const int GroundMask = GameLayers.WorldMask;
 
         private static readonly int FocusId = Shader.PropertyToID("_Focus");
 

@@ -475,7 +475,7 @@ namespace TankBattles.Client.UI
             ConsumableKind.SmallFirstAid or ConsumableKind.LargeFirstAid => Hud.Glyph.FirstAid,
             ConsumableKind.Extinguisher => Hud.Glyph.Extinguisher,
             ConsumableKind.ExtinguisherAutoStart => Hud.Glyph.ExtinguisherAuto,
-            ConsumableKind.Coldpack or ConsumableKind.Increased => Hud.Glyph.Fuel,
+            ConsumableKind.Fuel100 or ConsumableKind.Fuel105 => Hud.Glyph.Fuel,
             ConsumableKind.ImprovedOil => Hud.Glyph.Oil,
             ConsumableKind.ImprovedGovernor => Hud.Glyph.Governor,
             ConsumableKind.CrewRation => Hud.Glyph.Ration,

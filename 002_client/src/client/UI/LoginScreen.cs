@@ -1,4 +1,5 @@
 using System;
+using TankBattles.Shared.Protocol;
 using UnityEngine;
 using UnityEngine.UIElements;
 using TextField = UnityEngine.UIElements.TextField;
@@ -39,8 +40,8 @@ namespace TankBattles.Client.UI
             window.style.width = 420;
             center.Add(window);
 
-            _nickname = UiKit.Field(body, "Ник", _app.Settings.LastNickname, false, 24);
-            _password = UiKit.Field(body, "Пароль", "", true, 128);
+            _nickname = UiKit.Field(body, "Ник", _app.Settings.LastNickname, false, AccountRules.NicknameMax);
+            _password = UiKit.Field(body, "Пароль", "", true, AccountRules.PasswordMax);
             _password.RegisterCallback<KeyDownEvent>(e =>
             {
                 if (e.keyCode == KeyCode.Return || e.keyCode == KeyCode.KeypadEnter) { Submit(false); }

@@ -141,7 +141,7 @@ namespace TankBattles.Client.UI
             var toggle = new Toggle("Показать всех танкистов") { value = _barracksAll };
             toggle.RegisterValueChangedCallback(e => { _barracksAll = e.newValue; Rebuild(); });
             head.Add(toggle);
-            head.Add(UiKit.Button($"+{16} КОЕК · {300} ЗОЛ.", () => Act(new HangarRequest { Action = "buyBarracks" }, null), "btn--small"));
+            head.Add(UiKit.Button($"+{Prices.BarracksStep} КОЕК · {Prices.BarracksGold} ЗОЛ.", () => Act(new HangarRequest { Action = "buyBarracks" }, null), "btn--small"));
             page.Add(head);
 
             var list = UiKit.Col("list");
@@ -238,7 +238,7 @@ namespace TankBattles.Client.UI
                         var cons = Outfit.FindConsumable(kv.Key);
                         if (cons is null) continue;
                         name = cons.Name; kind = "СНАРЯЖЕНИЕ";
-                        money = cons.Gold ? cons.Price * 200L : Prices.Sell(cons.Price);
+                        money = cons.Gold ? cons.Price * (long)Prices.SellCreditsPerGold : Prices.Sell(cons.Price);
                     }
                 }
                 var row = UiKit.Row("list-row");
@@ -286,7 +286,7 @@ namespace TankBattles.Client.UI
             view.RegisterCallback<PointerDownEvent>(e =>
             {
                 _dragging = true; _dragFrom = e.position;
-                ((IEventHandler)view).CapturePointer(e.pointerId);
+                view.CapturePointer(e.pointerId);
             });
             view.RegisterCallback<PointerMoveEvent>(e =>
             {
@@ -294,7 +294,7 @@ namespace TankBattles.Client.UI
                 var delta = (Vector2)e.position - _dragFrom; _dragFrom = e.position;
                 _stage.Orbit(delta.x, delta.y);
             });
-            view.RegisterCallback<PointerUpEvent>(e => { _dragging = false; ((IEventHandler)view).ReleasePointer(e.pointerId); });
+            view.RegisterCallback<PointerUpEvent>(e => { _dragging = false; view.ReleasePointer(e.pointerId); });
             view.RegisterCallback<WheelEvent>(e => _stage?.Zoom(Mathf.Sign(e.delta.y)));
 
             if (_app.Room is not null) view.Add(BuildRoomStrip(_app.Room));

@@ -153,7 +153,7 @@ namespace TankBattles.Client.UI
                 void refresh()
                 {
                     result.text = long.TryParse(field.value, out var n) && n > 0
-                        ? "= " + UiKit.FormatNumber(n * 400) + " кредитов" : "";
+                        ? "= " + UiKit.FormatNumber(n * Prices.CreditsPerGold) + " кредитов" : "";
                 }
                 field.RegisterValueChangedCallback(_ => refresh());
                 refresh();
@@ -191,7 +191,7 @@ namespace TankBattles.Client.UI
                     if (long.TryParse(field.value, out var n) && n > 0)
                         Act(new HangarRequest { Action = "convertXp", Xp = n }, CloseModal);
                 }, "btn--selected");
-                go.SetEnabled(elite >= 25);
+                go.SetEnabled(elite >= Prices.XpPerGold);
                 row.Add(go);
                 b.Add(row);
                 return b;
@@ -203,9 +203,9 @@ namespace TankBattles.Client.UI
         static readonly (ItemType type, string caption, Glyph glyph)[] SlotCaptions =
         {
             (ItemType.Gun, "Орудие", Glyph.Gun),
-            (ItemType.Turret, "Башня", Glyph.Turret),
+            (ItemType.Turret, "Башня", Glyph.TurretRotator),
             (ItemType.Engine, "Двигатель", Glyph.Engine),
-            (ItemType.Chassis, "Ходовая", Glyph.Track),
+            (ItemType.Chassis, "Ходовая", Glyph.TrackLeft),
             (ItemType.Radio, "Радиостанция", Glyph.Radio),
         };
     }

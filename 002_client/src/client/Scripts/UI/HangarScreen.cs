@@ -25,7 +25,7 @@ namespace TankBattles.Client.UI
                     head.Add(UiKit.Button("СНЯТЬ", () => Act(new HangarRequest { Action = "setEquipment", VehicleId = v.VehicleId, Slot = slot }, CloseModal), "btn--small"));
                 else
                 {
-                    head.Add(UiKit.Button($"ДЕМОНТИРОВАТЬ · {10} ЗОЛ.", () => Act(new HangarRequest { Action = "setEquipment", VehicleId = v.VehicleId, Slot = slot, Buy = true }, CloseModal), "btn--small"));
+                    head.Add(UiKit.Button($"ДЕМОНТИРОВАТЬ · {Outfit.DemountGold} ЗОЛ.", () => Act(new HangarRequest { Action = "setEquipment", VehicleId = v.VehicleId, Slot = slot, Buy = true }, CloseModal), "btn--small"));
                     head.Add(UiKit.Button("УНИЧТОЖИТЬ", () => Confirm("Несъёмное оборудование", $"Уничтожить «{current.Name}» без компенсации?",
                         "УНИЧТОЖИТЬ", () => Act(new HangarRequest { Action = "setEquipment", VehicleId = v.VehicleId, Slot = slot }, CloseModal), "Отмена"), "btn--small"));
                 }
@@ -94,7 +94,7 @@ namespace TankBattles.Client.UI
                 row.Add(preview);
                 if (until != null)
                 {
-                    row.Add(UiKit.Button($"{Outfit.CamoCredits(info.Tier) / 1000f:0.#} ТЫС. КР. / {30} ДН.",
+                    row.Add(UiKit.Button($"{Outfit.CamoCredits(info.Tier) / 1000f:0.#} ТЫС. КР. / {Outfit.CamoCreditsDays} ДН.",
                         () => Act(new HangarRequest { Action = "buyCamo", VehicleId = v.VehicleId, Season = season, Course = TrainingCourse.Standard }, () => ShowCamo(v)), "btn--small"));
                     row.Add(UiKit.Button($"НАВСЕГДА · {Outfit.CamoGold(info.Tier)} ЗОЛ.",
                         () => Act(new HangarRequest { Action = "buyCamo", VehicleId = v.VehicleId, Season = season, Course = TrainingCourse.Intensive }, () => ShowCamo(v)), "btn--small"));

@@ -35,7 +35,7 @@ namespace TankBattles.Client.Battle
         private static bool _loaded;
         private static readonly Queue<GameObject> World = new Queue<GameObject>();
         private const int MaxWorldDecals = 120;
-        private const int GroundMask = -309;
+        private const int GroundMask = GameLayers.WorldMask;
 
         /// <summary>
         /// Грунт: пятна грязи, воронки, лужи и трещины, разложенные детерминированно по seed.

@@ -271,7 +271,7 @@ namespace TankBattles.Client.UI
 
         private static Glyph ShellGlyph(ShellKind kind) => kind switch
         {
-            ShellKind.Armor => Glyph.ShellApcr,
+            ShellKind.APCR => Glyph.ShellApcr,
             ShellKind.HeatFs => Glyph.ShellHeat,
             ShellKind.HighExplosive => Glyph.ShellHe,
             _ => Glyph.ShellAp,
@@ -280,7 +280,7 @@ namespace TankBattles.Client.UI
         public static string ShellKindName(ShellKind kind) => kind switch
         {
             ShellKind.ArmorPiercing => "ББ",
-            ShellKind.Armor => "БП",
+            ShellKind.APCR => "БП",
             ShellKind.HeatFs => "КС",
             ShellKind.HighExplosive => "ОФ",
             _ => "?",

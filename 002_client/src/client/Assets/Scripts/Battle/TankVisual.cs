@@ -104,9 +104,9 @@ namespace TankBattles.Client.Battle
                 foreach (var body in armor.Bodies)
                 {
                     var holder = body.Frame == ArmorFrame.Turret ? _turret
-                        : body.Frame == ArmorFrame.Barrel ? (body.Kind == ArmorKind.GunShield ? _barrel : _gun)
+                        : body.Frame == ArmorFrame.Barrel ? (body.Kind == ArmorKind.GunModule ? _barrel : _gun)
                         : hullPivot;
-                    var mat = body.Kind == ArmorKind.Track ? _track : body.Kind == ArmorKind.GunShield ? _metal : paint;
+                    var mat = body.Kind == ArmorKind.Track ? _track : body.Kind == ArmorKind.GunModule ? _metal : paint;
                     AddMesh(holder, BodyMesh(def.Id, body), mat, body.Name);
                 }
                 var wheelR = _geo.WheelRadius;

@@ -11,10 +11,10 @@ namespace TankBattles.Client.Battle
         public const float MaxAimDistance = 720f;
 
         /// <summary>Layers that push the chase camera in towards the tank.</summary>
-        private const int CameraBlockMask = -309;
+        private const int CameraBlockMask = GameLayers.WorldMask;
 
         /// <summary>Layers the aim ray can hit.</summary>
-        private const int AimMask = -53;
+        private const int AimMask = GameLayers.WorldMask | GameLayers.VehicleMask;
 
         private readonly RaycastHit[] _hits = new RaycastHit[16];
 

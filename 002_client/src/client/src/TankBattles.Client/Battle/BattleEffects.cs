@@ -81,7 +81,7 @@ namespace TankBattles.Client.Battle
             if (Fx.Ready)
             {
                 // Ground height under the muzzle, or well below it if there is none.
-                float groundY = Physics.Raycast(muzzle, Vector3.down, out RaycastHit shotGround, 8f, -309)
+                float groundY = Physics.Raycast(muzzle, Vector3.down, out RaycastHit shotGround, 8f, GameLayers.WorldMask)
                     ? shotGround.point.y
                     : muzzle.y - 10f;
                 Fx.Muzzle(muzzle, velocity.normalized, shot.CaliberMm, groundY);
@@ -211,7 +211,7 @@ namespace TankBattles.Client.Battle
             Vector3 direction = travel.sqrMagnitude > 1f ? travel.normalized : Vector3.down;
             info.Travel = direction;
             float caliber = info.CaliberMm > 0f ? info.CaliberMm : DefaultCaliberMm;
-            if (end.Target == 255)
+            if (end.Target == ShotEndMsg.NoTarget)
             {
                 WorldDecal(end, point, direction, caliber);
             }
@@ -221,10 +221,10 @@ namespace TankBattles.Client.Battle
                 {
                     Fx.Explosion(point, caliber);
                 }
-                else if (end.Target == 255)
+                else if (end.Target == ShotEndMsg.NoTarget)
                 {
                     bool planted = Physics.Raycast(
-                        point - direction * 0.5f, direction, out RaycastHit stepFloor, 1.5f, -309)
+                        point - direction * 0.5f, direction, out RaycastHit stepFloor, 1.5f, GameLayers.WorldMask)
                         && !VehicleSim.GroundColliders.Contains(stepFloor.collider);
                     Fx.GroundHit(point, caliber, planted);
                 }
@@ -248,7 +248,7 @@ namespace TankBattles.Client.Battle
             {
                 bool pen = end.Outcome == TankBattles.Shared.Combat.ShotOutcome.Pen;
                 SpawnFlash(point, pen ? _flash : _spark, 0.25f, pen ? 0.9f : 0.6f, 0.12f, Vector3.zero, pen);
-                if (end.Target == 255)
+                if (end.Target == ShotEndMsg.NoTarget)
                 {
                     SpawnFlash(point, _smoke, 0.4f, 1.6f, 0.9f, Vector3.up * 0.5f);
                 }
@@ -260,10 +260,10 @@ namespace TankBattles.Client.Battle
         /// <summary>Marks the world where a shot landed: a crater on ground, a scorch elsewhere.</summary>
         private static void WorldDecal(in ShotEndMsg end, Vector3 point, Vector3 dir, float caliber)
         {
-            Physics.Raycast(point - dir * 0.6f, dir, out RaycastHit hit, 2f, -309);
+            Physics.Raycast(point - dir * 0.6f, dir, out RaycastHit hit, 2f, GameLayers.WorldMask);
             if (hit.collider == null)
             {
-                Physics.Raycast(point + Vector3.up * 0.5f, Vector3.down, out hit, 2f, -309);
+                Physics.Raycast(point + Vector3.up * 0.5f, Vector3.down, out hit, 2f, GameLayers.WorldMask);
             }
             if (hit.collider == null)
             {

@@ -39,9 +39,5 @@ namespace TankBattles.Client.UI.Hud
         Bulb,
         Cross,
         Speed,
-
-        // Second names of the same icon.
-        Track = TrackLeft,
-        Turret = TurretRotator,
     }
 }

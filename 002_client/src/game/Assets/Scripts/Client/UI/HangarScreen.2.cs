@@ -448,7 +448,7 @@ namespace TankBattles.Client.UI
 			var room = _app.Room;
 			var me = _app.Account;
 			// Подпись вкладки скоростная, её пересборка не нужна.
-			_tabButtons[4].text = room != null ? $"КОМНАТЫ ·{room.Members.Count}" : "КОМНАТЫ";
+			_tabButtons[(int)Tab.Rooms].text = room != null ? $"КОМНАТЫ ·{room.Members.Count}" : "КОМНАТЫ";
 			var owned = me?.Vehicles.FirstOrDefault(x => x.VehicleId == _app.SelectedVehicleId);
 
 			if (room == null)

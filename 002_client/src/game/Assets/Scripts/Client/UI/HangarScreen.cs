@@ -64,7 +64,7 @@ namespace TankBattles.Client.UI
                 empty.RegisterCallback<ClickEvent>(_ => ShowShop());
                 c.Add(empty);
             }
-            const int slotPrice = 300;
+            const int slotPrice = Prices.SlotGold;
             var buySlot = UiKit.Col("carousel-tile", "carousel-tile--empty");
             buySlot.Add(UiKit.Label($"{slotPrice}", "carousel-tile__price"));
             buySlot.Add(UiKit.Spacer());
@@ -88,7 +88,7 @@ namespace TankBattles.Client.UI
         {
             var tree = VehicleTrees.Find(v.VehicleId);
             if (tree == null) return;
-            var (_, caption, _) = SlotCaptions.First(s => s.Item1 == type);
+            var (_, caption, _) = SlotCaptions.First(s => s.type == type);
             OpenModal(caption + ": " + Catalog.FindVehicle(v.VehicleId)?.Name, body =>
             {
                 var col = UiKit.Col();
