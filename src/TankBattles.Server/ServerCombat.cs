@@ -298,7 +298,7 @@ namespace TankBattles.Server
             {
                 ShotId = p.Id, Shooter = p.Shooter.Slot, Point = point,
                 Target = ally.Slot,
-                Outcome = explode ? ShotOutcome.RearArmor : ShotOutcome.Ricochet,
+                Outcome = explode ? ShotOutcome.ExplosionOnArmor : ShotOutcome.Ricochet,
                 Exploded = explode, Contacts = new List<ShotContactNet>(),
             });
         }
