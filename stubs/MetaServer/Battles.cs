@@ -42,12 +42,12 @@ public sealed partial class Meta
         foreach (var m in room.Members)
         {
             var a = _accounts[m.AccountId].Dto;
-            if (m.AccountId != room.OwnerId && !m.Ready) throw No("not_ready", $"{m.Nickname} не готов");
+            if (m.AccountId != room.OwnerId && !m.Ready) throw Refuse("not_ready", $"{m.Nickname} не готов");
             var v = a.Vehicles.FirstOrDefault(x => x.VehicleId == m.VehicleId)
-                ?? throw No("no_vehicle", $"{m.Nickname}: машина не выбрана");
-            if (v.InBattle) throw No("vehicle_in_battle", $"{m.Nickname}: машина уже в бою");
-            if (v.Crew.Any(id => id == 0)) throw No("crew_incomplete", $"{m.Nickname}: неполный экипаж");
-            if (v.RepairCost > 0) throw No("needs_repair", $"{m.Nickname}: машине нужен ремонт");
+                ?? throw Refuse("no_vehicle", $"{m.Nickname}: машина не выбрана");
+            if (v.InBattle) throw Refuse("vehicle_in_battle", $"{m.Nickname}: машина уже в бою");
+            if (v.Crew.Any(id => id == 0)) throw Refuse("crew_incomplete", $"{m.Nickname}: неполный экипаж");
+            if (v.RepairCost > 0) throw Refuse("needs_repair", $"{m.Nickname}: машине нужен ремонт");
         }
 
         var b = new Battle { Id = NewSecret().Substring(0, 12), Secret = NewSecret(), Room = room };

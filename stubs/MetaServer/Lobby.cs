@@ -182,15 +182,13 @@ public sealed partial class Meta
 
     private static T Data<T>(LobbyMessage m) where T : class, new() => m.DataAs<T>() ?? new T();
 
-    private static MetaError No(string code, string message) => new MetaError(400, code, message);
-
     private void CheckSettings(string mapId, string mode, int teamSize, float botSkill)
     {
-        if (Catalog.FindMap(mapId) == null) throw No("invalid_map", "Неизвестная карта");
-        if (!BattleModes.IsKnown(mode)) throw No("invalid_mode", "Неизвестный режим боя");
+        if (Catalog.FindMap(mapId) == null) throw Refuse("invalid_map", "Неизвестная карта");
+        if (!BattleModes.IsKnown(mode)) throw Refuse("invalid_mode", "Неизвестный режим боя");
         if (teamSize < 1 || teamSize > AccountRules.MaxTeamSize)
-            throw No("invalid_team_size", $"Размер команды: 1–{AccountRules.MaxTeamSize}");
-        if (botSkill < 0 || botSkill > 1) throw No("invalid_bot_skill", "Скилл ботов: 0…1");
+            throw Refuse("invalid_team_size", $"Размер команды: 1–{AccountRules.MaxTeamSize}");
+        if (botSkill < 0 || botSkill > 1) throw Refuse("invalid_bot_skill", "Скилл ботов: 0…1");
     }
 
     private void OnLobby(long accountId, LobbyMessage m)
@@ -201,9 +199,9 @@ public sealed partial class Meta
 
         Room Mine(bool owner, bool waiting = true)
         {
-            if (room == null) throw No("not_in_room", "Вы не в комнате");
-            if (owner && room.OwnerId != accountId) throw No("not_owner", "Это может только создатель комнаты");
-            if (waiting && room.State != RoomState.Waiting) throw No("room_busy", "Комната в бою");
+            if (room == null) throw Refuse("not_in_room", "Вы не в комнате");
+            if (owner && room.OwnerId != accountId) throw Refuse("not_owner", "Это может только создатель комнаты");
+            if (waiting && room.State != RoomState.Waiting) throw Refuse("room_busy", "Комната в бою");
             return room;
         }
 
@@ -213,7 +211,7 @@ public sealed partial class Meta
             {
                 var text = Data<ChatRequest>(m).Text?.Trim();
                 if (string.IsNullOrEmpty(text) || text.Length > AccountRules.ChatMax)
-                    throw No("invalid_chat", $"Сообщение: 1–{AccountRules.ChatMax} символов");
+                    throw Refuse("invalid_chat", $"Сообщение: 1–{AccountRules.ChatMax} символов");
                 var e = new ChatEvent { Nickname = a.Nickname, Text = text, RoomId = room == null ? "lobby" : "room:" + room.Id };
                 var to = room != null ? room.Members.Select(x => x.AccountId)
                     : _lobby.Keys.Where(id => RoomOf(id) == null);
@@ -222,11 +220,11 @@ public sealed partial class Meta
             }
             case "createRoom":
             {
-                if (room != null) throw No("already_in_room", "Вы уже в комнате");
+                if (room != null) throw Refuse("already_in_room", "Вы уже в комнате");
                 var r = Data<CreateRoomRequest>(m);
                 var name = r.Name?.Trim();
                 if (string.IsNullOrEmpty(name) || name.Length > AccountRules.RoomNameMax)
-                    throw No("invalid_name", $"Название: 1–{AccountRules.RoomNameMax} символов");
+                    throw Refuse("invalid_name", $"Название: 1–{AccountRules.RoomNameMax} символов");
                 var mode = r.Mode ?? BattleModes.Standard;
                 CheckSettings(r.MapId, mode, r.TeamSize, r.BotSkill ?? 0.5f);
                 room = new Room
@@ -243,12 +241,12 @@ public sealed partial class Meta
             case "joinRoom":
             {
                 var r = Data<JoinRoomRequest>(m);
-                if (room != null) throw No("already_in_room", "Вы уже в комнате");
+                if (room != null) throw Refuse("already_in_room", "Вы уже в комнате");
                 if (r.RoomId == null || !_rooms.TryGetValue(r.RoomId, out room)) throw new MetaError(404, "not_found", "Комната не найдена");
-                if (room.Password != null && room.Password != r.Password) throw No("wrong_password", "Неверный пароль");
-                if (room.State != RoomState.Waiting) throw No("room_busy", "Комната в бою");
+                if (room.Password != null && room.Password != r.Password) throw Refuse("wrong_password", "Неверный пароль");
+                if (room.State != RoomState.Waiting) throw Refuse("room_busy", "Комната в бою");
                 int t1 = room.Members.Count(x => x.Team == 1), t2 = room.Members.Count(x => x.Team == 2);
-                if (Math.Min(t1, t2) >= room.TeamSize) throw No("room_full", "Комната заполнена");
+                if (Math.Min(t1, t2) >= room.TeamSize) throw Refuse("room_full", "Комната заполнена");
                 room.Members.Add(new RoomMemberDto { AccountId = accountId, Nickname = a.Nickname, Team = t1 <= t2 ? 1 : 2, VehicleId = a.Vehicles.FirstOrDefault()?.VehicleId });
                 Changed(room);
                 break;
@@ -260,8 +258,8 @@ public sealed partial class Meta
             {
                 var team = Data<SetTeamRequest>(m).Team;
                 Mine(false);
-                if (team != 1 && team != 2) throw No("invalid_team", "Неверная команда");
-                if (team != me.Team && room.Members.Count(x => x.Team == team) >= room.TeamSize) throw No("team_full", "Команда заполнена");
+                if (team != 1 && team != 2) throw Refuse("invalid_team", "Неверная команда");
+                if (team != me.Team && room.Members.Count(x => x.Team == team) >= room.TeamSize) throw Refuse("team_full", "Команда заполнена");
                 me.Team = team;
                 Changed(room);
                 break;
@@ -279,7 +277,7 @@ public sealed partial class Meta
             {
                 var ready = Data<SetReadyRequest>(m).Ready;
                 Mine(false);
-                if (room.OwnerId == accountId) throw No("owner_ready", "Создатель комнаты начинает бой сам");
+                if (room.OwnerId == accountId) throw Refuse("owner_ready", "Создатель комнаты начинает бой сам");
                 me.Ready = ready;
                 Changed(room);
                 break;
@@ -293,7 +291,7 @@ public sealed partial class Meta
                 float skill = r.BotSkill ?? room.BotSkill;
                 CheckSettings(map, mode, size, skill);
                 if (room.Members.Count(x => x.Team == 1) > size || room.Members.Count(x => x.Team == 2) > size)
-                    throw No("invalid_team_size", "В командах больше игроков");
+                    throw Refuse("invalid_team_size", "В командах больше игроков");
                 room.MapId = map; room.Mode = mode; room.TeamSize = size; room.BotSkill = skill;
                 room.Bots = r.Bots ?? room.Bots;
                 Changed(room);
@@ -311,7 +309,7 @@ public sealed partial class Meta
                 StartBattle(Mine(true));
                 break;
             default:
-                throw No("unknown_type", "Неизвестный запрос: " + m.Type);
+                throw Refuse("unknown_type", "Неизвестный запрос: " + m.Type);
         }
     }
 }

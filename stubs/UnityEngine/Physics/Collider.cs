@@ -96,7 +96,7 @@ namespace UnityEngine
             Vector3[] vertices = _mesh != null ? _mesh.vertices : null;
             if (vertices == null || vertices.Length == 0) return Array.Empty<RigidBodyShape>();
             var points = new JVector[vertices.Length];
-            for (int i = 0; i < points.Length; i++) points[i] = PhysicsWorld.J(Mul(vertices[i], scale));
+            for (int i = 0; i < points.Length; i++) points[i] = PhysicsWorld.ToJitter(Mul(vertices[i], scale));
             if (_convex) return new[] { PhysicsWorld.Hull(points) };
             int[] triangles = _mesh.triangles;
             if (triangles == null || triangles.Length < 3) return Array.Empty<RigidBodyShape>();

@@ -142,18 +142,18 @@ namespace UnityEngine
         {
             Transform t = c.transform;
             Quaternion r = t.rotation;
-            position = J(t.position + r * c.ShapeOffset);
-            orientation = J(r);
+            position = ToJitter(t.position + r * c.ShapeOffset);
+            orientation = ToJitter(r);
         }
 
         // ---- conversions and filters ------------------------------------------------------
 
-        internal static JVector J(Vector3 v) => new JVector(v.x, v.y, v.z);
-        internal static JQuaternion J(Quaternion q) => new JQuaternion(q.x, q.y, q.z, q.w);
-        internal static Vector3 V(in JVector v) => new Vector3(v.X, v.Y, v.Z);
+        internal static JVector ToJitter(Vector3 v) => new JVector(v.x, v.y, v.z);
+        internal static JQuaternion ToJitter(Quaternion q) => new JQuaternion(q.x, q.y, q.z, q.w);
+        internal static Vector3 ToUnity(in JVector v) => new Vector3(v.X, v.Y, v.Z);
 
         /// <summary>Limits an unbounded distance so that Jitter2's ray-box arithmetic stays finite.</summary>
-        private static float Lim(float max) => Math.Min(max, 1e6f);
+        private static float LimitDistance(float max) => Math.Min(max, 1e6f);
 
         private static Collider ColliderOf(IDynamicTreeProxy proxy) =>
             (proxy as RigidBodyShape)?.RigidBody?.Tag as Collider;
@@ -200,10 +200,10 @@ namespace UnityEngine
             hit = default;
             if (!Direction(direction, out Vector3 d) || !(max >= 0f)) return false;
             _mask = mask;
-            if (!Tree.RayCast(J(origin), J(d), Lim(max), Pre, NotInside, out IDynamicTreeProxy proxy,
+            if (!Tree.RayCast(ToJitter(origin), ToJitter(d), LimitDistance(max), Pre, NotInside, out IDynamicTreeProxy proxy,
                     out JVector normal, out float lambda))
                 return false;
-            hit = Hit(ColliderOf(proxy), origin + d * lambda, V(JVector.Normalize(normal)), lambda);
+            hit = Hit(ColliderOf(proxy), origin + d * lambda, ToUnity(JVector.Normalize(normal)), lambda);
             return true;
         }
 
@@ -217,8 +217,8 @@ namespace UnityEngine
             _hitCount = 0;
             _origin = origin;
             _direction = d;
-            _max = Lim(max);
-            Tree.RayCast(J(origin), J(d), _max, Pre, CollectAll, out _, out _, out _);
+            _max = LimitDistance(max);
+            Tree.RayCast(ToJitter(origin), ToJitter(d), _max, Pre, CollectAll, out _, out _, out _);
             _hits = null;
             return _hitCount;
         }
@@ -227,7 +227,7 @@ namespace UnityEngine
         {
             if (r.Normal == JVector.Zero || !(r.Lambda < _max)) return;
             Collider c = ColliderOf(r.Entity);
-            RaycastHit hit = Hit(c, _origin + _direction * r.Lambda, V(JVector.Normalize(r.Normal)), r.Lambda);
+            RaycastHit hit = Hit(c, _origin + _direction * r.Lambda, ToUnity(JVector.Normalize(r.Normal)), r.Lambda);
             for (int i = 0; i < _hitCount; i++)
             {
                 if (!ReferenceEquals(_hits[i].m_Collider, c)) continue;
@@ -242,15 +242,15 @@ namespace UnityEngine
             Refresh();
             hit = default;
             if (c.Body == null || !Direction(direction, out Vector3 d)) return false;
-            JVector o = J(origin), dir = J(d);
+            JVector o = ToJitter(origin), dir = ToJitter(d);
             bool found = false;
-            float best = Lim(max);
+            float best = LimitDistance(max);
             foreach (RigidBodyShape s in c.Body.Shapes)
             {
                 if (!s.RayCast(o, dir, out JVector normal, out float lambda) || normal == JVector.Zero || !(lambda < best))
                     continue;
                 best = lambda;
-                hit = Hit(c, origin + d * lambda, V(JVector.Normalize(normal)), lambda);
+                hit = Hit(c, origin + d * lambda, ToUnity(JVector.Normalize(normal)), lambda);
                 found = true;
             }
             return found;
@@ -262,15 +262,15 @@ namespace UnityEngine
             hit = default;
             if (!Direction(direction, out Vector3 d) || !(max >= 0f)) return false;
             _mask = mask;
-            max = Lim(max);
+            max = LimitDistance(max);
             Vector3 end = origin + d * max;
             Vector3 r = new Vector3(radius, radius, radius);
-            var box = new JBoundingBox(J(Vector3.Min(origin, end) - r), J(Vector3.Max(origin, end) + r));
+            var box = new JBoundingBox(ToJitter(Vector3.Min(origin, end) - r), ToJitter(Vector3.Max(origin, end) + r));
             Candidates.Clear();
             Tree.Query(Candidates, box);
 
             var sphere = new SphereSupport { Radius = radius };
-            JVector o = J(origin), dir = J(d);
+            JVector o = ToJitter(origin), dir = ToJitter(d);
             JQuaternion identity = JQuaternion.Identity;
             bool found = false;
             float best = max;
@@ -297,7 +297,7 @@ namespace UnityEngine
                     normal = -JVector.Normalize(normal);
                 }
                 best = lambda;
-                hit = Hit(ColliderOf(proxy), V(point), V(normal), lambda);
+                hit = Hit(ColliderOf(proxy), ToUnity(point), ToUnity(normal), lambda);
                 found = true;
             }
             return found;
@@ -308,8 +308,8 @@ namespace UnityEngine
             Vector3 h = Collider.Abs(halfExtents);
             Vector3 reach = Collider.Abs(orientation * new Vector3(h.x, 0, 0)) + Collider.Abs(orientation * new Vector3(0, h.y, 0))
                 + Collider.Abs(orientation * new Vector3(0, 0, h.z));
-            var box = new BoxSupport { Half = J(h) };
-            return Overlap(box, J(orientation), center, reach, results, mask);
+            var box = new BoxSupport { Half = ToJitter(h) };
+            return Overlap(box, ToJitter(orientation), center, reach, results, mask);
         }
 
         internal static int OverlapSphere(Vector3 position, float radius, Collider[] results, int mask) =>
@@ -323,13 +323,13 @@ namespace UnityEngine
         {
             Refresh();
             _mask = mask;
-            var aabb = new JBoundingBox(J(center - reach), J(center + reach));
+            var aabb = new JBoundingBox(ToJitter(center - reach), ToJitter(center + reach));
             Candidates.Clear();
             Tree.Query(Candidates, aabb);
             Seen.Clear();
             Found.Clear();
             FoundMeshes.Clear();
-            JVector position = J(center);
+            JVector position = ToJitter(center);
             foreach (IDynamicTreeProxy proxy in Candidates)
             {
                 if (!Accept(proxy)) continue;
@@ -354,8 +354,8 @@ namespace UnityEngine
             direction = Vector3.zero;
             distance = 0f;
             if (a.Body == null || b.Body == null) return false;
-            JQuaternion qa = J(rotationA), qb = J(rotationB);
-            JVector pa = J(positionA + rotationA * a.ShapeOffset), pb = J(positionB + rotationB * b.ShapeOffset);
+            JQuaternion qa = ToJitter(rotationA), qb = ToJitter(rotationB);
+            JVector pa = ToJitter(positionA + rotationA * a.ShapeOffset), pb = ToJitter(positionB + rotationB * b.ShapeOffset);
             bool found = false;
             foreach (RigidBodyShape sa in a.Body.Shapes)
             foreach (RigidBodyShape sb in b.Body.Shapes)
@@ -366,7 +366,7 @@ namespace UnityEngine
                     || !(depth > distance))
                     continue;
                 distance = depth;
-                direction = V(-JVector.Normalize(normal));
+                direction = ToUnity(-JVector.Normalize(normal));
                 found = true;
             }
             return found;
@@ -378,7 +378,7 @@ namespace UnityEngine
             if (c.Body == null) return new Bounds(c.transform.position, Vector3.zero);
             JBoundingBox box = JBoundingBox.SmallBox;
             foreach (RigidBodyShape s in c.Body.Shapes) box = JBoundingBox.CreateMerged(box, s.WorldBoundingBox);
-            return new Bounds(V(box.Center), V(box.Max - box.Min));
+            return new Bounds(ToUnity(box.Center), ToUnity(box.Max - box.Min));
         }
 
         // ---- sphere against triangle ------------------------------------------------------

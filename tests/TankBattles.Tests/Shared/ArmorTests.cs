@@ -67,15 +67,13 @@ public class ArmorTests
                         Assert.True(pose.FrameToHull(m.Layout, b.Frame, v).Length() <= m.BoundingRadius + 1e-3f, $"{d.ConfigKey} {b.Name}");
         }
         var kv = ArmorModel.For(Stock("ussr:kv"));
-        Assert.Equal(d0Model("ussr:kv").Bodies.Length, kv.Bodies.Count);
+        Assert.Equal(Stock("ussr:kv").Model.Bodies.Length, kv.Bodies.Count);
         // a vehicle without a model gets the layout's boxes
         var ms1 = ArmorModel.For(Stock("ussr:ms1"));
         Assert.Equal(new[] { "Hull lower", "Hull upper", "Track left", "Track right", "Turret", "Mantlet", "Barrel" },
             ms1.Bodies.Select(b => b.Name));
         Assert.Equal(6, ms1.Bodies.First(b => b.Name == "Turret").Faces.Length - 2);   // a hexagonal turret
     }
-
-    static VehicleModelDef d0Model(string id) => Stock(id).Model;
 
     // Job 11
     [Fact]
