@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -32,12 +31,6 @@ namespace UnityEngine
         {
             foreach (var c in m_Coroutines.ToArray()) c.Stop();
             m_Coroutines.Clear();
-        }
-
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            if (time > 0f) yield return new WaitForSeconds(time);
-            GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
         }
 
     }

@@ -39,8 +39,6 @@ namespace UnityEngine
         internal override void OnStandInAttach() => PhysicsWorld.Add(this);
         internal override void OnStandInDestroy() => PhysicsWorld.Remove(this);
 
-        internal static Vector3 Mul(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-
         internal static Vector3 Abs(Vector3 a) => new Vector3(Mathf.Abs(a.x), Mathf.Abs(a.y), Mathf.Abs(a.z));
     }
 
@@ -52,11 +50,11 @@ namespace UnityEngine
         public Vector3 center { get => _center; set { _center = value; ShapeChanged(); } }
         public Vector3 size { get => _size; set { _size = value; ShapeChanged(); } }
 
-        internal override Vector3 ShapeOffset => Mul(_center, Scale);
+        internal override Vector3 ShapeOffset => Vector3.Scale(_center, Scale);
 
         internal override IEnumerable<RigidBodyShape> CreateShapes(Vector3 scale)
         {
-            Vector3 s = Abs(Mul(_size, scale));
+            Vector3 s = Abs(Vector3.Scale(_size, scale));
             // Jitter2 rejects sizes <= 0.
             yield return new BoxShape(Mathf.Max(s.x, 1e-3f), Mathf.Max(s.y, 1e-3f), Mathf.Max(s.z, 1e-3f));
         }
@@ -96,7 +94,7 @@ namespace UnityEngine
             Vector3[] vertices = _mesh != null ? _mesh.vertices : null;
             if (vertices == null || vertices.Length == 0) return Array.Empty<RigidBodyShape>();
             var points = new JVector[vertices.Length];
-            for (int i = 0; i < points.Length; i++) points[i] = PhysicsWorld.ToJitter(Mul(vertices[i], scale));
+            for (int i = 0; i < points.Length; i++) points[i] = PhysicsWorld.ToJitter(Vector3.Scale(vertices[i], scale));
             if (_convex) return new[] { PhysicsWorld.Hull(points) };
             int[] triangles = _mesh.triangles;
             if (triangles == null || triangles.Length < 3) return Array.Empty<RigidBodyShape>();

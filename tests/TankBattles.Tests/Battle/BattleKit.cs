@@ -85,7 +85,7 @@ public sealed class HostedBattle : IDisposable
     public void Place(int slot, Vector3 at, float yaw)
     {
         var v = Slot(slot).Vehicle;
-        float ground = Physics.Raycast(at + Vector3.up * 200f, Vector3.down, out var hit, 400f, -309) ? hit.point.y : at.y;
+        float ground = Physics.Raycast(at + Vector3.up * 200f, Vector3.down, out var hit, 400f, GameLayers.WorldMask) ? hit.point.y : at.y;
         v.State = VehicleState.At(new Vector3(at.x, ground + 0.1f, at.z), yaw);
         v.SyncCollider();
     }
@@ -159,8 +159,8 @@ public sealed class BattleRun : IDisposable
         {
             yaw = own.Rotation.eulerAngles.y + (i % 2 == 0 ? 1 : -1) * ((i + 1) / 2) * 30f;
             at = own.Position + Quaternion.Euler(0f, yaw, 0f) * Vector3.forward * distance;
-            if (Physics.Raycast(at + Vector3.up * 200f, Vector3.down, out var hit, 400f, -309)) at = hit.point;
-            if (!Physics.Linecast(eye, at + Vector3.up * 1.2f, ~308, QueryTriggerInteraction.Ignore)) break;
+            if (Physics.Raycast(at + Vector3.up * 200f, Vector3.down, out var hit, 400f, GameLayers.WorldMask)) at = hit.point;
+            if (!Physics.Linecast(eye, at + Vector3.up * 1.2f, GameLayers.WorldMask, QueryTriggerInteraction.Ignore)) break;
         }
         yaw += 90f;
         byte enemy = Enemy;
