@@ -153,10 +153,10 @@ namespace TankBattles.Shared.Economy
         }
 
         /// <summary>Суммарный опыт до уровня <paramref name="level"/>.</summary>
-        public static long SkillXp(int level, int n)
+        public static long SkillXp(int level, int skillIndex)
         {
             long total = 0;
-            for (int i = 0; i < level; i++) total += XpForLevel(i, n);
+            for (int i = 0; i < level; i++) total += XpForLevel(i, skillIndex);
             return total;
         }
 

@@ -91,11 +91,11 @@ namespace TankBattles.Shared.Economy
             var r = new BattleReward();
             double xp = 0, cr = 0;
 
-            void Line(string what, double hx, double hy)
+            void Line(string what, double lineXp, double lineCredits)
             {
-                if (Math.Abs(hx) < .5 && Math.Abs(hy) < .5) return;
-                r.Lines.Add((what, (long)Math.Round(hx), (long)Math.Round(hy)));
-                xp += hx; cr += hy;
+                if (Math.Abs(lineXp) < .5 && Math.Abs(lineCredits) < .5) return;
+                r.Lines.Add((what, (long)Math.Round(lineXp), (long)Math.Round(lineCredits)));
+                xp += lineXp; cr += lineCredits;
             }
 
             double b = ParticipationPerTier * s.Tier * (s.Won ? WinParticipationFactor : 1);
