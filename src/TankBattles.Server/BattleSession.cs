@@ -208,7 +208,7 @@ namespace TankBattles.Server
             if (m.Kind == ChatKind.Text) _log($"chat [{msg.Channel}] {sender.Info.Nickname}: {msg.Text}");
         }
 
-        private readonly ChatRateLimiter _chatLimiter = new ChatRateLimiter(4, 2f);
+        private readonly ChatRateLimiter _chatLimiter = new ChatRateLimiter();
         private readonly List<InputCommand> _botCommand = new List<InputCommand>(1);
         private readonly DevDamage _devDamage = DevDamage.FromEnvironment();
 
